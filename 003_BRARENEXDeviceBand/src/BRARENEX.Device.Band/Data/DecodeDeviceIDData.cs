@@ -1,0 +1,9 @@
+using SelreLix.Core.Codec;
+
+namespace BRARENEX.Device.Band.Data
+{
+    public class DecodeDeviceIDData : IDecodeData
+    {
+        public byte[] UID { get; set; }
+    }
+}

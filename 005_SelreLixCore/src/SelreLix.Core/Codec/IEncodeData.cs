@@ -1,0 +1,9 @@
+using System;
+
+namespace SelreLix.Core.Codec
+{
+    public interface IEncodeData
+    {
+        Byte[] ToBytes();
+    }
+}

@@ -1,0 +1,7 @@
+namespace SelreLix.Core
+{
+    public interface IClearable
+    {
+        void Clear();
+    }
+}

@@ -1,0 +1,4 @@
+namespace SelreLix.Core.IO
+{
+    public delegate void DataProducerStateChangedEventHandler(object sender, DataProducerStateChangedEventArgs e);
+}

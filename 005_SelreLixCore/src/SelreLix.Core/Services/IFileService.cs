@@ -1,0 +1,8 @@
+namespace SelreLix.Core.Services
+{
+    public interface IFileService
+    {
+        string PublicAppDataDirectory { get; }
+
+    }
+}

@@ -1,0 +1,13 @@
+namespace SelreLix.Core.Services
+{
+    public interface IMissValueProcessorService
+    {
+        int DataSize { get; set; }
+
+        double Bottom { get; set; }
+
+        double Top { get; set; }
+
+        double GetＭissValue(double value);
+    }
+}

@@ -1,0 +1,9 @@
+namespace SelreLix.Core.Services
+{
+    public interface INotifyService
+    {
+        void Long(string message);
+
+        void Short(string message);
+    }
+}

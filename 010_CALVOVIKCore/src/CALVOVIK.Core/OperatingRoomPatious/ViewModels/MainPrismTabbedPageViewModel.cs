@@ -1,0 +1,17 @@
+using SelreLix.Core.Services;
+using Prism.Navigation;
+using SleepInterventionSystem.Bluetooth;
+using SleepInterventionSystem.Helpers;
+using Xamarin.Forms;
+
+namespace SleepInterventionSystem.ViewModels
+{
+    public class MainPrismTabbedPageViewModel : ActiveAwareViewModelBase
+    {
+
+        public MainPrismTabbedPageViewModel(INavigationService navigationService) : base(navigationService)
+        {
+        }
+
+    }
+}

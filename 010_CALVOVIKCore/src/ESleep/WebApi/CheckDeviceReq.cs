@@ -1,0 +1,9 @@
+using SleepInterventionSystem.Models;
+
+namespace SleepInterventionSystem.Net.Api
+{
+    public class CheckDeviceResp
+    {
+        public UpdateResp update { get; set; }
+    }
+}

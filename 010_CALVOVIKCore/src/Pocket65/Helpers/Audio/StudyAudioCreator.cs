@@ -1,0 +1,6 @@
+namespace MindReadingBand.Helpers.Audio
+{
+    public class StudyAudioCreator : AudioCreatorBase
+    {
+    }
+}

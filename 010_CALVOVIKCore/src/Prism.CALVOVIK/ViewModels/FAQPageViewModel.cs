@@ -1,0 +1,67 @@
+using Prism.Navigation;
+using Prism.Services;
+using Acr.UserDialogs;
+using SelreLix.Core.Services;
+using SelreLix.Core.Enums;
+using SleepInterventionSystem.Helpers;
+using SleepInterventionSystem.Views;
+using System;
+using System.Windows.Input;
+using WeChat.Core;
+using WeChat.Core.Resp;
+using Xamarin.Forms;
+
+namespace SleepInterventionSystem.ViewModels
+{
+    public class FAQPageViewModel : ViewModelBase
+    {
+        IWeChatHelper _wxChatHelper;
+        IPageDialogService _pageDialogService;
+        INotifyService _notify;
+        public FAQPageViewModel(IWeChatHelper weChatHelper, IPageDialogService pageDialogService, INotifyService notify, INavigationService navigationService) : base(navigationService)
+        {
+            Title = "帮助反馈";
+            _wxChatHelper = weChatHelper;
+            _wxChatHelper.MessageSubscribed += _wxChatHelper_MessageSubscribed;
+            WebViewSource = "https://www.sleepcloud.example/vue-xm-examine/faqinfo.html";
+            _pageDialogService = pageDialogService;
+            _notify = notify;
+            LiveChatCommand = new Command(async () => await NavigateAsync(nameof(FeedbackPage)), AllowNavigation);
+        }
+
+        async void _wxChatHelper_MessageSubscribed(object sender, WeChatResponseEventArgs<SubscribeMessageResp> e)
+        {
+            if (!e.Resp.IsConfirm)
+            {
+                return;
+            }
+            var response = await WebAPIHelper.RefreshToken();
+            if (!string.IsNullOrEmpty(response.Message))
+            {
+                await _pageDialogService.DisplayAlertAsync("提示", response.Message, "确定");
+                return;
+            }
+            response = await WebAPIHelper.SubscribeHelpMessage(e.Resp, true);
+            if (!string.IsNullOrEmpty(response.Message))
+            {
+                _notify.Long("发送消息失败。" + response.Message);
+            }
+        }
+
+        public override void OnNavigatedFrom(INavigationParameters parameters)
+        {
+            base.OnNavigatedFrom(parameters);
+            _wxChatHelper.MessageSubscribed -= _wxChatHelper_MessageSubscribed;
+        }
+
+        public ICommand LiveChatCommand { get; }
+
+        string webViewSource;
+
+        public string WebViewSource
+        {
+            get => webViewSource;
+            set => SetProperty(ref webViewSource, value);
+        }
+    }
+}

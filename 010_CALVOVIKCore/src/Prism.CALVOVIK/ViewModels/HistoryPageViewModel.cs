@@ -1,0 +1,35 @@
+using Prism.Navigation;
+using Prism.Services;
+using SleepInterventionSystem.Abstractions;
+using SleepInterventionSystem.Enums;
+using SleepInterventionSystem.Helpers;
+using System;
+using System.Threading.Tasks;
+
+namespace SleepInterventionSystem.ViewModels
+{
+    public class HistoryPageViewModel : ViewModelBase
+    {
+        public Func<string, Task<string>> EvaluateJavascript { get; set; }
+
+        public System.Windows.Input.ICommand InvokeActionCommand { get; }
+
+        public HistoryPageViewModel
+                (INavigationService navigationService) : base(navigationService)
+        {
+            Title = "报告图表";
+            ThemeHelper.ThemeChanged += (sender, e) => ChangeTheme();
+        }
+
+        internal async void ChangeTheme()
+        {
+            if (EvaluateJavascript != null)
+            {
+                var result = await EvaluateJavascript(
+                    ThemeHelper.CurrentTheme.ToLower() == "light" ? "appChangeDay()" : "appChangeNight()");
+
+                Console.WriteLine("EvaluateJavascript result = " + result);
+            }
+        }
+    }
+}

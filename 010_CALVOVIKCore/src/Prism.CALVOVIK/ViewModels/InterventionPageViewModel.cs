@@ -1,0 +1,282 @@
+using Acr.UserDialogs;
+using BRARENEX.Bracelet.State;
+using BRARENEX.Device.Band;
+using SelreLix.Core;
+using SelreLix.Core.Enums;
+using SelreLix.Core.IO.File;
+using SelreLix.Core.Managers;
+using SelreLix.Core.Services;
+using SelreLix.IO.Core.BLE;
+using Prism.Commands;
+using Prism.Navigation;
+using Prism.Services;
+using SleepInterventionSystem.Abstractions;
+using SleepInterventionSystem.Enums;
+using SleepInterventionSystem.Helpers;
+using SleepInterventionSystem.Models;
+using SleepInterventionSystem.Views;
+using System;
+using System.IO;
+using System.Timers;
+using WeChat.Core;
+using Xamarin.Forms;
+using Xamarin.Essentials;
+
+namespace SleepInterventionSystem.ViewModels
+{
+    public class InterventionPageViewModel : ActiveAwareViewModelBase
+  {
+    #region Constants
+    public const double COUNT_DOWN_DURATION = 5;
+    #endregion
+
+    public IUserDialogs UserDialogs;
+    public INotifyService NotifyService { get; }
+    public IPageDialogService PageDialogService { get; set; }
+
+    public event EventHandler AutoStarted;//自动开始评估
+
+    public System.Windows.Input.ICommand StopAutoRunCommand { get; }
+
+    public System.Windows.Input.ICommand ChooseSleepTypeCommand { get; }
+    public System.Windows.Input.ICommand SettingsCommand { get; }
+
+    public event EventHandler Resumed;//用户选择继续后完成
+
+    public static System.Timers.Timer TimerAutoRun;
+
+    IDownloadService1 _downloadService;
+
+    bool autoRun;
+
+    public bool AutoRun {
+      get { return autoRun; }
+      set { SetProperty(ref autoRun, value); }
+    }
+
+    double remaining;
+
+    public double Remaining {
+      get { return remaining; }
+      set { SetProperty(ref remaining, value); }
+    }
+
+    public InterventionPageViewModel(
+            INavigationService navigationService,
+      IPageDialogService pageDialogService,
+      IWeChatHelper weChatHelper,
+      INotifyService notifyService,
+      IUserDialogs userDialogs
+    ) : base(navigationService) {
+      Title = "状态评估";
+
+      Remaining = COUNT_DOWN_DURATION;
+
+      #region 初始化服务
+      NotifyService = notifyService;
+      PageDialogService = pageDialogService;
+      UserDialogs = userDialogs;
+      #endregion
+
+      if (Device.RuntimePlatform == "Android") {
+        _downloadService = DependencyService.Get<IDownloadService1>();
+      }
+
+      #region 初始化多个命令
+      ChooseSleepTypeCommand = new Command(async () => await NavigateAsync(nameof(ChooseSleepTypePage)), AllowNavigation);
+      SettingsCommand = new Command(async () => await NavigateAsync(nameof(StudyModeSettingsPage)), AllowNavigation);
+
+
+      StopAutoRunCommand = new Command(() => {
+        AutoRun = false;//停止自动检查
+
+        if (TimerAutoRun != null) {
+          TimerAutoRun.Elapsed -= TimerAutoRun_Elapsed;
+          TimerAutoRun?.Stop();
+          TimerAutoRun = null;
+        }
+      });
+      #endregion
+    }
+
+    protected override void RaiseIsActiveChanged()
+    {
+      if(IsActive)
+      {
+
+        Console.WriteLine("InterventionPage IsActived");
+      }
+      base.RaiseIsActiveChanged();
+    }
+
+    public override void OnNavigatedTo(INavigationParameters parameters)
+    {
+      base.OnNavigatedTo(parameters);
+    }
+
+
+    public void Appear()
+    {
+      var curProject = Settings.Instance.CurrentProject;
+      Settings.Instance.CurrentProject = null;
+
+      Device.BeginInvokeOnMainThread(() =>
+      {
+        CheckUpdate();
+      });
+    }
+
+    private void TimerAutoRun_Elapsed(object sender, ElapsedEventArgs e)
+    {
+      if (Remaining <= 0) {
+        StopAutoRunCommand.Execute(null);
+        AutoStarted?.Invoke(this, new EventArgs());
+      } else {
+        Remaining -= TimerAutoRun.Interval / 1000.0;
+      }
+    }
+
+    public async System.Threading.Tasks.Task CheckUpdate()
+    {
+      if (Device.RuntimePlatform != "Android")
+        return;
+
+      var fileService = DependencyService.Get<IFileService>();
+      var folder = fileService.SDCardFolder;
+            var filename = "com.example.esleep.apk";
+      var path = Path.Combine(folder, filename);
+
+      if (File.Exists(path)) {
+        File.Delete(path);
+      }
+
+      var response = await WebAPIHelper.CheckUpdate();
+      if (!string.IsNullOrEmpty(response.Message)) {
+        NotifyService.Long(response.Message);
+        return;
+      }
+
+      var result = response.Response as FindESleepAppUpdateResp;
+      if (result != null) {
+                bool updata = false;
+                var localAPPvsionInfoIntArr = VersionTracking.CurrentBuild.Split('.');
+
+                if (localAPPvsionInfoIntArr.Length > 0)
+                {
+
+                    int[] localVersions = new int[localAPPvsionInfoIntArr.Length];
+                    //检查本地版本
+                    for (int i = 0; i < localAPPvsionInfoIntArr.Length; i++)
+                    {
+                        if (!int.TryParse(localAPPvsionInfoIntArr[i], out localVersions[i]))
+                        {
+                            localVersions[i] = 0;
+                        }
+                    }
+
+                    //检查远程版本
+                    var remoteAPPVerInfoArr
+                        = result.update.version.Split('.');
+
+                    if (remoteAPPVerInfoArr.Length > 0)
+                    {
+                        int[] remoteVersions =
+                            new int[remoteAPPVerInfoArr.Length];
+                        for (int i = 0;
+                            i < remoteAPPVerInfoArr.Length; i++)
+                        {
+                            if (!int.TryParse(remoteAPPVerInfoArr[i],
+                            out remoteVersions[i]))
+                            {
+                                remoteVersions[i] = 0;
+                            }
+                        }
+
+                        //版本比较
+                        for (
+                          int i = 0; i < remoteVersions.Length; i++)
+                        {
+                            if (localVersions.Length > i)
+                            {
+                                //当本地版本号更小时，则表明远程的版本是一个新的版本
+                                //当本地版本号更大时，则表明远程的版本是一个旧的版本
+                                //当远程的版本号大于本地的版本号时则更新
+                                if (remoteVersions[i] > localVersions[i])
+                                {
+                                    updata = true;
+                                    break;
+                                }
+                                else if (remoteVersions[i] < localVersions[i])
+                                {
+                                    updata = false;
+                                    break;
+                                }
+                                continue;
+                            }
+                            else
+                            {
+                                //本地版本号位数更少时，则表明远程的版本是一个新的版本
+                                updata = true;
+                                break;
+                            }
+                        }
+
+                    }
+                }
+                else
+                {
+                    updata = true;
+                }
+
+
+                if (updata)
+                {
+                    int versionCode;
+                    int.TryParse(result.update.version, out versionCode);
+                    _downloadService.StartDownload(result.update.url, AppInfo.PackageName, versionCode, GetVersionName(result.update.url), result.update.memo, Convert.ToBoolean(result.update.is_force));
+                }
+            } 
+    }
+
+        string GetVersionName(string url)
+        {
+            string ver = string.Empty;
+            var urlSplitArr = url.Split('_');
+            foreach (var str in urlSplitArr)
+            {
+                string verName = string.Empty;
+                if (str.StartsWith("v"))
+                {
+                    verName = str.Substring(1);
+                }
+                else
+                {
+                    ver = str;
+                }
+
+                var arr = verName.Split('.');
+                if (arr.Length == 4)
+                {
+                    int val = -1;
+                    for (int i = 0; i < arr.Length; i++)
+                    {
+                        if (!int.TryParse(arr[i], out val))
+                        {
+                            val = -1;
+                            break;
+                        }
+                    }
+                    if(val != -1)
+                    {
+                        ver = verName;
+                        break;
+                    }
+                }
+
+            }
+
+            return ver;
+        }
+
+    }
+}

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SleepInterventionSystem.Themes
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class BaseTheme : ResourceDictionary
+    {
+        public BaseTheme()
+        {
+            InitializeComponent();
+        }
+    }
+}

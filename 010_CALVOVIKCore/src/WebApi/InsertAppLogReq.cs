@@ -1,0 +1,8 @@
+namespace SleepInterventionSystem.Models
+{
+    public class InsertAppLogReq
+    {
+        public string user_uuid { get; set; }
+        public string error { get; set; }
+    }
+}
