@@ -662,7 +662,7 @@ namespace BRARENEX.Bracelet.State
             {
                 if (threadState.IsAlive)
                 {
-                    threadState.Abort();
+                    threadState.Join(1000);
                 }
             }
         }

@@ -1,7 +1,6 @@
 using BRARENEX.Device.Band.Data;
 using SelreLix.Core.Buffer;
 using SelreLix.Core.Codec;
-using SelreLix.MindBody.Core.Codec;
 using System;
 using System.Linq;
 using System.Text;

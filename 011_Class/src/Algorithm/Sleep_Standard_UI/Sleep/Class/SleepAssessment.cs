@@ -231,7 +231,7 @@ namespace Sleep
             {
                 if (threadSleep.IsAlive)
                 {
-                    threadSleep.Abort();
+                    threadSleep.Join(1000);
                 }
 
             }
@@ -333,7 +333,7 @@ namespace Sleep
             {
                 if (threadSleep.IsAlive)
                 {
-                    threadSleep.Abort();
+                    IsDo = false; threadSleep.Join(1000); IsDo = true;
                 }
 
             }

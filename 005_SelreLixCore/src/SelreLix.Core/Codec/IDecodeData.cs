@@ -1,0 +1,6 @@
+namespace SelreLix.Core.Codec
+{
+    public interface IDecodeData
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SelreLix.Core.Net
+{
+    public class DownloadBytesProgress
+    {
+    }
+}

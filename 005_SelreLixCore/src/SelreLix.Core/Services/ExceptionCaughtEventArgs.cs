@@ -1,0 +1,8 @@
+using System;
+
+namespace SelreLix.Core.Services
+{
+    public class ExceptionCaughtEventArgs : EventArgs
+    {
+    }
+}
