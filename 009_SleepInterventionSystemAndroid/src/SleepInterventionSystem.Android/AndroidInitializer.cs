@@ -18,6 +18,7 @@ using WeChat.Android;
 using WeChat.Core;
 using Xamarin.Forms;
 using SelreLix.Core.IO.File;
+using IFileService = SelreLix.Core.IO.File.IFileService;
 
 namespace CALVOVIK.Droid
 {

@@ -42,7 +42,7 @@ namespace SleepInterventionSystem.Views
             }
         }
 
-        private void CustomTimePicker_OkButtonClicked(object sender, SelectionChangedEventArgs e)
+        private void CustomTimePicker_OkButtonClicked(object sender, Syncfusion.SfPicker.XForms.SelectionChangedEventArgs e)
         {
             var picker = sender as Syncfusion.SfPicker.XForms.SfPicker;
 
@@ -94,7 +94,7 @@ namespace SleepInterventionSystem.Views
                 TimePicker.IsOpen = false;
                 TimePicker.BindingContext = mode;
                 TimePicker.SelectedItem = new string[] { mode.Time.Hours.ToString(), mode.Time.Minutes.ToString() };
-                TimePicker.HeaderText = mode.Type == SleepTimeType.NonDSN ? "选择定时结束时间" : "选择倒计时时间";
+                TimePicker.HeaderText = mode.Type == SleepTimeType.Alarm ? "选择定时结束时间" : "选择倒计时时间";
                 TimePicker.Headers = mode.Type == SleepTimeType.Countdown ? new ObservableCollection<string> { "小时", "分钟" } : new ObservableCollection<string> { "点", "分" };
                 TimePicker.IsOpen = true;
             }

@@ -12,6 +12,7 @@ using WeChat.Core.Resp;
 
 namespace WeChat.Android
 {
+    [Activity(Name = "com.calvovik.esleep.wxapi.WXEntryActivity", Exported = true)]
     public class WXActivity : Activity, Com.Tencent.MM.Opensdk.Openapi.IWXAPIEventHandler
     {
         private WeChatHelper _weChatHelper;

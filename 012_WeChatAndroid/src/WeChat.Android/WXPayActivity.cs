@@ -11,6 +11,7 @@ using WeChat.Core.Resp;
 
 namespace WeChat.Android
 {
+    [Activity(Name = "com.calvovik.esleep.wxapi.WXPayEntryActivity", Exported = true)]
     public class WXPayActivity : Activity, Com.Tencent.MM.Opensdk.Openapi.IWXAPIEventHandler
     {
         private WeChatHelper _weChatHelper;

@@ -8,6 +8,7 @@ using Com.Tencent.MM.Opensdk.Modelmsg;
 using Com.Tencent.MM.Opensdk.Openapi;
 using WeChat.Core;
 using WeChat.Core.Enums;
+using WeChat.Core.Event;
 using WeChat.Core.Req;
 using WeChat.Core.Resp;
 

@@ -194,7 +194,7 @@ namespace SleepInterventionSystem.Helpers
         #endregion
 
         #region 私有方法
-        private void DataProducer_DataReceived(object sender, DataReceivedEventArgs e)
+        private void DataProducer_DataReceived(object sender, SelreLix.Core.IO.DataReceivedEventArgs e)
         {
             var versionResponse = e.Data as DecodeVersionData;
 
@@ -256,7 +256,7 @@ namespace SleepInterventionSystem.Helpers
 
                         await dataProducer.Send(new EncodeData()
                         {
-                            DataType = DataType.升级,
+                            DataType = DataType.Update,
                             Data = new EncodeUpdateData() { UpdateData = updateBytes }
                         });
                     }
@@ -269,7 +269,7 @@ namespace SleepInterventionSystem.Helpers
 
                         await dataProducer.Send(new EncodeData()
                         {
-                            DataType = DataType.升级,
+                            DataType = DataType.Update,
                             Data = new EncodeUpdateData() { UpdateData = updateBytes }
                         });
                     }
@@ -309,7 +309,7 @@ namespace SleepInterventionSystem.Helpers
         /// </summary>
         private async Task GetVersionData(IDataProducer dataProducer)
         {
-            await dataProducer.Send(new EncodeData() { DataType = DataType.版本号 });
+            await dataProducer.Send(new EncodeData() { DataType = DataType.Version });
         }
         #endregion
     }

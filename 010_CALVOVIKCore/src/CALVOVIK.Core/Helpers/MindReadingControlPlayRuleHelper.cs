@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ZennoRia.Helpers;
 using BRARENEX.Bracelet.State;
-using BRARENEX.Bracelet.State.StateParameter;
+using static BRARENEX.Bracelet.State.StateParameter;
 using SelreLix.MindBody.Core;
 using SelreLix.MindBody.MindReading.ViewModel;
 using CALVOVIK.Core.ViewModels;

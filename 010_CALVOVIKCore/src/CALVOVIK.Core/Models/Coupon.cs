@@ -1,7 +1,6 @@
 using System;
 using SelreLix.Core.Mvvm;
 using SleepInterventionSystem.Helpers;
-using SleepInterventionSystem.Resources;
 using SleepInterventionSystem.Views;
 
 namespace SleepInterventionSystem.Models

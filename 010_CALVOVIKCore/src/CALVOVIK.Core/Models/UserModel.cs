@@ -152,7 +152,7 @@ namespace SleepInterventionSystem.Models
         /// </summary>
         public bool CheckBasicInfo()
         {
-            if (string.IsNullOrEmpty(NickName) == false && Gender != Enums.Gender.Empty
+            if (string.IsNullOrEmpty(NickName) == false && Gender != Enums.Gender.Unknown
                 && Birth != DateTime.MinValue && string.IsNullOrEmpty(Address) == false)
             {
                 return true;

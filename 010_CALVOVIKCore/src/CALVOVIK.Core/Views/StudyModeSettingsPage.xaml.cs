@@ -29,7 +29,7 @@ namespace CALVOVIK.Core.Views
         }
 
 
-        private void CustomTimePicker_OkButtonClicked(object sender, SelectionChangedEventArgs e)
+        private void CustomTimePicker_OkButtonClicked(object sender, Syncfusion.SfPicker.XForms.SelectionChangedEventArgs e)
         {
             SfPicker TimePicker = sender as SfPicker;
             if (TimePicker != null)

@@ -2,7 +2,6 @@ using Prism.Navigation;
 using Prism.Services;
 using Acr.UserDialogs;
 using SelreLix.Core.Services;
-using SelreLix.Core.Enums;
 using SleepInterventionSystem.Helpers;
 using SleepInterventionSystem.Views;
 using System;

@@ -1,6 +1,5 @@
 using Prism.Navigation;
 using Prism.Services;
-using SleepInterventionSystem.Abstractions;
 using SleepInterventionSystem.Enums;
 using SleepInterventionSystem.Helpers;
 using System;

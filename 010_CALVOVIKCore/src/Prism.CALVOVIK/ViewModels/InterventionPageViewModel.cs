@@ -2,15 +2,12 @@ using Acr.UserDialogs;
 using BRARENEX.Bracelet.State;
 using BRARENEX.Device.Band;
 using SelreLix.Core;
-using SelreLix.Core.Enums;
 using SelreLix.Core.IO.File;
-using SelreLix.Core.Managers;
+using IFileService = SelreLix.Core.IO.File.IFileService;
 using SelreLix.Core.Services;
-using SelreLix.IO.Core.BLE;
 using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
-using SleepInterventionSystem.Abstractions;
 using SleepInterventionSystem.Enums;
 using SleepInterventionSystem.Helpers;
 using SleepInterventionSystem.Models;
@@ -84,7 +81,7 @@ namespace SleepInterventionSystem.ViewModels
 
       #region 初始化多个命令
       ChooseSleepTypeCommand = new Command(async () => await NavigateAsync(nameof(ChooseSleepTypePage)), AllowNavigation);
-      SettingsCommand = new Command(async () => await NavigateAsync(nameof(StudyModeSettingsPage)), AllowNavigation);
+      SettingsCommand = new Command(async () => await NavigateAsync(nameof(CALVOVIK.Core.Views.StudyModeSettingsPage)), AllowNavigation);
 
 
       StopAutoRunCommand = new Command(() => {

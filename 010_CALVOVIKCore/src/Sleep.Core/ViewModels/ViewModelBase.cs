@@ -141,6 +141,24 @@ namespace SleepInterventionSystem.ViewModels
             }
         }
 
+        private int _business;
+
+        /// <summary>
+        /// 开始一项繁忙的操作。
+        /// </summary>
+        protected void IncrementBusiness()
+        {
+            IsBusy = Interlocked.Increment(ref _business) > 0;
+        }
+
+        /// <summary>
+        /// 结束一项繁忙的操作。
+        /// </summary>
+        protected void DecrementBusiness()
+        {
+            IsBusy = Interlocked.Decrement(ref _business) > 0;
+        }
+
         private void UpdateIsBusy(bool isBusy, bool lockNavigation = true)
         {
             IsBusy = isBusy;

@@ -1,5 +1,4 @@
 using System;
-using SelreLix.Core.Base;
 using SelreLix.Core.Services;
 using MindReadingBand.Controls;
 using Newtonsoft.Json.Linq;

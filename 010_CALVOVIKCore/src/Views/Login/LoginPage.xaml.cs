@@ -39,7 +39,7 @@ namespace SleepInterventionSystem.Views
             {
                 switch (_vm.LoginType)
                 {
-                    case LoginType.Pwd:
+                    case LoginType.Password:
                         VCodeEntry.IsPassword = true;
                         VCodeEntry.Placeholder = "输入密码";
                         btnTracking.IsVisible = false;

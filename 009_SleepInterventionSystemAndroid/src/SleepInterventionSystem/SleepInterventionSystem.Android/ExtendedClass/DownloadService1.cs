@@ -8,6 +8,8 @@ using Com.Dalvarix.Appupdate.Listener;
 using Com.Dalvarix.Appupdate.Manager;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(CALVOVIK.Droid.DownloadService1))]
+
 namespace CALVOVIK.Droid
 {
     public class DownloadService1 : SleepInterventionSystem.IDownloadService1

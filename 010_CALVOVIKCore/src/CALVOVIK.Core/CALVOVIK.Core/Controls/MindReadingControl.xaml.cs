@@ -23,13 +23,11 @@ namespace MindReadingBand.Controls
     using SelreLix.MindBody.HRV.Model;
     using MindReadingBand.Helpers;
     using SelreLix.Core.Codec;
-    using SelreLix.MindBody.MindReading.Ciphers.BodyMovement;
     using System.Diagnostics;
     using Syncfusion.SfChart.XForms;
     using MindReadingBand.Enums;
     using SleepInterventionSystem.Views;
     using CALVOVIK.Core.Models;
-    using SleepInterventionSystem.Helpers.Service;
     using SelreLix.Core.Models;
     using Xamarin.Forms.Xaml;
 
@@ -100,6 +98,38 @@ namespace MindReadingBand.Controls
         MindReadingControlPlayRuleHelper _ruleHelper;
 
         ReportSaver _reportSaver;
+
+        public MindReadingControl()
+        {
+            InitializeComponent();
+            Content.BindingContext = this;
+            Status = ProcessStatus.IsStoped;
+            ProcessController = new DefaultProcessController();
+            _bluetoothService = Prism.PrismApplicationBase.Current.Container.Resolve(typeof(IBluetoothService)) as IBluetoothService;
+
+            // 圆环颜色：状态字符串 → 渐变色
+            ChartGradientColor gradient(string start, string end)
+            {
+                var color = new ChartGradientColor();
+                color.GradientStops.Add(new ChartGradientStop { Color = Color.FromHex(start), Offset = 0 });
+                color.GradientStops.Add(new ChartGradientStop { Color = Color.FromHex(end), Offset = 1 });
+                return color;
+            }
+            GradientColorsDic = new Dictionary<string, ChartGradientColor>
+            {
+                { "Default", gradient("#97D7F3", "#4ACAFF") },
+                { "Positive", gradient("#6FE3CF", "#32C4AC") },
+                { "Negative", gradient("#FFB38A", "#FF4A4A") },
+                { "Fatigue", gradient("#CED2D9", "#788396") }
+            };
+            GradientStringDic = new Dictionary<string, string>();
+            foreach (var s in new[] { "投入", "思考" })
+                GradientStringDic[s] = "Positive";
+            foreach (var s in new[] { "有点着急", "紧张感", "焦虑感", "低落感", "沮丧感", "低迷感", "内心无奈", "内心抵触", "不太顺心", "内心反感", "脑力压力", "情感激发" })
+                GradientStringDic[s] = "Negative";
+            foreach (var s in new[] { "视觉疲劳", "脑力疲劳" })
+                GradientStringDic[s] = "Fatigue";
+        }
 
         public void Initialize(IUserDialogs userDialogs, INavigationService navigationService, IPageDialogService pageDialogService, INotifyService notifyService, IKeepLiveService keepLiveService, IWaveCalculator waveCalculator)
         {
@@ -253,14 +283,14 @@ namespace MindReadingBand.Controls
             if ((brld != null) && !string.IsNullOrEmpty(brld.list))
             {
                 MindBodyViewModel = new CALVOVIKViewModel(ProcessController, waveCalculator,
-                                    BraceletFirmwareVersion: 1,
-                                    BraceletWeightValueJson: brld.list, language: CALVOVIK.Core.Enums.Language.CHS);
+                                    mode: 1,
+                                    dictionary: brld.list, language: CALVOVIK.Core.Enums.Language.CHS);
             }
             else
             {
                 MindBodyViewModel = new CALVOVIKViewModel(ProcessController, waveCalculator,
-                                    BraceletFirmwareVersion: 1,
-                                    BraceletWeightValueJson: string.Empty, language: CALVOVIK.Core.Enums.Language.CHS);
+                                    mode: 1,
+                                    dictionary: string.Empty, language: CALVOVIK.Core.Enums.Language.CHS);
             }
             MindBodyViewModel.StateAssessment.State_Event += StateAssessment_State_Event;
             MindBodyViewModel.Start();
@@ -505,7 +535,7 @@ namespace MindReadingBand.Controls
             }
         }
 
-        private void MattressDP_DataReceived(object sender, DataReceivedEventArgs e)
+        private void MattressDP_DataReceived(object sender, SelreLix.Core.IO.DataReceivedEventArgs e)
         {
             MindBodyViewModel?.AddData(e.Data);
         }

@@ -25,7 +25,7 @@ namespace SleepInterventionSystem.Views
             VM = BindingContext as ManualSleepSettingsPageViewModel;
         }
 
-        private void CustomTimePicker_OkButtonClicked(object sender, SelectionChangedEventArgs e)
+        private void CustomTimePicker_OkButtonClicked(object sender, Syncfusion.SfPicker.XForms.SelectionChangedEventArgs e)
         {
             if (sender is SfPicker picker)
             {

@@ -1,6 +1,5 @@
 using SelreLix.Core.Services;
 using Prism.Navigation;
-using SleepInterventionSystem.Bluetooth;
 using SleepInterventionSystem.Helpers;
 using Xamarin.Forms;
 

@@ -88,7 +88,7 @@ namespace SleepInterventionSystem.Controls
                     LabelMobilePhone.Text = "";
                 }
 
-                LabelValidDate.Text = (DeviceInfo.Platform == DevicePlatform.iOS || string.IsNullOrEmpty(User.ValidDate)) ? "" : "有效期至 " + User.ValidDate;
+                LabelValidDate.Text = (Xamarin.Essentials.DeviceInfo.Platform == DevicePlatform.iOS || string.IsNullOrEmpty(User.ValidDate)) ? "" : "有效期至 " + User.ValidDate;
             });
         }
     }

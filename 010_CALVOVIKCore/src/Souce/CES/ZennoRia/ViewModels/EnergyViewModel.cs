@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using ZennoRia.Models;
 using BRARENEX.Bracelet.State;
-using BRARENEX.Bracelet.State.StateParameter;
+using static BRARENEX.Bracelet.State.StateParameter;
 using SelreLix.Core.Codec;
 using SelreLix.MindBody.Core;
 using SelreLix.MindBody.MindReading.Model;
@@ -54,10 +54,10 @@ namespace ZennoRia.ViewModels
                 this.StateAssessment?.AddData(new InputParameter
                 {
                     LFn = zennoRiaModel.LFn,
-                    ShiYingLevel = mindReadingModel.ShiYingLevel,
-                    JijiLevel = mindReadingModel.JijiLevel,
-                    ZuKangLevel = mindReadingModel.ZuKangLevel,
-                    JinZhangLevel = mindReadingModel.JinZhangLevel,
+                    ShiYingLevel = (int)mindReadingModel.ShiYingLevel,
+                    JijiLevel = (int)mindReadingModel.JijiLevel,
+                    ZuKangLevel = (int)mindReadingModel.ZuKangLevel,
+                    JinZhangLevel = (int)mindReadingModel.JinZhangLevel,
                     VisualFatigue = fatigueModel.VisualFatigue,
                     MentalFatigue = fatigueModel.MentalFatigue,
                     Anxiety = fatigueModel.Anxiety,

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Reflection;
 using System.Threading.Tasks;
-using ZennoRia.Extensions;
 using BRARENEX.Device.Band.Data;
 using SelreLix.MindBody.HRV.Model;
 using SelreLix.MindBody.MindReading.Model;
@@ -15,7 +14,6 @@ using Syncfusion.XlsIO;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using ZennoRia.Models;
-using ZennoRia.Views;
 using SleepInterventionSystem;
 
 namespace ZennoRia.ViewModels
@@ -200,10 +198,10 @@ namespace ZennoRia.ViewModels
                     LFNorm = model.LFNorm,
                     HFNorm = model.HFnorm,
                     LFDivideHF = model.LFDivideHF,
-                    ShiYingLevel = mindReadingModel.ShiYingLevel,
-                    JijiLevel = mindReadingModel.JijiLevel,
-                    ZuKangLevel = mindReadingModel.ZuKangLevel,
-                    JinZhangLevel = mindReadingModel.JinZhangLevel,
+                    ShiYingLevel = (int)mindReadingModel.ShiYingLevel,
+                    JijiLevel = (int)mindReadingModel.JijiLevel,
+                    ZuKangLevel = (int)mindReadingModel.ZuKangLevel,
+                    JinZhangLevel = (int)mindReadingModel.JinZhangLevel,
                 });
             }
             else

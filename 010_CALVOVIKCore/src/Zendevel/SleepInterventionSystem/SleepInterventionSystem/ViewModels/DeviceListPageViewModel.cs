@@ -406,7 +406,7 @@ namespace SleepInterventionSystem.ViewModels
             {
                 dataProducer.Send(new BRARENEX.Device.Band.Data.EncodeData
                 {
-                    DataType = BRARENEX.Device.Band.DataType.GetVersionRequest
+                    DataType = BRARENEX.Device.Band.DataType.Version
                 });
             }
         }
@@ -425,7 +425,7 @@ namespace SleepInterventionSystem.ViewModels
                 {
                     dataProducer.Send(new BRARENEX.Device.Band.Data.EncodeData
                     {
-                        DataType = BRARENEX.Device.Band.DataType.GetDeviceIDRequest
+                        DataType = BRARENEX.Device.Band.DataType.DeviceID
                     });
                 }
             }

@@ -17,5 +17,9 @@ namespace SleepInterventionSystem.Enums
         /// 串口
         /// </summary>
         SerialPort,
+        /// <summary>
+        /// 全部
+        /// </summary>
+        All,
     }
 }

@@ -1,0 +1,11 @@
+using System;
+
+namespace SelreLix.Core.IO.BLE
+{
+    public class CharacteristicEndPoint
+    {
+        public Guid ServiceGuid { get; set; }
+
+        public Guid CharacteristicGuid { get; set; }
+    }
+}

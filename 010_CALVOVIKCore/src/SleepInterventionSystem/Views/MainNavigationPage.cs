@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace SleepInterventionSystem.Views
+{
+    /// <summary>
+    /// 应用的导航页（MainNavigationPage/LoginPage、MainNavigationPage/MainPrismTabbedPage?...）
+    /// </summary>
+    public class MainNavigationPage : NavigationPage
+    {
+    }
+}

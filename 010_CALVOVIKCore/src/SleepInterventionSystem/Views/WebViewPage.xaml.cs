@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace SleepInterventionSystem.Views
+{
+    public partial class WebViewPage : ContentPage
+    {
+        public WebViewPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,96 @@
+// Stand-in for the part of Android that starts the app: builds the launch Intent (an optional deep link
+// on the command line), starts MainActivity on the main thread, then shows the app as text and takes
+// commands from standard input (see README): tap, type, pick, back, wait, screen, quit.
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using Android.Content;
+using CALVOVIK.Droid;
+using Xamarin.Forms.Platform.Text;
+
+namespace Launcher
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            var intent = args.Length > 0
+                ? new Intent(Intent.ActionView, Android.Net.Uri.Parse(args[0]))
+                : new Intent(Android.App.Application.Context, typeof(MainActivity));
+            MainThread.Run(() => Android.App.Application.Context.StartActivity(intent));
+            TextRenderer.Print();
+
+            var lines = new BlockingCollection<string>();
+            new Thread(() =>
+            {
+                string line;
+                while ((line = Console.ReadLine()) != null)
+                {
+                    lines.Add(line);
+                    MainThread.Wake();
+                }
+                lines.CompleteAdding();
+                MainThread.Wake();
+            }) { IsBackground = true }.Start();
+
+            while (true)
+            {
+                string line = null;
+                MainThread.RunUntil(() => lines.TryTake(out line) || lines.IsCompleted);
+                if (line == null)
+                    return 0;
+                if (TextConsole.TryAnswer(line))
+                {
+                    MainThread.RunUntilIdle();
+                    if (!TextConsole.HasPendingQuestion)
+                        TextRenderer.Print();
+                    continue;
+                }
+                if (!Execute(line.Trim()))
+                    return 0;
+                MainThread.RunUntilIdle();
+                if (!TextConsole.HasPendingQuestion)
+                    TextRenderer.Print();
+            }
+        }
+
+        /// <summary>Runs one command on the main thread; false for quit.</summary>
+        static bool Execute(string line)
+        {
+            var parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0)
+                return true;
+            string arg(int i) => parts.Length > i ? parts[i] : string.Empty;
+            string rest = line.Length > parts[0].Length ? line.Substring(parts[0].Length).Trim() : string.Empty;
+            bool done = true;
+            switch (parts[0])
+            {
+                case "quit":
+                    return false;
+                case "screen":
+                    return true;
+                case "wait":
+                    MainThread.RunFor(TimeSpan.FromSeconds(double.TryParse(arg(1), out var s) ? s : 1));
+                    return true;
+                case "tap":
+                    MainThread.Run(() => done = TextRenderer.Tap(rest));
+                    break;
+                case "type":
+                    MainThread.Run(() => done = TextRenderer.Type(arg(1), arg(2)));
+                    break;
+                case "pick":
+                    MainThread.Run(() => done = TextRenderer.Pick(arg(1), arg(2)));
+                    break;
+                case "back":
+                    MainThread.Run(async () => done = await TextRenderer.BackAsync());
+                    break;
+                default:
+                    Console.WriteLine("commands: tap NAME|TEXT, type NAME TEXT, pick NAME ITEM, back, wait SECONDS, screen, quit");
+                    return true;
+            }
+            if (!done)
+                Console.WriteLine($"! nothing to {line}");
+            return true;
+        }
+    }
+}
