@@ -85,8 +85,8 @@ namespace Plugin.BLE
             {
                 return;
             }
-            _scan = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
-            var token = _scan.Token;
+            var scan = _scan = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+            var token = scan.Token;
             IsScanning = true;
             _discovered.Clear();
             try
@@ -117,7 +117,10 @@ namespace Plugin.BLE
             }
             finally
             {
-                IsScanning = false;
+                if (_scan == scan)
+                {
+                    IsScanning = false; // not when a newer scan runs already
+                }
             }
         }
 

@@ -62,7 +62,10 @@ namespace Prism.Navigation
             }
             catch (Exception e)
             {
-                Xamarin.Forms.Platform.Text.TextConsole.Write($"[navigation] {name} failed: {e.GetType().Name}: {e.Message}");
+                var inner = e;
+                while (inner is System.Reflection.TargetInvocationException && inner.InnerException != null)
+                    inner = inner.InnerException;
+                Xamarin.Forms.Platform.Text.TextConsole.Write($"[navigation] {name} failed: {inner.GetType().Name}: {inner.Message}");
                 return new NavigationResult { Success = false, Exception = e };
             }
         }
