@@ -28,19 +28,19 @@ namespace SleepInterventionSystem.Helpers
 {
     public static class WebAPIHelper
     {
-        internal const string IXSATRO_URI_HTTPS = "https://www.sleepcloud.example/";
+        internal static readonly string IXSATRO_URI_HTTPS = Environment.GetEnvironmentVariable("CALVOVIK_API_URI") ?? "https://www.sleepcloud.example/";
 
         internal const string IXSATRO_URI_WITHOUT_WWW = "http://sleepcloud.example/";
 
-        public const string IXSATRO__APP_URI = IXSATRO_URI_HTTPS + "cloud-bracelet";
+        public static readonly string IXSATRO__APP_URI = IXSATRO_URI_HTTPS + "cloud-bracelet";
 
-        public const string FEEDBACK_AUDIO_URI = IXSATRO_URI_HTTPS + "audio/feedback/";
+        public static readonly string FEEDBACK_AUDIO_URI = IXSATRO_URI_HTTPS + "audio/feedback/";
 
         public const string FEEDBACK_AUDIO_URI_IOS = IXSATRO_URI_WITHOUT_WWW + "audio/feedback/";
 
         public const string AUDIO_URI = IXSATRO_URI_WITHOUT_WWW + "audio/";
 
-        public const string USER_AGREEMENT_URI = IXSATRO_URI_HTTPS + "vue-xm-examine/UserAgreement_calvovik.html";
+        public static readonly string USER_AGREEMENT_URI = IXSATRO_URI_HTTPS + "vue-xm-examine/UserAgreement_calvovik.html";
 
         public const int SUCCEED = 1;
 
@@ -352,7 +352,7 @@ namespace SleepInterventionSystem.Helpers
 
         public static async Task<WebAPIResponse> GetBaseAccessTokenAsync()
         {
-            RestClient client = new RestClient("https://www.sleepcloud.example/cloud-bracelet/weixinapp/getBaseAccessToken");
+            RestClient client = new RestClient(IXSATRO__APP_URI + "/weixinapp/getBaseAccessToken");
             var response = await AccessWebAPIAsync<GetBaseAccessTokenResp>(client, new RestRequest(Method.GET));
             if (response.Response is GetBaseAccessTokenResp respObj)
             {

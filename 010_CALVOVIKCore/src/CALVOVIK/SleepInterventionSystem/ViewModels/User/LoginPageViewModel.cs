@@ -251,7 +251,7 @@ namespace SleepInterventionSystem.ViewModels
             {
                 var navigationParameters = new NavigationParameters();
                 navigationParameters.Add("Title", "知心宝用户协议和隐私政策");
-                navigationParameters.Add("Source", "https://docs.example/vue-xm-examine/UserAgreement_calvovik.html");
+                navigationParameters.Add("Source", WebAPIHelper.USER_AGREEMENT_URI);
                 navigationService.NavigateAsync("WebViewPage", navigationParameters);
             });
         }
