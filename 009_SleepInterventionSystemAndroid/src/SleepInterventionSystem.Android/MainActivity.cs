@@ -121,6 +121,11 @@ namespace CALVOVIK.Droid
             {
                 Toast.MakeText(global::Android.App.Application.Context, "自动登录失败。" + ret.Message, ToastLength.Long).Show();
             }
+            else
+            {
+                // 自动登录成功：如已登录用户启动，进入主页面
+                await PrismApplicationBase.Current.Container.Resolve<Prism.Navigation.INavigationService>().NavigateAsync($"/MainNavigationPage/{SleepInterventionSystem.App.DefaultMainPageUri}");
+            }
         }
 
         void CheckAppPermissions()

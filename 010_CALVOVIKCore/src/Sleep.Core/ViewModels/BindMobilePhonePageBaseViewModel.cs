@@ -21,6 +21,9 @@ namespace SleepInterventionSystem.ViewModels
 
         public ICommand BindMobilePhoneCommand { get; }
 
+        // 已合并到手机号码所属的账户（当前账户已是该账户）
+        bool accountMerged;
+
         public BindMobilePhonePageBaseViewModel(INavigationService navigationService, INotifyService notifyService,
             IPageDialogService pageDialogService, IUserDialogs userDialogs) : base(navigationService, notifyService)
         {
@@ -52,7 +55,10 @@ namespace SleepInterventionSystem.ViewModels
                 userDialogs.ShowLoading("合并账户中");
                 resp = await WebAPIHelper.MergeAccount(exist.exist_uuid, Settings.Instance.UUID);
                 if (string.IsNullOrEmpty(resp.Message))
+                {
+                    accountMerged = true;
                     resp = await WebAPIHelper.LoginAsync(exist.exist_uuid);
+                }
                 userDialogs.HideLoading();
             }
             if (!string.IsNullOrEmpty(resp.Message))
@@ -65,11 +71,14 @@ namespace SleepInterventionSystem.ViewModels
         }
 
         /// <summary>
-        /// 绑定成功后的操作，默认返回上一页。
+        /// 绑定成功后的操作，默认返回上一页；合并账户后上一页显示的是原账户，进入主页面。
         /// </summary>
         protected virtual async Task BindMobilePhoneSucceed()
         {
-            await NavigationService.GoBackAsync();
+            if (accountMerged)
+                await NavigationService.NavigateAndPopupAllAsync(App.DefaultMainPageUri);
+            else
+                await NavigationService.GoBackAsync();
         }
     }
 }

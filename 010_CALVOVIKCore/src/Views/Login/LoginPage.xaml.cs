@@ -26,7 +26,7 @@ namespace SleepInterventionSystem.Views
             _vm = (LoginPageViewModel)BindingContext;
             _vm.PropertyChanged += LoginPage_PropertyChanged;
 
-            slThridLogin.IsVisible = false;
+            slThridLogin.IsVisible = (Prism.PrismApplicationBase.Current.Container.Resolve(typeof(WeChat.Core.IWeChatHelper)) as WeChat.Core.IWeChatHelper).IsWXAppInstalled;
         }
 
         #endregion
@@ -45,6 +45,7 @@ namespace SleepInterventionSystem.Views
                         btnTracking.IsVisible = false;
                         VCodeEntry.SetBinding(Entry.TextProperty, nameof(_vm.Password));
                         btnLogin.SetBinding(Syncfusion.XForms.Buttons.SfButton.CommandProperty, nameof(_vm.LoginCommand));
+                        lblLoginType.Text = "验证码登录";
                         break;
                     case LoginType.VCode:
                         VCodeEntry.IsPassword = false;
@@ -52,6 +53,7 @@ namespace SleepInterventionSystem.Views
                         btnTracking.IsVisible = true;
                         VCodeEntry.SetBinding(Entry.TextProperty, nameof(_vm.VCode));
                         btnLogin.SetBinding(Syncfusion.XForms.Buttons.SfButton.CommandProperty, nameof(_vm.VCodeLoginCommand));
+                        lblLoginType.Text = "密码登录";
                         break;
                 }
             }

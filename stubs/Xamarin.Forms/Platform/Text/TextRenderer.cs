@@ -322,6 +322,10 @@ namespace Xamarin.Forms.Platform.Text
             {
                 yield return imageButton.Source.ToString();
             }
+            if (element is Image image && image.Source != null)
+            {
+                yield return image.Source.ToString();
+            }
             if (element is ITextElement custom)
             {
                 var described = custom.Describe();

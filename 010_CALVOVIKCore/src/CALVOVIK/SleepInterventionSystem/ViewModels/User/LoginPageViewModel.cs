@@ -115,6 +115,10 @@ namespace SleepInterventionSystem.ViewModels
                         {
                             _notify.Long($"登录失败。{rep.Message}");
                         }
+                        else
+                        {
+                            await Login();
+                        }
                     }
                 }
                 finally

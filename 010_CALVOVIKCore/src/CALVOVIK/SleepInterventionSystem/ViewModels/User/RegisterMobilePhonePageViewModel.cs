@@ -39,6 +39,7 @@ namespace SleepInterventionSystem.ViewModels
 
         protected override async System.Threading.Tasks.Task BindMobilePhoneSucceed()
         {
+            User = Settings.Instance.User; // 合并账户后为合并到的账户
             if (!user.CheckBasicInfo())
             {
                 await NavigationService.NavigateAsync("UpdateUserInfoPage");
