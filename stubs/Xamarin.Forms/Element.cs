@@ -80,6 +80,19 @@ namespace Xamarin.Forms
             base.OnBindingContextChanged();
         }
 
+        // A single child (Content) replaced by another.
+        internal void ReplaceChild(Element oldChild, Element newChild)
+        {
+            if (oldChild != null)
+            {
+                RemoveLogicalChild(oldChild);
+            }
+            if (newChild != null)
+            {
+                AddLogicalChild(newChild);
+            }
+        }
+
         internal void AddLogicalChild(Element child)
         {
             OnChildAdded(child);

@@ -240,18 +240,6 @@ namespace Xamarin.Forms
             get { return (View)GetValue(ContentProperty); }
             set { SetValue(ContentProperty, value); }
         }
-
-        private void ReplaceChild(Element oldChild, Element newChild)
-        {
-            if (oldChild != null)
-            {
-                RemoveLogicalChild(oldChild);
-            }
-            if (newChild != null)
-            {
-                AddLogicalChild(newChild);
-            }
-        }
     }
 
     public class Frame : ContentView
@@ -280,18 +268,6 @@ namespace Xamarin.Forms
         {
             get { return (View)GetValue(ContentProperty); }
             set { SetValue(ContentProperty, value); }
-        }
-
-        private void ReplaceChild(Element oldChild, Element newChild)
-        {
-            if (oldChild != null)
-            {
-                RemoveLogicalChild(oldChild);
-            }
-            if (newChild != null)
-            {
-                AddLogicalChild(newChild);
-            }
         }
     }
 }

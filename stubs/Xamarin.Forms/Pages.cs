@@ -133,18 +133,6 @@ namespace Xamarin.Forms
             get { return (View)GetValue(ContentProperty); }
             set { SetValue(ContentProperty, value); }
         }
-
-        private void ReplaceChild(Element oldChild, Element newChild)
-        {
-            if (oldChild != null)
-            {
-                RemoveLogicalChild(oldChild);
-            }
-            if (newChild != null)
-            {
-                AddLogicalChild(newChild);
-            }
-        }
     }
 
     // A stack of pages; the top one is shown.
