@@ -4,31 +4,6 @@ namespace CALVOVIK.Tests.App
 {
     public class AccountTests
     {
-        /// <summary>Fills the profile page (UpdateUserInfoPage), saves, skips the band; returns the main tabs as printed.</summary>
-        static string CompleteProfile(AppProcess app, string nickName)
-        {
-            app.Send("type 输入昵称 " + nickName);
-            app.Send("tap 性    别");
-            app.Send("pick GenderPicker 女");
-            app.Send("tap 生    日");
-            app.Send("pick DatePicker 1990/5/20");
-            app.Send("tap 居住地");
-            app.Send("pick AddressPicker 城市/大城市");
-            Assert.Contains("DeviceListPage", app.Send("tap 保存"));
-            return app.Send("tap 不绑定设备 >>");
-        }
-
-        /// <summary>A new user's SMS login and profile, up to the main tabs.</summary>
-        static string LogInNewUser(Backend backend, AppProcess app, string phone, string nickName)
-        {
-            app.Start();
-            app.Send("type MobilePhone " + phone);
-            app.Send("tap btnTracking");
-            app.Send("type VCodeEntry " + backend.SmsCode(phone));
-            Assert.Contains("UpdateUserInfoPage", app.Send("tap btnLogin"));
-            return CompleteProfile(app, nickName);
-        }
-
         /// <summary>Requests the code for the number on a phone-binding page and binds it.</summary>
         static string Bind(Backend backend, AppProcess app, string phone, string button)
         {
@@ -44,7 +19,7 @@ namespace CALVOVIK.Tests.App
             using var backend = new Backend();
             using (var other = backend.NewApp())
             {
-                LogInNewUser(backend, other, "13800000041", "小红");
+                backend.LogInNewUser(other, "13800000041", "小红");
                 Assert.Equal(0, other.Quit());
             }
             using var app = backend.NewApp();
@@ -55,7 +30,7 @@ namespace CALVOVIK.Tests.App
             Assert.Contains("你好！微信用户", register);
             Assert.Contains("UpdateUserInfoPage", Bind(backend, app, "13800000042", "绑定"));
             Assert.Contains("POST /cloud-bracelet/login/bindMobilePhone -> 1", backend.Console);
-            Assert.Contains("MainPrismTabbedPage", CompleteProfile(app, "小微"));
+            Assert.Contains("MainPrismTabbedPage", Backend.CompleteProfile(app, "小微"));
 
             app.Send("tap 我  的");
             Assert.Contains("EditUserInfoPage", app.Send("tap LabelUserName"));
@@ -76,7 +51,7 @@ namespace CALVOVIK.Tests.App
         {
             using var backend = new Backend();
             using var app = backend.NewApp();
-            LogInNewUser(backend, app, "13800000043", "小刚");
+            backend.LogInNewUser(app, "13800000043", "小刚");
             Assert.Contains("\"小刚\"", AppProcess.Line(app.Send("tap 我  的"), "#LabelUserName"));
 
             Assert.Contains("是否要退出当前账号?", app.Send("tap 注销用户"));
@@ -100,7 +75,7 @@ namespace CALVOVIK.Tests.App
             using var backend = new Backend();
             using (var first = backend.NewApp())
             {
-                LogInNewUser(backend, first, "13800000044", "小明");
+                backend.LogInNewUser(first, "13800000044", "小明");
                 Assert.Equal(0, first.Quit());
             }
             var uuid = backend.Server.Store.Read(s => s.UserByPhone("13800000044").uuid);

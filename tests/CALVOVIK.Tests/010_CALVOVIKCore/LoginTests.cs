@@ -9,23 +9,7 @@ namespace CALVOVIK.Tests.App
         {
             using var backend = new Backend();
             using var app = backend.NewApp();
-            app.Start();
-
-            app.Send("type MobilePhone 13800000001");
-            Assert.Contains("短信验证码已发送", app.Send("tap btnTracking"));
-            app.Send("type VCodeEntry " + backend.SmsCode("13800000001"));
-            var page = app.Send("tap btnLogin");
-            Assert.Contains("UpdateUserInfoPage", page);
-
-            app.Send("type 输入昵称 小明");
-            app.Send("tap 性    别");
-            app.Send("pick GenderPicker 男");
-            app.Send("tap 生    日");
-            app.Send("pick DatePicker 1990/5/20");
-            app.Send("tap 居住地");
-            app.Send("pick AddressPicker 城市/大城市");
-            Assert.Contains("DeviceListPage", app.Send("tap 保存"));
-            Assert.Contains("MainPrismTabbedPage", app.Send("tap 不绑定设备 >>"));
+            Assert.Contains("MainPrismTabbedPage", backend.LogInNewUser(app, "13800000001", "小明"));
             Assert.Equal(0, app.Quit());
 
             using var restart = backend.NewApp(app.DataDir);
@@ -33,6 +17,7 @@ namespace CALVOVIK.Tests.App
             Assert.Contains("MainPrismTabbedPage", again);
             Assert.DoesNotContain("LoginPage", again);
             Assert.Contains("GET /cloud-bracelet/login/login -> 1", backend.Console);
+            Assert.Contains("\"小明\"", AppProcess.Line(restart.Send("tap 我  的"), "#LabelUserName"));
         }
 
         [Fact]
