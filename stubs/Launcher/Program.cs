@@ -35,8 +35,7 @@ namespace Launcher
 
             while (true)
             {
-                string line = null;
-                MainThread.RunUntil(() => lines.TryTake(out line) || lines.IsCompleted);
+                var line = NextLine(lines);
                 if (line == null)
                     return 0;
                 if (TextConsole.TryAnswer(line))
@@ -52,6 +51,25 @@ namespace Launcher
                 if (!TextConsole.HasPendingQuestion)
                     TextRenderer.Print();
             }
+        }
+
+        /// <summary>
+        /// Runs the app until the next input line (null at the end of input); when work finishing in the
+        /// meantime (a reply from the network, a timer) has put another page on screen, prints it.
+        /// </summary>
+        static string NextLine(BlockingCollection<string> lines)
+        {
+            var page = TextRenderer.CurrentPage;
+            string line = null;
+            while (!MainThread.RunUntil(() => lines.TryTake(out line) || lines.IsCompleted, TimeSpan.FromMilliseconds(300)))
+            {
+                if (TextRenderer.CurrentPage != page && !TextConsole.HasPendingQuestion)
+                {
+                    TextRenderer.Print();
+                    page = TextRenderer.CurrentPage;
+                }
+            }
+            return line;
         }
 
         /// <summary>Runs one command on the main thread; false for quit.</summary>
