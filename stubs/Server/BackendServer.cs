@@ -124,8 +124,11 @@ namespace CALVOVIK.Server
             Stopping = tcs.Task;
         }
 
-        /// <summary>Starts the server on a loopback URL (port 0 picks a free port).</summary>
-        public static async Task<BackendServer> StartAsync(string url = "http://127.0.0.1:0", TextWriter console = null)
+        /// <summary>
+        /// Starts the server on a loopback URL (port 0 picks a free port). <paramref name="testCalls"/>: also serve the
+        /// /test/... calls (mark an order paid, add a coupon or an update) — only tests' own in-process servers do.
+        /// </summary>
+        public static async Task<BackendServer> StartAsync(string url = "http://127.0.0.1:0", TextWriter console = null, bool testCalls = false)
         {
             var endPoint = LoopbackEndPoint(url);
             console = TextWriter.Synchronized(console ?? TextWriter.Null);
@@ -155,6 +158,8 @@ namespace CALVOVIK.Server
                 console.WriteLine(line);
             });
             Endpoints.Map(server);
+            if (testCalls)
+                TestOnly.Map(server);
             Pages.Map(app, server.Store);
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();

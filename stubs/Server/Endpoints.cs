@@ -401,8 +401,6 @@ namespace CALVOVIK.Server
                 if (err != null) return err;
                 return st.Mattresses.ContainsKey(c["mattress_id"] ?? "") ? Reply.Fail(Codes.Error, "该床垫没有可用的优惠券") : Reply.Fail(Codes.Error, "床垫不存在");
             });
-
-            TestOnly.Map(s);
         }
 
         static DeviceRecord Band(Dictionary<string, DeviceRecord> d, string id)
@@ -490,8 +488,9 @@ namespace CALVOVIK.Server
     }
 
     /// <summary>
-    /// Loopback calls that only a test's own code makes (the app never calls them): they stand in for the payment
-    /// notification from WeChat and for the operators' back office (coupons, update records).
+    /// Calls that only a test's own code makes (the app never calls them), served only by a server that a test
+    /// started in-process: they stand in for the payment notification from WeChat and for the operators' back office
+    /// (coupons, update records).
     /// </summary>
     static class TestOnly
     {

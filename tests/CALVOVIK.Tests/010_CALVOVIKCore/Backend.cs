@@ -18,7 +18,7 @@ namespace CALVOVIK.Tests.App
 
         public Backend()
         {
-            Server = BackendServer.StartAsync("http://127.0.0.1:0", TextWriter.Synchronized(_console)).GetAwaiter().GetResult();
+            Server = BackendServer.StartAsync("http://127.0.0.1:0", TextWriter.Synchronized(_console), testCalls: true).GetAwaiter().GetResult();
         }
 
         public string Console => _console.ToString();
