@@ -87,12 +87,23 @@ namespace CALVOVIK.Tests.App
             return (output.ToString(), Quit());
         }
 
+        /// <summary>Reads until the app has printed nothing for <paramref name="quiet"/> and shows no loading indicator.</summary>
         private string Read(TimeSpan quiet)
         {
             var output = new StringBuilder();
+            var loading = false;
             var deadline = DateTime.UtcNow + TimeSpan.FromSeconds(30);
-            while (DateTime.UtcNow < deadline && _lines.TryTake(out var line, quiet))
-                output.AppendLine(line);
+            while (DateTime.UtcNow < deadline)
+            {
+                if (_lines.TryTake(out var line, quiet))
+                {
+                    output.AppendLine(line);
+                    if (line.StartsWith("» [loading"))
+                        loading = !line.StartsWith("» [loading done]");
+                }
+                else if (!loading)
+                    break;
+            }
             return output.ToString();
         }
 
