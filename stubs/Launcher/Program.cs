@@ -1,11 +1,14 @@
 // Stand-in for the part of Android that starts the app: builds the launch Intent (an optional deep link
 // on the command line), starts MainActivity on the main thread, then shows the app as text and takes
-// commands from standard input (see README): tap, type, pick, back, wait, screen, quit.
+// commands from standard input (see README): tap, type, pick, back, run, go, wait, screen, quit.
+// `run` and `go` stand in for the callers that no view provides: a view model's command, a page by name.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
+using System.Windows.Input;
 using Android.Content;
 using CALVOVIK.Droid;
+using Prism.Navigation;
 using Xamarin.Forms.Platform.Text;
 
 namespace Launcher
@@ -102,13 +105,41 @@ namespace Launcher
                 case "back":
                     MainThread.Run(async () => done = await TextRenderer.BackAsync());
                     break;
+                case "run":
+                    MainThread.Run(() => done = Run(arg(1)));
+                    break;
+                case "go":
+                    MainThread.Run(async () => done = await GoAsync(arg(1)));
+                    break;
                 default:
-                    Console.WriteLine("commands: tap NAME|TEXT, type NAME TEXT, pick NAME ITEM, back, wait SECONDS, screen, quit");
+                    Console.WriteLine("commands: tap NAME|TEXT, type NAME TEXT, pick NAME ITEM, back, run COMMAND, go PAGE, wait SECONDS, screen, quit");
                     return true;
             }
             if (!done)
                 Console.WriteLine($"! nothing to {line}");
             return true;
+        }
+
+        /// <summary>Executes the command of that name of the current page's view model.</summary>
+        static bool Run(string name)
+        {
+            var viewModel = TextRenderer.CurrentPage?.BindingContext;
+            if (viewModel?.GetType().GetProperty(name)?.GetValue(viewModel) is not ICommand command || !command.CanExecute(null))
+                return false;
+            command.Execute(null);
+            return true;
+        }
+
+        /// <summary>Navigates to the page of that name with the current page's view model's navigation service.</summary>
+        static async System.Threading.Tasks.Task<bool> GoAsync(string page)
+        {
+            var viewModel = TextRenderer.CurrentPage?.BindingContext;
+            if (viewModel?.GetType().GetProperty("NavigationService")?.GetValue(viewModel) is not INavigationService navigation)
+                return false;
+            var result = await navigation.NavigateAsync(page);
+            if (result.Exception != null)
+                Console.WriteLine("! " + result.Exception.Message);
+            return result.Success;
         }
     }
 }
