@@ -166,6 +166,7 @@ namespace SleepInterventionSystem
             containerRegistry.RegisterForNavigation<FeedbackPage, FeedbackPageViewModel>();
 
             containerRegistry.RegisterForNavigation<ManualSleepSettingsPage, ManualSleepSettingsPageViewModel>();
+            containerRegistry.RegisterForNavigation<ChooseSleepTypePage, ChooseSleepTypePageViewModel>();
             containerRegistry.RegisterForNavigation<WebViewPage, WebViewPageViewModel>();
             containerRegistry.RegisterForNavigation<CALVOVIK.Core.Views.StudyModeSettingsPage, CALVOVIK.Core.ViewModels.StudyModeSettingsPageViewModel>();
             containerRegistry.RegisterForNavigation<AboutPage, AboutPageViewModel>();

@@ -877,7 +877,7 @@ namespace SleepInterventionSystem.Helpers
     /// </summary>
     public class AutoSleepSettings : AutoSettingsBase
     {
-
+        public AutoSleepSettings() => SleepType = SleepType.Auto;
     }
 
     /// <summary>
@@ -885,7 +885,7 @@ namespace SleepInterventionSystem.Helpers
     /// </summary>
     public class MonitorSleepSettings : AutoSettingsBase
     {
-
+        public MonitorSleepSettings() => SleepType = SleepType.Monitor;
     }
 
     public class ManualSleepSettings : NotifyPropertyChanged, ISleepSettings
@@ -941,7 +941,7 @@ namespace SleepInterventionSystem.Helpers
             }
         }
 
-        public SleepType SleepType { get; set; }
+        public SleepType SleepType { get; set; } = SleepType.Sleep;
     }
 
     public class SleepTimeMode : NotifyPropertyChanged

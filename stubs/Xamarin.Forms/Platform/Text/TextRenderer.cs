@@ -318,6 +318,10 @@ namespace Xamarin.Forms.Platform.Text
             {
                 yield return entry.Placeholder;
             }
+            if (element is Switch toggle)
+            {
+                yield return toggle.IsToggled ? "on" : "off";
+            }
             if (element is ImageButton imageButton && imageButton.Source != null)
             {
                 yield return imageButton.Source.ToString();
