@@ -538,27 +538,19 @@ namespace CALVOVIK.Server
             Test("POST", "/test/addUpdate", c =>
             {
                 if (string.IsNullOrEmpty(c["version"])) return Reply.Fail(Codes.Error, "缺少版本号");
-                var u = new UpdateRecord
+                var files = new List<(string, byte[])>();
+                foreach (var f in c.Files ?? (IEnumerable<IFormFile>)Array.Empty<IFormFile>())
                 {
-                    id = st.NextUpdateId(), update_type = c["kind"] == "firmware" ? 1 : 0, version = c["version"], memo = c["memo"] ?? "",
-                    device_code = c["device_code"], is_force = c["is_force"] == "1" || c["is_force"] == "true" ? 1 : 0,
-                    date = Store.Ms(DateTime.UtcNow), url = c["url"],
-                };
-                if (c.Files?.Count > 0)
-                {
-                    var urls = new List<string>();
-                    foreach (var f in c.Files)
-                    {
-                        using var ms = new MemoryStream();
-                        f.CopyTo(ms);
-                        var name = Path.GetFileName(f.FileName);
-                        st.Files[$"{u.id}/{name}"] = ms.ToArray();
-                        urls.Add($"{c.Http.Request.Scheme}://{c.Http.Request.Host}/files/{u.id}/{Uri.EscapeDataString(name)}");
-                    }
-                    u.url = string.Join(";", urls);
+                    using var ms = new MemoryStream();
+                    f.CopyTo(ms);
+                    files.Add((Path.GetFileName(f.FileName), ms.ToArray()));
                 }
+                var u = st.Publish(new UpdateRecord
+                {
+                    update_type = c["kind"] == "firmware" ? 1 : 0, version = c["version"], memo = c["memo"] ?? "",
+                    device_code = c["device_code"], is_force = c["is_force"] == "1" || c["is_force"] == "true" ? 1 : 0, url = c["url"],
+                }, $"{c.Http.Request.Scheme}://{c.Http.Request.Host}/", files);
                 if (string.IsNullOrEmpty(u.url)) return Reply.Fail(Codes.Error, "缺少下载地址或文件");
-                st.Updates.Add(u);
                 return Reply.Ok(Endpoints.UpdateJson(u));
             });
         }

@@ -230,7 +230,7 @@ namespace SleepInterventionSystem.ViewModels
                 {
                     int versionCode;
                     int.TryParse(result.update.version, out versionCode);
-                    _downloadService.StartDownload(result.update.url, AppInfo.PackageName, versionCode, GetVersionName(result.update.url), result.update.memo, Convert.ToBoolean(result.update.is_force));
+                    _downloadService.StartDownload(result.update.url, filename, versionCode, GetVersionName(result.update.url), result.update.memo, Convert.ToBoolean(result.update.is_force));
                 }
             } 
     }
