@@ -140,7 +140,7 @@ namespace Syncfusion.XlsIO
             {
                 for (var c = 0; c < properties.Count; c++)
                 {
-                    _sheet.Cell(row, firstColumn + c).Value = properties[c].Name;
+                    _sheet.Cell(row, firstColumn + c).Value = properties[c].GetCustomAttribute<System.ComponentModel.DisplayNameAttribute>()?.DisplayName ?? properties[c].Name;
                 }
                 row++;
             }

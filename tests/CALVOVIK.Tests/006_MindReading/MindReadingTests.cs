@@ -13,7 +13,7 @@ namespace CALVOVIK.Tests.MindReading
     public class MindReadingTests
     {
         /// <summary>IProcessController ticked by hand, one second per tick.</summary>
-        private sealed class ManualController : IProcessController
+        internal sealed class ManualController : IProcessController
         {
             public int Interval => 1000;
             public DateTime StartTime { get; } = new DateTime(2024, 1, 1, 22, 0, 0);

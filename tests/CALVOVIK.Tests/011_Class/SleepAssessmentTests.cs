@@ -116,5 +116,15 @@ namespace CALVOVIK.Tests.SleepJob
                     }
                 }
         }
+
+        [Fact]
+        public void AudioPlanOfEitherBigModeWithRandomModesPlaysItsOwnClips()
+        {
+            var one = JsonConvert.DeserializeObject<List<ClsAudioPlan>>(new SleepAudioPlan().GetAudioPlan(1));
+            var two = JsonConvert.DeserializeObject<List<ClsAudioPlan>>(new SleepAudioPlan().GetAudioPlan(2));
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, one.Select(p => p.AudioTrack).Distinct().OrderBy(t => t));
+            Assert.Equal(new[] { 1, 2, 3, 4 }, two.Select(p => p.AudioTrack).Distinct().OrderBy(t => t));   // big mode 2 has no guide voice
+            Assert.Empty(one.Select(p => p.FileNameWithExtension).Intersect(two.Select(p => p.FileNameWithExtension)).Where(f => f != ""));
+        }
     }
 }

@@ -71,6 +71,7 @@ namespace ZennoRia.ViewModels
             }, waveCalculator, new WaveRange(), new DateTime(DateTime.Now.Subtract(Settings.Instance.User.Birth).Ticks).Year, (Gender)Enum.ToObject(typeof(Gender), (int)Settings.Instance.User.Gender));
 
             waveAnalyser.OnAnalyzeCompleted += WaveAnalyser_OnAnalyzeCompleted;
+            waveAnalyser.Start();
         }
 
         private void WaveAnalyser_OnAnalyzeCompleted(object sender, WaveResult e)
