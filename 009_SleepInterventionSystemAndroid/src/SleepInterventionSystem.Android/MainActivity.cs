@@ -57,6 +57,8 @@ namespace CALVOVIK.Droid
             SleepInterventionSystem.App.screenHeight = (int)((Resources.DisplayMetrics.HeightPixels - 0.5f) / den);
             Resources.Configuration.FontScale = 1f;
             UserDialogs.Init(this);
+            Com.Talrenor.Agent.BuglyAgentHelper.Init(this);
+            MessagingCenter.Subscribe<object, Exception>(this, "CatchException", (sender, e) => Com.Talrenor.Agent.BuglyAgentHelper.PostCatchedException(Java.Lang.Throwable.FromException(e)));
             System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("zh-CN");
             LoadApplication(new SleepInterventionSystem.App(new AndroidInitializer()));
             InitDataFromWeb();

@@ -60,7 +60,7 @@ namespace Java.Interop
                 case 'L':
                 case '[':
                     var value = target(_l);
-                    return value == null ? "null" : value is string s ? "\"" + s + "\"" : value.GetType().Name;
+                    return value == null ? "null" : value is string s ? "\"" + s + "\"" : value is Java.Lang.Throwable t ? t.ToString() : value.GetType().Name;
                 default: return _i.ToString();
             }
         }

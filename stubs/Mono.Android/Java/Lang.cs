@@ -73,6 +73,12 @@ namespace Java.Lang
     // A Java.Lang.Object here (the real one is a System.Exception): the bindings cast it to Java.Lang.Object.
     public class Throwable : Object
     {
+        private string _text;
+
+        // A Java throwable that carries a managed exception (Xamarin.Android's JavaProxyThrowable).
+        public static Throwable FromException(System.Exception exception) => new Throwable { _text = exception.ToString() };
+
+        public override string ToString() => _text ?? base.ToString();
     }
 
     public sealed class Long : Object
