@@ -25,7 +25,7 @@ namespace CALVOVIK.Tests.App
             using var app = backend.NewApp();
             app.Start();
 
-            var register = app.Send("tap LoginPage_Button_WeChat");
+            var register = app.Send("run WeChatLoginCommand");
             Assert.Contains("RegisterMobilePhonePage", register);
             Assert.Contains("你好！微信用户", register);
             Assert.Contains("UpdateUserInfoPage", Bind(backend, app, "13800000042", "绑定"));

@@ -51,7 +51,7 @@ namespace CALVOVIK.Tests.App
                 Assert.Contains("<h1>e睡眠用户协议和隐私政策</h1>", await http.GetStringAsync(address));
             Assert.Contains("LoginPage", app.Send("back"));
 
-            app.Send("tap 密码登录");
+            app.Send("run ChangeLoginTypeCommand");
             app.Send("type MobilePhone 13900000031");
             app.Send("type VCodeEntry Pa55word");
             Assert.Contains("DeviceListPage", app.Send("tap btnLogin"));
@@ -71,10 +71,9 @@ namespace CALVOVIK.Tests.App
             using var app = backend.NewApp();
             app.Start();
 
-            var mode = app.Send("tap 密码登录");
+            var mode = app.Send("run ChangeLoginTypeCommand");
             Assert.Contains("placeholder=\"输入密码\"", AppProcess.Line(mode, "#VCodeEntry"));
             Assert.EndsWith("(hidden)", AppProcess.Line(mode, "#btnTracking").Trim());
-            Assert.Contains("\"验证码登录\"", AppProcess.Line(mode, "#lblLoginType"));
 
             app.Send("type MobilePhone 13900000032");
             app.Send("type VCodeEntry wrong-password");
@@ -94,9 +93,9 @@ namespace CALVOVIK.Tests.App
             using var backend = new Backend();
             using var app = backend.NewApp();
             var start = app.Start();
-            Assert.DoesNotContain("(hidden)", AppProcess.Line(start, "#slThridLogin"));
+            Assert.EndsWith("(hidden)", AppProcess.Line(start, "#slThridLogin").Trim());
 
-            var page = app.Send("tap LoginPage_Button_WeChat");
+            var page = app.Send("run WeChatLoginCommand");
             Assert.Contains("[WeChat] SendAuth from WECHAT_APP_ID: answered errCode 0", page);
             Assert.Contains("登录成功", page);
             Assert.Contains("RegisterMobilePhonePage", page);

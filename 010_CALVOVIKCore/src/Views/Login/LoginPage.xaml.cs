@@ -26,7 +26,7 @@ namespace SleepInterventionSystem.Views
             _vm = (LoginPageViewModel)BindingContext;
             _vm.PropertyChanged += LoginPage_PropertyChanged;
 
-            slThridLogin.IsVisible = (Prism.PrismApplicationBase.Current.Container.Resolve(typeof(WeChat.Core.IWeChatHelper)) as WeChat.Core.IWeChatHelper).IsWXAppInstalled;
+            slThridLogin.IsVisible = false;
         }
 
         #endregion
@@ -45,7 +45,6 @@ namespace SleepInterventionSystem.Views
                         btnTracking.IsVisible = false;
                         VCodeEntry.SetBinding(Entry.TextProperty, nameof(_vm.Password));
                         btnLogin.SetBinding(Syncfusion.XForms.Buttons.SfButton.CommandProperty, nameof(_vm.LoginCommand));
-                        lblLoginType.Text = "验证码登录";
                         break;
                     case LoginType.VCode:
                         VCodeEntry.IsPassword = false;
@@ -53,7 +52,6 @@ namespace SleepInterventionSystem.Views
                         btnTracking.IsVisible = true;
                         VCodeEntry.SetBinding(Entry.TextProperty, nameof(_vm.VCode));
                         btnLogin.SetBinding(Syncfusion.XForms.Buttons.SfButton.CommandProperty, nameof(_vm.VCodeLoginCommand));
-                        lblLoginType.Text = "密码登录";
                         break;
                 }
             }
