@@ -106,13 +106,13 @@ namespace Launcher
                     MainThread.Run(async () => done = await TextRenderer.BackAsync());
                     break;
                 case "run":
-                    MainThread.Run(() => done = Run(arg(1)));
+                    MainThread.Run(() => done = Run(arg(1), parts.Length > 2 ? parts[2] : null));
                     break;
                 case "go":
                     MainThread.Run(async () => done = await GoAsync(arg(1)));
                     break;
                 default:
-                    Console.WriteLine("commands: tap NAME|TEXT, type NAME TEXT, pick NAME ITEM, back, run COMMAND, go PAGE, wait SECONDS, screen, quit");
+                    Console.WriteLine("commands: tap NAME|TEXT, type NAME TEXT, pick NAME ITEM, back, run COMMAND [PARAMETER], go PAGE, wait SECONDS, screen, quit");
                     return true;
             }
             if (!done)
@@ -120,13 +120,13 @@ namespace Launcher
             return true;
         }
 
-        /// <summary>Executes the command of that name of the current page's view model.</summary>
-        static bool Run(string name)
+        /// <summary>Executes the command of that name of the current page's view model (with the parameter a web page or list would pass).</summary>
+        static bool Run(string name, string parameter)
         {
             var viewModel = TextRenderer.CurrentPage?.BindingContext;
-            if (viewModel?.GetType().GetProperty(name)?.GetValue(viewModel) is not ICommand command || !command.CanExecute(null))
+            if (viewModel?.GetType().GetProperty(name)?.GetValue(viewModel) is not ICommand command || !command.CanExecute(parameter))
                 return false;
-            command.Execute(null);
+            command.Execute(parameter);
             return true;
         }
 
