@@ -253,7 +253,8 @@ namespace CALVOVIK.Server
 
             Get("/payment/orderQuery", false, c =>
             {
-                if (!st.Orders.TryGetValue(c["out_trade_no"] ?? "", out var o))
+                var o = st.Orders.Values.FirstOrDefault(x => x.out_trade_no == c["out_trade_no"] || x.prepay_id == c["prepay_id"]); // prepay_id: WeChat pay's own look-up
+                if (o == null)
                     return Reply.Ok(new { return_code = "SUCCESS", result_code = "FAIL", err_code = "ORDERNOTEXIST", err_code_des = "此交易订单号不存在", out_trade_no = c["out_trade_no"] });
                 var paid = o.state == "SUCCESS";
                 return Reply.Ok(new

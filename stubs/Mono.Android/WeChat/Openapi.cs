@@ -1,6 +1,9 @@
 // Stand-in for the WeChat app behind the OpenSDK's IWXAPI: it answers each request and Android hands the answer to the app's wxapi entry activity.
 using System;
 using System.Collections.Generic;
+using System.Net.Http;
+using System.Text.Json;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Runtime;
@@ -32,7 +35,9 @@ namespace Com.Tencent.MM.Opensdk.Openapi
         public static IWXAPI CreateWXAPI(Context context, string appId, bool checkSignature) => new WXApi(context, appId);
     }
 
-    // Test hook: WeChat pay answers "cancelled by the user" (-2) unless a test's own call sets the next answer (0 = paid).
+    // WeChat pay: its page stays in front until the next input line (the user coming back), then it answers paid (0) when
+    // the order is paid at WeChat pay's side, which the replacement server at CALVOVIK_API_URI stands in for (only a test's
+    // own /test/markPaid pays there), else "cancelled by the user" (-2). In-process tests may set the next answer instead.
     public static class WXPayStandIn
     {
         private static readonly List<BaseReq> Sent = new List<BaseReq>();
@@ -59,13 +64,34 @@ namespace Com.Tencent.MM.Opensdk.Openapi
             }
         }
 
-        internal static int TakePayResult()
+        internal static async Task<int> TakePayResultAsync(string prepayId)
         {
+            int? next;
             lock (Sent)
             {
-                int result = NextPayResult ?? -2;
+                next = NextPayResult;
                 NextPayResult = null;
-                return result;
+            }
+            return next ?? (await IsPaidAsync(prepayId) ? 0 : -2);
+        }
+
+        private static async Task<bool> IsPaidAsync(string prepayId)
+        {
+            var server = Environment.GetEnvironmentVariable("CALVOVIK_API_URI");
+            if (string.IsNullOrEmpty(server))
+            {
+                return false;
+            }
+            try
+            {
+                using var http = new HttpClient();
+                var reply = await http.GetStringAsync(server + "cloud-bracelet/payment/orderQuery?prepay_id=" + Uri.EscapeDataString(prepayId ?? ""));
+                using var json = JsonDocument.Parse(reply);
+                return json.RootElement.GetProperty("data").TryGetProperty("trade_state", out var state) && state.GetString() == "SUCCESS";
+            }
+            catch (HttpRequestException)
+            {
+                return false;
             }
         }
     }
@@ -97,11 +123,28 @@ namespace Com.Tencent.MM.Opensdk.Openapi
         public bool SendReq(BaseReq req)
         {
             WXPayStandIn.Record(req);
+            if (req is PayReq pay)
+            {
+                AnswerPay(pay);
+                return true;
+            }
             BaseResp resp = Answer(req);
             if (resp == null)
             {
                 return false;
             }
+            Deliver(req, resp);
+            return true;
+        }
+
+        private async void AnswerPay(PayReq pay)
+        {
+            await Xamarin.Forms.Platform.Text.TextConsole.Ask($"[WeChat] 微信支付 prepayid={pay.PrepayId} partnerid={pay.PartnerId}: any line returns to the app");
+            Deliver(pay, new PayResp { MyErrCode = await WXPayStandIn.TakePayResultAsync(pay.PrepayId) });
+        }
+
+        private void Deliver(BaseReq req, BaseResp resp)
+        {
             resp.Transaction = req.Transaction;
             string entry = _context.PackageName + (resp is PayResp ? ".wxapi.WXPayEntryActivity" : ".wxapi.WXEntryActivity");
             StandIn.Print($"[WeChat] {req.GetType().DeclaringType?.Name ?? req.GetType().Name} from {_appId}: answered errCode {resp.MyErrCode} to {entry}");
@@ -112,7 +155,6 @@ namespace Com.Tencent.MM.Opensdk.Openapi
                 intent.ExtraValues[RespExtra] = resp;
                 ActivityThread.Start(intent, true);
             });
-            return true;
         }
 
         public bool HandleIntent(Intent intent, IWXAPIEventHandler handler)
@@ -131,13 +173,13 @@ namespace Com.Tencent.MM.Opensdk.Openapi
             {
                 case SendAuth.Req auth:
                     return new SendAuth.Resp { Code = "wx-code-" + Guid.NewGuid().ToString("N"), State = auth.State, Lang = "zh_CN", Country = "CN" };
-                case PayReq _:
-                    return new PayResp { MyErrCode = WXPayStandIn.TakePayResult() };
                 case SubscribeMessage.Req subscribe:
                     return new SubscribeMessage.Resp { OpenId = "wx-openid-standin", TemplateID = subscribe.TemplateID, Scene = subscribe.Scene, Reserved = subscribe.Reserved, Action = "confirm" };
                 case WXLaunchMiniProgram.Req _:
                     return new WXLaunchMiniProgram.Resp();
-                case SendMessageToWX.Req _:
+                case SendMessageToWX.Req send:
+                    var program = send.Message?.MediaObject as WXMiniProgramObject;
+                    StandIn.Print($"[WeChat] share to chat: \"{send.Message?.Title}\" mini-program {program?.UserName} {program?.Path} ({send.Message?.ThumbData?.Count ?? 0}-byte thumbnail)");
                     return new SendMessageToWX.Resp();
                 default:
                     return null;
