@@ -264,6 +264,18 @@ namespace CALVOVIK.Server
             });
             app.MapGet("/vue-xm-examine/UserAgreement_calvovik.html", () => Results.Content(Agreement, "text/html; charset=utf-8"));
             app.MapGet("/vue-xm-examine/faqinfo.html", () => Results.Content(Faq, "text/html; charset=utf-8"));
+            // WeChat's own web API (api.weixin.qq.com), which the app reaches through the same setting: the subscribe message,
+            // answered as WeChat does ({errcode, errmsg}) for the base access token that getBaseAccessToken handed out.
+            app.MapPost("/cgi-bin/message/template/subscribe", (string access_token, JsonElement body) =>
+            {
+                string token;
+                lock (store.Sync) token = store.BaseAccessToken;
+                if (string.IsNullOrEmpty(access_token) || access_token != token)
+                    return Results.Json(new { errcode = 40001, errmsg = "invalid credential, access_token is invalid or not latest" });
+                return body.TryGetProperty("touser", out var to) && !string.IsNullOrEmpty(to.GetString())
+                    ? Results.Json(new { errcode = 0, errmsg = "ok" })
+                    : Results.Json(new { errcode = 40003, errmsg = "invalid openid" });
+            });
         }
     }
 }

@@ -42,6 +42,9 @@ namespace SleepInterventionSystem.Helpers
 
         public static readonly string USER_AGREEMENT_URI = IXSATRO_URI_HTTPS + "vue-xm-examine/UserAgreement_calvovik.html";
 
+        // 微信 Web API；设置 CALVOVIK_API_URI 时由替代服务器应答
+        internal static readonly string WECHAT_API_URI = Environment.GetEnvironmentVariable("CALVOVIK_API_URI") ?? "https://api.weixin.qq.com/";
+
         public const int SUCCEED = 1;
 
         public const int LOGIN_MSG_NOLOGIN = -1;
@@ -187,6 +190,7 @@ namespace SleepInterventionSystem.Helpers
                     Task.Run(async () =>
                     {
                         await GetUserQRCode();
+                        await GetUserInfo();
                     });
                 }
             }
@@ -328,8 +332,13 @@ namespace SleepInterventionSystem.Helpers
                 }
             });
 
-            response = await AccessWebAPIAsync<SubscribeMessageResponse>(new RestClient("https://api.weixin.qq.com/cgi-bin/message/template/subscribe?" +
+            response = await AccessWebAPIAsync<SubscribeMessageResponse>(new RestClient(WECHAT_API_URI + "cgi-bin/message/template/subscribe?" +
                 "access_token=" + Settings.Instance.BaseAccessToken), request);
+            if (response.RestResponse?.IsSuccessful == true)
+            {
+                // 微信的应答是 {errcode, errmsg}，不是 RespBase
+                response.Response = JsonConvert.DeserializeObject<SubscribeMessageResponse>(response.RestResponse.Content);
+            }
             if (response.Response is SubscribeMessageResponse respMsg)
             {
                 if (respMsg.errcode != ErrCode.SUCCESS || respMsg.errmsg != "ok")

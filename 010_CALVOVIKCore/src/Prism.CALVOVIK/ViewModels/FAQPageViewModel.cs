@@ -22,7 +22,7 @@ namespace SleepInterventionSystem.ViewModels
             Title = "帮助反馈";
             _wxChatHelper = weChatHelper;
             _wxChatHelper.MessageSubscribed += _wxChatHelper_MessageSubscribed;
-            WebViewSource = "https://www.sleepcloud.example/vue-xm-examine/faqinfo.html";
+            WebViewSource = WebAPIHelper.IXSATRO_URI_HTTPS + "vue-xm-examine/faqinfo.html";
             _pageDialogService = pageDialogService;
             _notify = notify;
             LiveChatCommand = new Command(async () => await NavigateAsync(nameof(FeedbackPage)), AllowNavigation);
