@@ -156,6 +156,7 @@ namespace SleepInterventionSystem
             #region User
 
             containerRegistry.RegisterForNavigation<EditUserInfoPage, EditUserInfoPageViewModel>();
+            containerRegistry.RegisterForNavigation<QRCodePage>();
             containerRegistry.RegisterForNavigation<BindMobilePhonePage, BindMobilePhonePageViewModel>();
             containerRegistry.RegisterForNavigation<CouponPage, CouponPageViewModel>();
             containerRegistry.RegisterForNavigation<UpdateUserInfoPage, UpdateUserInfoPageViewModel>();
