@@ -27,7 +27,7 @@ namespace SleepInterventionSystem.Views
     internal static class CouponView
     {
         /// <summary>
-        /// 左侧为优惠值，右侧为券名、备注、有效期
+        /// 左侧为优惠值，右侧为券名、备注、有效期、券码
         /// </summary>
         public static View Create(string valuePath, string valueFormat, string name)
         {
@@ -37,12 +37,14 @@ namespace SleepInterventionSystem.Views
             memo.SetBinding(Label.TextProperty, "memo");
             var validDate = new Label { TextColor = Color.Gray };
             validDate.SetBinding(Label.TextProperty, new Binding("ValidDate", stringFormat: "有效期至 {0:yyyy-MM-dd}"));
+            var code = new Label { TextColor = Color.Gray };
+            code.SetBinding(Label.TextProperty, new Binding("coupon_code", stringFormat: "券码 {0}"));
 
             var grid = new Grid { Padding = new Thickness(10), BackgroundColor = Color.White };
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(2, GridUnitType.Star) });
             grid.Children.Add(value);
-            var info = new StackLayout { VerticalOptions = LayoutOptions.Center, Children = { new Label { Text = name, TextColor = Color.Black }, memo, validDate } };
+            var info = new StackLayout { VerticalOptions = LayoutOptions.Center, Children = { new Label { Text = name, TextColor = Color.Black }, memo, validDate, code } };
             Grid.SetColumn(info, 1);
             grid.Children.Add(info);
             return grid;
