@@ -2,8 +2,10 @@
 // on the command line), starts MainActivity on the main thread, then shows the app as text and takes
 // commands from standard input (see README): tap, type, pick, back, run, go, wait, screen, quit.
 // `run` and `go` stand in for the callers that no view provides: a view model's command, a page by name.
+// The bands in range (stubs/Band) come from CALVOVIK_BANDS: readings files separated by ':', one band each.
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Threading;
 using System.Windows.Input;
 using Android.Content;
@@ -17,6 +19,16 @@ namespace Launcher
     {
         public static int Main(string[] args)
         {
+            try
+            {
+                foreach (var band in Band.SimulatedBand.FromSetting(Environment.GetEnvironmentVariable("CALVOVIK_BANDS")))
+                    Plugin.BLE.CrossBluetoothLE.SimulatedPeripherals.Add(band);
+            }
+            catch (Exception e) when (e is IOException || e is FormatException || e is UnauthorizedAccessException)
+            {
+                Console.Error.WriteLine("CALVOVIK_BANDS: " + e.Message);
+                return 1;
+            }
             var intent = args.Length > 0
                 ? new Intent(Intent.ActionView, Android.Net.Uri.Parse(args[0]))
                 : new Intent(Android.App.Application.Context, typeof(MainActivity));
