@@ -538,27 +538,18 @@ namespace CALVOVIK.Server
             Test("POST", "/test/addUpdate", c =>
             {
                 if (string.IsNullOrEmpty(c["version"])) return Reply.Fail(Codes.Error, "缺少版本号");
-                var u = new UpdateRecord
+                var files = (c.Files?.AsEnumerable() ?? Enumerable.Empty<IFormFile>()).Select(f =>
                 {
-                    id = st.NextUpdateId(), update_type = c["kind"] == "firmware" ? 1 : 0, version = c["version"], memo = c["memo"] ?? "",
-                    device_code = c["device_code"], is_force = c["is_force"] == "1" || c["is_force"] == "true" ? 1 : 0,
-                    date = Store.Ms(DateTime.UtcNow), url = c["url"],
-                };
-                if (c.Files?.Count > 0)
+                    using var ms = new MemoryStream();
+                    f.CopyTo(ms);
+                    return (Path.GetFileName(f.FileName), ms.ToArray());
+                }).ToList();
+                var u = st.Publish(new UpdateRecord
                 {
-                    var urls = new List<string>();
-                    foreach (var f in c.Files)
-                    {
-                        using var ms = new MemoryStream();
-                        f.CopyTo(ms);
-                        var name = Path.GetFileName(f.FileName);
-                        st.Files[$"{u.id}/{name}"] = ms.ToArray();
-                        urls.Add($"{c.Http.Request.Scheme}://{c.Http.Request.Host}/files/{u.id}/{Uri.EscapeDataString(name)}");
-                    }
-                    u.url = string.Join(";", urls);
-                }
-                if (string.IsNullOrEmpty(u.url)) return Reply.Fail(Codes.Error, "缺少下载地址或文件");
-                st.Updates.Add(u);
+                    update_type = c["kind"] == "firmware" ? 1 : 0, version = c["version"], memo = c["memo"] ?? "",
+                    device_code = c["device_code"], is_force = c["is_force"] == "1" || c["is_force"] == "true" ? 1 : 0, url = c["url"],
+                }, $"{c.Http.Request.Scheme}://{c.Http.Request.Host}/", files);
+                if (u == null) return Reply.Fail(Codes.Error, "缺少下载地址或文件");
                 return Reply.Ok(Endpoints.UpdateJson(u));
             });
         }

@@ -217,6 +217,25 @@ namespace CALVOVIK.Server
         public long NextCouponId() => _nextCoupon++;
         public int NextUpdateId() => _nextUpdate++;
 
+        /// <summary>
+        /// Publishes an update record (null when it has neither url nor files); its files are served under
+        /// <c>&lt;baseAddress&gt;files/&lt;id&gt;/&lt;name&gt;</c>, ';'-joined in url, as DUH reads it.
+        /// </summary>
+        public UpdateRecord Publish(UpdateRecord u, string baseAddress, IEnumerable<(string Name, byte[] Data)> files)
+        {
+            (u.id, u.date) = (NextUpdateId(), Ms(DateTime.UtcNow));
+            var urls = new List<string>();
+            foreach (var (name, data) in files)
+            {
+                Files[$"{u.id}/{name}"] = data;
+                urls.Add($"{baseAddress}files/{u.id}/{Uri.EscapeDataString(name)}");
+            }
+            if (urls.Count > 0) u.url = string.Join(";", urls);
+            if (string.IsNullOrEmpty(u.url)) return null;
+            Updates.Add(u);
+            return u;
+        }
+
         /// <summary>Moves everything of <paramref name="src"/> to <paramref name="org"/> and removes src.</summary>
         public void Merge(UserRecord org, UserRecord src)
         {
