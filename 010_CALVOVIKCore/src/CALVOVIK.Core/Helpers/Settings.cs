@@ -709,7 +709,7 @@ namespace SleepInterventionSystem.Helpers
                     {
                         sleepBandDeviceSettings.LatestVersion =sleepBandDeviceSettings.CurrentVersion;
                     }
-                    UpdateDeviceSettings(sleepBandDeviceSettings, null);
+                    UpdateDeviceSettings(sleepBandDeviceSettings, sleepBandDeviceSettings.EndPoint);
                 }
             }
         }

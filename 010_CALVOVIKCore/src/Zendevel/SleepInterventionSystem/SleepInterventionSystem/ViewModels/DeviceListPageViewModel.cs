@@ -168,6 +168,7 @@ namespace SleepInterventionSystem.ViewModels
             {
                 var helper = new DeviceUpdateHelper(_notifyService, _userDialogs, _pageDialogService);
                 errMessage = await helper.UpdateAsync(checkDeviceResp.update, deviceSettings);
+                Settings.Instance.UpdateDeviceSettings(deviceSettings, deviceSettings.EndPoint);
 
                 if (!string.IsNullOrEmpty(errMessage))
                 {
