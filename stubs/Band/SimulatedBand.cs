@@ -234,9 +234,10 @@ namespace Band
                     if (bytes.Count < 7 + firmwareLength)
                         return 0;
                     var pack = bytes.Take(7 + (int)firmwareLength).ToArray();
-                    var good = Xor(pack, pack.Length - 1) == pack[pack.Length - 1];
+                    var version = FirmwareVersion(pack.Skip(6).Take((int)firmwareLength).ToArray());
+                    var good = Xor(pack, pack.Length - 1) == pack[pack.Length - 1] && version.Length > 0;
                     if (good)
-                        Version = FirmwareVersion(pack.Skip(6).Take((int)firmwareLength).ToArray());
+                        Version = version;
                     replies.Add(DeviceFrame(UpdatePack, new[] { good ? (byte)0x00 : (byte)0x01 }));
                     return pack.Length;
                 default:
@@ -244,7 +245,7 @@ namespace Band
             }
         }
 
-        /// <summary>The version that a firmware brings: its text up to the first line break or NUL.</summary>
+        /// <summary>The version that a firmware brings: its text up to the first line break or NUL (none: a bad firmware).</summary>
         public static string FirmwareVersion(byte[] firmware)
         {
             var end = Array.FindIndex(firmware, b => b == '\n' || b == '\r' || b == 0);
