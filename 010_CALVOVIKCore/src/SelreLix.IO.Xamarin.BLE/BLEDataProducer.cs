@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Plugin.BLE;
@@ -15,7 +16,7 @@ namespace SelreLix.IO.Xamarin.BLE
     /// Data from a Bluetooth LE device: connects to <see cref="EndPoint"/>, decodes the notifications of its notify
     /// characteristic into <see cref="DataReceived"/> events and writes encoded data to its write characteristic.
     /// </summary>
-    public class BLEDataProducer : IDataProducer
+    public class BLEDataProducer : IDataProducer, INotifyPropertyChanged
     {
         private readonly List<IDataDecoder> _decoders = new List<IDataDecoder>();
         private readonly List<IDataEncoder> _encoders = new List<IDataEncoder>();
@@ -47,6 +48,7 @@ namespace SelreLix.IO.Xamarin.BLE
                     return;
                 _state = value;
                 StateChanged?.Invoke(this, new DataProducerStateChangedEventArgs());
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(State)));
             }
         }
 
@@ -65,6 +67,8 @@ namespace SelreLix.IO.Xamarin.BLE
         public event DataReceivedEventHandler DataReceived;
 
         public event DataProducerStateChangedEventHandler StateChanged;
+
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public event EventHandler<IoExceptionEventArgs> ExceptionCaught;
 
