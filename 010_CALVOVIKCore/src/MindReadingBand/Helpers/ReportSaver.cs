@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using SelreLix.MindBody.Core;
 using MindReadingBand.Data;
@@ -29,6 +30,7 @@ namespace MindReadingBand.Helpers
         List<int> fnlxt;
         List<double> hrCollection;
         List<double> oxyCollection;
+        readonly SemaphoreSlim _saving = new SemaphoreSlim(1, 1);   // one row: the minute's update and the last save do not both insert
 
         public ReportSaver(CALVOVIKViewModel calvovikViewModel)
         {
@@ -149,10 +151,12 @@ namespace MindReadingBand.Helpers
             Report.hr_avg =(short) (hrCollection.Count > 0 ? hrCollection.Average() : 0);
             Report.oxy = oxyCollection.Count > 0 ? oxyCollection.Average() : 0;
 
+            await _saving.WaitAsync();
             if (Report.Id == 0)
                 await DbContext.Instance.AddEntity(Report);
             else
                 await DbContext.Instance.UpdateEntity(Report);
+            _saving.Release();
         }
         public async Task Save()
         {
