@@ -1,6 +1,6 @@
 // Stand-in for the band (a device): a simulated BLE peripheral for the Plugin.BLE stand-in. It answers the frames the
-// app writes in the band's own format (version, device ID, firmware pack → update result), accepts keep-alive
-// frames, and while connected streams physiology frames made from a readings file, paced by their RR intervals.
+// app writes in the band's own format (version, device ID, firmware pack → update result), prints the keep-alive
+// frames it receives, and while connected streams physiology frames made from a readings file, paced by their RR intervals.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -209,7 +209,10 @@ namespace Band
             switch (bytes[1])
             {
                 case KeepAlive:                     // AA 2A 01 01
-                    return bytes.Count < 4 ? 0 : 4;
+                    if (bytes.Count < 4)
+                        return 0;
+                    Xamarin.Forms.Platform.Text.TextConsole.Write($"[{Name}] keep-alive");
+                    return 4;
                 case DeviceData:
                     if (bytes.Count < 4)
                         return 0;
