@@ -19,6 +19,13 @@ namespace Launcher
     {
         public static int Main(string[] args)
         {
+            var code = Run(args);
+            Environment.Exit(code);     // as Android ends the app's process: the threads that the app left running end too
+            return code;
+        }
+
+        static int Run(string[] args)
+        {
             try
             {
                 foreach (var band in Band.SimulatedBand.FromSetting(Environment.GetEnvironmentVariable("CALVOVIK_BANDS")))
