@@ -23,18 +23,30 @@ namespace CALVOVIK.Tests.App
 
         public string ApiUri { get; set; }
 
+        /// <summary>The readings files of the bands in range (CALVOVIK_BANDS), ':'-separated.</summary>
+        public string Bands { get; set; }
+
         private Process _process;
         private readonly BlockingCollection<string> _lines = new BlockingCollection<string>();
 
-        static string LauncherDll
+        /// <summary>The repository's folder (the one with CALVOVIK.sln).</summary>
+        public static string Root
         {
             get
             {
                 var dir = new DirectoryInfo(AppContext.BaseDirectory);
                 while (dir != null && !File.Exists(Path.Combine(dir.FullName, "CALVOVIK.sln")))
                     dir = dir.Parent;
+                return dir.FullName;
+            }
+        }
+
+        static string LauncherDll
+        {
+            get
+            {
                 var configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
-                return Path.Combine(dir.FullName, "stubs", "Launcher", "bin", configuration, "net10.0", "Launcher.dll");
+                return Path.Combine(Root, "stubs", "Launcher", "bin", configuration, "net10.0", "Launcher.dll");
             }
         }
 
@@ -48,6 +60,8 @@ namespace CALVOVIK.Tests.App
             start.Environment["CALVOVIK_DATA_DIR"] = DataDir;
             if (ApiUri != null)
                 start.Environment["CALVOVIK_API_URI"] = ApiUri;
+            if (Bands != null)
+                start.Environment["CALVOVIK_BANDS"] = Bands;
             _process = Process.Start(start);
             _process.OutputDataReceived += (s, e) => { if (e.Data != null) _lines.Add(e.Data); };
             _process.ErrorDataReceived += (s, e) => { if (e.Data != null) _lines.Add(e.Data); };
@@ -87,7 +101,8 @@ namespace CALVOVIK.Tests.App
             return (output.ToString(), Quit());
         }
 
-        /// <summary>Reads until the app has printed nothing for <paramref name="quiet"/> and shows no loading indicator.</summary>
+        /// <summary>Reads until the app has printed nothing for <paramref name="quiet"/> and shows no loading indicator
+        /// (or asks a question).</summary>
         private string Read(TimeSpan quiet)
         {
             var output = new StringBuilder();
@@ -100,6 +115,8 @@ namespace CALVOVIK.Tests.App
                     output.AppendLine(line);
                     if (line.StartsWith("» [loading"))
                         loading = !line.StartsWith("» [loading done]");
+                    else if (line.StartsWith("? "))
+                        loading = false; // the app waits for the answer
                 }
                 else if (!loading)
                     break;

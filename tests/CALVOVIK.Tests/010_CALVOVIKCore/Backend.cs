@@ -30,8 +30,9 @@ namespace CALVOVIK.Tests.App
         /// <summary>An app process pointed at this backend.</summary>
         public AppProcess NewApp(string dataDir = null) => new AppProcess(dataDir) { ApiUri = Server.BaseAddress };
 
-        /// <summary>Fills the profile page (UpdateUserInfoPage), saves, skips the band; returns the main tabs as printed.</summary>
-        public static string CompleteProfile(AppProcess app, string nickName)
+        /// <summary>Fills the profile page (UpdateUserInfoPage), saves, skips the band; returns the main tabs as printed
+        /// (or, not skipping the band, the device list).</summary>
+        public static string CompleteProfile(AppProcess app, string nickName, bool skipBand = true)
         {
             app.Send("type 输入昵称 " + nickName);
             app.Send("tap 性    别");
@@ -40,19 +41,20 @@ namespace CALVOVIK.Tests.App
             app.Send("pick DatePicker 1990/5/20");
             app.Send("tap 居住地");
             app.Send("pick AddressPicker 城市/大城市");
-            Assert.Contains("DeviceListPage", app.Send("tap 保存"));
-            return app.Send("tap 不绑定设备 >>");
+            var deviceList = app.Send("tap 保存");
+            Assert.Contains("DeviceListPage", deviceList);
+            return skipBand ? app.Send("tap 不绑定设备 >>") : deviceList;
         }
 
         /// <summary>A new user's SMS login and profile, up to the main tabs.</summary>
-        public string LogInNewUser(AppProcess app, string phone, string nickName)
+        public string LogInNewUser(AppProcess app, string phone, string nickName, bool skipBand = true)
         {
             app.Start();
             app.Send("type MobilePhone " + phone);
             Assert.Contains("短信验证码已发送", app.Send("tap btnTracking"));
             app.Send("type VCodeEntry " + SmsCode(phone));
             Assert.Contains("UpdateUserInfoPage", app.Send("tap btnLogin"));
-            return CompleteProfile(app, nickName);
+            return CompleteProfile(app, nickName, skipBand);
         }
 
         public void Dispose() => Server.Dispose();
