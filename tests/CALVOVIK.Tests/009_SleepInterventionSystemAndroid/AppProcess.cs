@@ -29,15 +29,24 @@ namespace CALVOVIK.Tests.App
         private Process _process;
         private readonly BlockingCollection<string> _lines = new BlockingCollection<string>();
 
-        static string LauncherDll
+        /// <summary>The repository's folder (the one with CALVOVIK.sln).</summary>
+        public static string Root
         {
             get
             {
                 var dir = new DirectoryInfo(AppContext.BaseDirectory);
                 while (dir != null && !File.Exists(Path.Combine(dir.FullName, "CALVOVIK.sln")))
                     dir = dir.Parent;
+                return dir.FullName;
+            }
+        }
+
+        static string LauncherDll
+        {
+            get
+            {
                 var configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
-                return Path.Combine(dir.FullName, "stubs", "Launcher", "bin", configuration, "net10.0", "Launcher.dll");
+                return Path.Combine(Root, "stubs", "Launcher", "bin", configuration, "net10.0", "Launcher.dll");
             }
         }
 
