@@ -152,11 +152,17 @@ namespace MindReadingBand.Helpers
             Report.oxy = oxyCollection.Count > 0 ? oxyCollection.Average() : 0;
 
             await _saving.WaitAsync();
-            if (Report.Id == 0)
-                await DbContext.Instance.AddEntity(Report);
-            else
-                await DbContext.Instance.UpdateEntity(Report);
-            _saving.Release();
+            try
+            {
+                if (Report.Id == 0)
+                    await DbContext.Instance.AddEntity(Report);
+                else
+                    await DbContext.Instance.UpdateEntity(Report);
+            }
+            finally
+            {
+                _saving.Release();
+            }
         }
         public async Task Save()
         {
