@@ -5,6 +5,7 @@
 // The bands in range (stubs/Band) come from CALVOVIK_BANDS: readings files separated by ':', one band each.
 using System;
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Windows.Input;
@@ -26,6 +27,7 @@ namespace Launcher
 
         static int Run(string[] args)
         {
+            ActivitySource.AddActivityListener(HttpRequests);
             try
             {
                 foreach (var band in Band.SimulatedBand.FromSetting(Environment.GetEnvironmentVariable("CALVOVIK_BANDS")))
@@ -62,16 +64,40 @@ namespace Launcher
                     return 0;
                 if (TextConsole.TryAnswer(line))
                 {
-                    MainThread.RunUntilIdle();
+                    Settle();
                     if (!TextConsole.HasPendingQuestion)
                         TextRenderer.Print();
                     continue;
                 }
                 if (!Execute(line.Trim()))
                     return 0;
-                MainThread.RunUntilIdle();
+                Settle();
                 if (!TextConsole.HasPendingQuestion)
                     TextRenderer.Print();
+            }
+        }
+
+        static int _requests;
+
+        /// <summary>Counts the app's HTTP requests under way (System.Net.Http's activities).</summary>
+        static readonly ActivityListener HttpRequests = new ActivityListener
+        {
+            ShouldListenTo = source => source.Name == "System.Net.Http",
+            Sample = (ref ActivityCreationOptions<ActivityContext> options) => ActivitySamplingResult.AllData,
+            ActivityStarted = _ => Interlocked.Increment(ref _requests),
+            ActivityStopped = _ => { Interlocked.Decrement(ref _requests); MainThread.Wake(); },
+        };
+
+        /// <summary>Runs the app until it is quiet and no HTTP request is under way (at most 15 s for those),
+        /// so that a command's page is printed with the replies that it waits for.</summary>
+        static void Settle()
+        {
+            var end = DateTime.UtcNow.AddSeconds(15);
+            MainThread.RunUntilIdle();
+            while (Volatile.Read(ref _requests) > 0 && DateTime.UtcNow < end)
+            {
+                MainThread.RunUntil(() => Volatile.Read(ref _requests) == 0, end - DateTime.UtcNow);
+                MainThread.RunUntilIdle();
             }
         }
 

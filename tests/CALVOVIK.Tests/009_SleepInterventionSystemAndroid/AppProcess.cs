@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace CALVOVIK.Tests.App
@@ -101,12 +102,13 @@ namespace CALVOVIK.Tests.App
             return (output.ToString(), Quit());
         }
 
-        /// <summary>Reads until the app has printed nothing for <paramref name="quiet"/> and shows no loading indicator
-        /// (or asks a question).</summary>
+        /// <summary>Reads until the app has printed the page (or asks a question), then nothing for <paramref name="quiet"/>,
+        /// and shows no loading indicator.</summary>
         private string Read(TimeSpan quiet)
         {
             var output = new StringBuilder();
             var loading = false;
+            var printed = false;
             var deadline = DateTime.UtcNow + TimeSpan.FromSeconds(30);
             while (DateTime.UtcNow < deadline)
             {
@@ -116,9 +118,11 @@ namespace CALVOVIK.Tests.App
                     if (line.StartsWith("» [loading"))
                         loading = !line.StartsWith("» [loading done]");
                     else if (line.StartsWith("? "))
-                        loading = false; // the app waits for the answer
+                        (loading, printed) = (false, true); // the app waits for the answer
+                    else if (Regex.IsMatch(line, @"^\w+Page\b"))
+                        printed = true;
                 }
-                else if (!loading)
+                else if (!loading && (printed || _process.HasExited))
                     break;
             }
             return output.ToString();
