@@ -5,7 +5,6 @@
 using System;
 using System.IO;
 using System.Net.Http;
-using System.Threading.Tasks;
 using Android.Content;
 using Android.Runtime;
 using Com.Dalvarix.Appupdate.Config;
@@ -74,7 +73,7 @@ namespace Com.Dalvarix.Appupdate.Manager
             {
                 using (var client = new HttpClient { Timeout = TimeSpan.FromMilliseconds(Constant.HttpTimeOut) })
                 {
-                    var data = await Task.Run(() => client.GetByteArrayAsync(_apkUrl));
+                    var data = await client.GetByteArrayAsync(_apkUrl);
                     File.WriteAllBytes(path, data);
                 }
             }
