@@ -6,13 +6,8 @@ namespace CALVOVIK.Tests.App
 {
     public class AppUpdateTests
     {
-        static void Publish(Backend backend, string version, int isForce, byte[] apk)
-        {
-            var store = backend.Server.Store;
-            lock (store.Sync)
-                store.Publish(new UpdateRecord { version = version, is_force = isForce, memo = "修复已知问题" }, backend.Server.BaseAddress,
-                    new[] { ("esleep_v1.0.1.0_release.apk", apk) });
-        }
+        static void Publish(Backend backend, string version, int isForce, byte[] apk) =>
+            backend.Publish(new UpdateRecord { version = version, is_force = isForce, memo = "修复已知问题" }, "esleep_v1.0.1.0_release.apk", apk);
 
         [Fact]
         public void OnlyANewerAppVersionIsOfferedDownloadedIntoTheSdCardFolderAndInstalled()

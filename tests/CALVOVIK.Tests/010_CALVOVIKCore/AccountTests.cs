@@ -78,7 +78,7 @@ namespace CALVOVIK.Tests.App
                 backend.LogInNewUser(first, "13800000044", "小明");
                 Assert.Equal(0, first.Quit());
             }
-            var uuid = backend.Server.Store.Read(s => s.UserByPhone("13800000044").uuid);
+            var uuid = backend.Uuid("13800000044");
 
             using var app = backend.NewApp();
             Assert.Contains("MainPrismTabbedPage", app.Start("sleep://sleepapp.example/openwith?uuid=" + uuid));

@@ -27,6 +27,12 @@ namespace CALVOVIK.Tests.App
         public string SmsCode(string phone) =>
             Regex.Matches(Console, $@"\[SMS\] {phone}: (\d+)").Last().Groups[1].Value;
 
+        public string Uuid(string phone) => Server.Store.Read(s => s.UserByPhone(phone).uuid);
+
+        /// <summary>The back office publishes an update (its file served by the server).</summary>
+        public void Publish(UpdateRecord update, string fileName, byte[] file) =>
+            Server.Store.Read(st => st.Publish(update, Server.BaseAddress, new[] { (fileName, file) }));
+
         /// <summary>An app process pointed at this backend.</summary>
         public AppProcess NewApp(string dataDir = null) => new AppProcess(dataDir) { ApiUri = Server.BaseAddress };
 

@@ -22,9 +22,8 @@ namespace CALVOVIK.Tests.App
 
         /// <summary>The back office publishes a firmware update on the server.</summary>
         static void Publish(Backend backend, string version, string firmware, bool force) =>
-            backend.Server.Store.Read(st => st.Publish(
-                new UpdateRecord { update_type = 1, version = version, memo = "固件" + version, is_force = force ? 1 : 0 },
-                backend.Server.BaseAddress, new[] { ("band.bin", Encoding.UTF8.GetBytes(firmware)) }));
+            backend.Publish(new UpdateRecord { update_type = 1, version = version, memo = "固件" + version, is_force = force ? 1 : 0 },
+                "band.bin", Encoding.UTF8.GetBytes(firmware));
 
         static string DeviceList(AppProcess app)
         {
@@ -58,7 +57,7 @@ namespace CALVOVIK.Tests.App
             var band = backend.Server.Store.Read(st => st.Bands.Values.Single());
             Assert.Matches("^[0-9A-F]{24}$", band.id);
             Assert.Equal(string.Join(":", Enumerable.Range(6, 6).Select(i => band.id.Substring(2 * i, 2))), band.mac);
-            Assert.Equal(("V1.0", backend.Server.Store.Read(st => st.UserByPhone("13800000071").uuid)), (band.version, band.owner));
+            Assert.Equal(("V1.0", backend.Uuid("13800000071")), (band.version, band.owner));
             Assert.Equal(0, two.Quit());
 
             using var restart = backend.NewApp(app.DataDir);

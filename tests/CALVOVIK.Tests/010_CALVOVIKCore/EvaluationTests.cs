@@ -25,8 +25,6 @@ namespace CALVOVIK.Tests.App
             return app.Send("tap 下一步");
         }
 
-        internal static string Uuid(Backend backend, string phone) => backend.Server.Store.Read(s => s.UserByPhone(phone).uuid);
-
         internal static List<JsonElement> Reports(Backend backend, string uuid) =>
             backend.Server.Store.Read(s => s.Reports.Values.Where(r => r.user_uuid == uuid).OrderBy(r => r.start_time).Select(r => r.body).ToList());
 
@@ -65,7 +63,7 @@ namespace CALVOVIK.Tests.App
             Assert.InRange(Gauge(strainedScreen), 70, 100);
             Assert.Matches("血氧 9[89]%", AppProcess.Line(calmScreen, "血氧"));
             Assert.Matches("血氧 9[234]%", AppProcess.Line(strainedScreen, "血氧"));
-            string calmUuid = Uuid(backend, "13800000801"), strainedUuid = Uuid(backend, "13800000802");
+            string calmUuid = backend.Uuid("13800000801"), strainedUuid = backend.Uuid("13800000802");
             var monitor = backend.Server.Store.Read(s => s.Monitor.ToList());
             Assert.Contains(monitor, m => m.user_uuid == calmUuid && double.Parse(m.fields["lfNorm"]) < 30);
             Assert.Contains(monitor, m => m.user_uuid == strainedUuid && double.Parse(m.fields["lfNorm"]) > 70);
@@ -179,10 +177,7 @@ namespace CALVOVIK.Tests.App
 
         public void Dispose() => Stop();
     }
-}
 
-namespace CALVOVIK.Tests.App
-{
     public class EvaluationTimeTests
     {
         [Fact]
@@ -214,7 +209,7 @@ namespace CALVOVIK.Tests.App
             var ended = again.Send("screen");
             Assert.Contains("» [speech] 本次状态模式身心状态评估结束", ended);
             Assert.DoesNotContain("(hidden)", AppProcess.Line(ended, "#btnStart"));
-            var reports = EvaluationTests.Reports(backend, EvaluationTests.Uuid(backend, "13800000804"));
+            var reports = EvaluationTests.Reports(backend, backend.Uuid("13800000804"));
             Assert.Equal(2, reports.Count);                 // the one ended for the settings, and this one of a minute
             Assert.Equal(TimeSpan.FromMinutes(1), reports[1].GetProperty("end_time").GetDateTime() - reports[1].GetProperty("start_time").GetDateTime());
         }
@@ -229,7 +224,7 @@ namespace CALVOVIK.Tests.App
             using var app = backend.NewApp();
             app.Bands = EvaluationTests.Readings("strained-readings.txt");
             var tabs = EvaluationTests.LogInWithBand(backend, app, "13800000805", "小史");
-            var page = "https://reports.example/report/index.html?uuid=" + EvaluationTests.Uuid(backend, "13800000805") + "&from=mini#/report/BraceletReport";
+            var page = "https://reports.example/report/index.html?uuid=" + backend.Uuid("13800000805") + "&from=mini#/report/BraceletReport";
             Assert.Contains("» web view hybridWebView loads " + page, tabs);
             Assert.Contains("» web view hybridWebView runs script: appChangeDay()", app.Send("tap 报告图表"));
             app.Send("tap 状态评估");

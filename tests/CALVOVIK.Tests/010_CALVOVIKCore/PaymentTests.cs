@@ -96,7 +96,7 @@ namespace CALVOVIK.Tests.App
             Assert.Contains("Label \"暂无优惠券\"", app.Send("run GetCouponsCommand"));
             app.Send("back");
 
-            var uuid = backend.Server.Store.Read(s => s.UserByPhone("13800000093").uuid);
+            var uuid = backend.Uuid("13800000093");
             TestCall(backend, $"test/addCoupon?user_uuid={uuid}&free_days=30&memo=gift");
             TestCall(backend, $"test/addCoupon?user_uuid={uuid}&value_fee=10&memo=cash");
             var code = backend.Server.Store.Read(s => s.Coupons.Single(c => c.coupon_type == 2).coupon_code);
