@@ -54,7 +54,7 @@ namespace CALVOVIK.Server
                 return Reply.Ok();
             });
 
-            Get("/login/login", false, c =>
+            Func<Call, Reply> login = c =>
             {
                 var phone = c["mobile_phone"];
                 if (!string.IsNullOrEmpty(phone))
@@ -67,7 +67,9 @@ namespace CALVOVIK.Server
                 if (string.IsNullOrEmpty(c["uuid"])) return Reply.Fail(Codes.UserName, "请输入用户名和密码");
                 var user = st.User(c["uuid"]);
                 return user == null ? NoUser() : LoginReply(user);
-            });
+            };
+            Get("/login/login", false, login);
+            Post("/login/login", false, login); // the password login posts its form
 
             Get("/login/vcodelogin", false, c =>
             {

@@ -633,117 +633,122 @@ namespace SleepInterventionSystem.Helpers
 
             _isInsertMattressReport = true;
 
-            var org_path = Path.Combine(FileSystem.AppDataDirectory, "ReportFiles", "Upload");
-            if (Directory.Exists(org_path))
+            try
             {
-                var org_dirs = Directory.GetDirectories(org_path);
-                foreach (var dirPath in org_dirs)
+                var org_path = Path.Combine(FileSystem.AppDataDirectory, "ReportFiles", "Upload");
+                if (Directory.Exists(org_path))
                 {
-                    var org_files = Directory.GetFiles(dirPath);
-                    if (org_files.Length == 0)
+                    var org_dirs = Directory.GetDirectories(org_path);
+                    foreach (var dirPath in org_dirs)
                     {
-                        Directory.Delete(dirPath, true);
-                    }
-                    else
-                    {
-                        // 此时的目录名称就是报告的ID
-                        if (!long.TryParse(new DirectoryInfo(dirPath).Name, out long reportId))
-                        {
-                            reportId = 0;
-                        }
-
-                        WebAPIResponse submitOrgFilesResp = await WebAPIHelper.SubmitMattressFile(reportId, null, org_files);
-                        if (submitOrgFilesResp.Code == SUCCEED && submitOrgFilesResp.Exception == null)
+                        var org_files = Directory.GetFiles(dirPath);
+                        if (org_files.Length == 0)
                         {
                             Directory.Delete(dirPath, true);
                         }
                         else
                         {
-                            App.LogService.WriteError(submitOrgFilesResp.Exception, "Upload local org_files failed.");
-                            break;
-                        }
-                    }
-                }
-            }
-
-            var bedReports = await DbContext.Instance.GetEntities<BraceletReport>();
-            if (bedReports.Count > 0)
-            {
-                List<BraceletReport> deleteBedReports = new List<BraceletReport>();
-                List<BraceletReport> uploadBedReports = new List<BraceletReport>();
-                for (int i = 0; i < bedReports.Count; i++)
-                {
-                    // => 如果这个睡眠数据已经上传，则检查是否可以清理
-                    if (bedReports[i].HasUpload)
-                    {
-                        if ((DateTime.Now - bedReports[i].end_time).TotalDays > 7)
-                        {
-                            deleteBedReports.Add(bedReports[i]);
-                        }
-                    }
-                    else
-                    {
-                        response = await SubmitMattressData(bedReports[i]);
-                        if (response.Code == SUCCEED && response.Exception == null)
-                        {
-                            if ((DateTime.Now - bedReports[i].end_time).TotalDays >= 7)
+                            // 此时的目录名称就是报告的ID
+                            if (!long.TryParse(new DirectoryInfo(dirPath).Name, out long reportId))
                             {
-                                deleteBedReports.Add(bedReports[i]);
+                                reportId = 0;
+                            }
+
+                            WebAPIResponse submitOrgFilesResp = await WebAPIHelper.SubmitMattressFile(reportId, null, org_files);
+                            if (submitOrgFilesResp.Code == SUCCEED && submitOrgFilesResp.Exception == null)
+                            {
+                                Directory.Delete(dirPath, true);
                             }
                             else
                             {
-                                bedReports[i].HasUpload = true;
-                                uploadBedReports.Add(bedReports[i]);
+                                App.LogService.WriteError(submitOrgFilesResp.Exception, "Upload local org_files failed.");
+                                break;
                             }
+                        }
+                    }
+                }
 
-                            var submitReportDataResp = response.Response as SubmitMattressDataResp;
-                            if (submitReportDataResp != null && !string.IsNullOrEmpty(ExportRecordViewModel.Root))
+                var bedReports = await DbContext.Instance.GetEntities<BraceletReport>();
+                if (bedReports.Count > 0)
+                {
+                    List<BraceletReport> deleteBedReports = new List<BraceletReport>();
+                    List<BraceletReport> uploadBedReports = new List<BraceletReport>();
+                    for (int i = 0; i < bedReports.Count; i++)
+                    {
+                        // => 如果这个睡眠数据已经上传，则检查是否可以清理
+                        if (bedReports[i].HasUpload)
+                        {
+                            if ((DateTime.Now - bedReports[i].end_time).TotalDays > 7)
                             {
-                                var path = Path.Combine(ExportRecordViewModel.Root, bedReports[i].Id.ToString());
-                                if (Directory.Exists(path))
-                                {
-                                    var files = Directory.GetFiles(path);
-                                    if (files.Length > 0)
-                                    {
-                                        var submitFilesResp = await WebAPIHelper.SubmitMattressFile(submitReportDataResp.report_id, null, files);
-                                        if (submitFilesResp.Code != SUCCEED || submitFilesResp.Exception != null)
-                                        {
-                                            var uploadPath = Path.Combine(FileSystem.AppDataDirectory, "ReportFiles", "Upload", submitReportDataResp.report_id.ToString());
-                                            if (!Directory.Exists(uploadPath))
-                                            {
-                                                Directory.CreateDirectory(uploadPath);
-                                            }
-
-                                            foreach (var file in files)
-                                            {
-                                                File.Move(file, Path.Combine(uploadPath, new FileInfo(file).Name));
-                                            }
-                                        }
-                                        Directory.Delete(path, true);
-                                    }
-                                }
+                                deleteBedReports.Add(bedReports[i]);
                             }
                         }
                         else
                         {
-                            App.LogService.WriteError(response.Exception, $"Upload report failed. Code = {response.Code}");
-                            break;
+                            response = await SubmitMattressData(bedReports[i]);
+                            if (response.Code == SUCCEED && response.Exception == null)
+                            {
+                                if ((DateTime.Now - bedReports[i].end_time).TotalDays >= 7)
+                                {
+                                    deleteBedReports.Add(bedReports[i]);
+                                }
+                                else
+                                {
+                                    bedReports[i].HasUpload = true;
+                                    uploadBedReports.Add(bedReports[i]);
+                                }
+
+                                var submitReportDataResp = response.Response as SubmitMattressDataResp;
+                                if (submitReportDataResp != null && !string.IsNullOrEmpty(ExportRecordViewModel.Root))
+                                {
+                                    var path = Path.Combine(ExportRecordViewModel.Root, bedReports[i].Id.ToString());
+                                    if (Directory.Exists(path))
+                                    {
+                                        var files = Directory.GetFiles(path);
+                                        if (files.Length > 0)
+                                        {
+                                            var submitFilesResp = await WebAPIHelper.SubmitMattressFile(submitReportDataResp.report_id, null, files);
+                                            if (submitFilesResp.Code != SUCCEED || submitFilesResp.Exception != null)
+                                            {
+                                                var uploadPath = Path.Combine(FileSystem.AppDataDirectory, "ReportFiles", "Upload", submitReportDataResp.report_id.ToString());
+                                                if (!Directory.Exists(uploadPath))
+                                                {
+                                                    Directory.CreateDirectory(uploadPath);
+                                                }
+
+                                                foreach (var file in files)
+                                                {
+                                                    File.Move(file, Path.Combine(uploadPath, new FileInfo(file).Name));
+                                                }
+                                            }
+                                            Directory.Delete(path, true);
+                                        }
+                                    }
+                                }
+                            }
+                            else
+                            {
+                                App.LogService.WriteError(response.Exception, $"Upload report failed. Code = {response.Code}");
+                                break;
+                            }
                         }
                     }
-                }
 
-                if (deleteBedReports.Count > 0)
-                {
-                    await DbContext.Instance.DeleteEntities(deleteBedReports);
-                }
+                    if (deleteBedReports.Count > 0)
+                    {
+                        await DbContext.Instance.DeleteEntities(deleteBedReports);
+                    }
 
-                if (uploadBedReports.Count > 0)
-                {
-                    await DbContext.Instance.UpdateEntities(uploadBedReports);
+                    if (uploadBedReports.Count > 0)
+                    {
+                        await DbContext.Instance.UpdateEntities(uploadBedReports);
+                    }
                 }
             }
-
-            _isInsertMattressReport = false;
+            finally
+            {
+                _isInsertMattressReport = false;
+            }
 
             return response;
         }
@@ -789,7 +794,7 @@ namespace SleepInterventionSystem.Helpers
         public static async Task<WebAPIResponse> Login(string mobilePhone, string password, string uuid)
         {
             RestClient client = new RestClient(IXSATRO__APP_URI + "/login/login");
-            RestRequest request = new RestRequest(Method.GET);
+            RestRequest request = new RestRequest(Method.POST);
             request.AddParameter("mobile_phone", mobilePhone);
             request.AddParameter("password", password);
             request.AddParameter("uuid", uuid);

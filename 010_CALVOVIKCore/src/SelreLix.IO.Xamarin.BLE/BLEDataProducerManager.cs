@@ -40,8 +40,8 @@ namespace SelreLix.IO.Xamarin.BLE
                 Adapter.ScanTimeout = (int)TimeOut.TotalMilliseconds;
                 Adapter.DeviceDiscovered -= Adapter_DeviceDiscovered;
                 Adapter.DeviceDiscovered += Adapter_DeviceDiscovered;
-                _ = ScanAsync(filter);
-                return null;
+                var scan = ScanAsync(filter);
+                return scan.IsFaulted ? scan.Exception.InnerException : null;
             }
             catch (Exception e)
             {

@@ -38,6 +38,8 @@ namespace CALVOVIK.Tests.App
             using var app = backend.NewApp();
             backend.LogInNewUser(app, "13800000071", "小带");
             DeviceList(app);
+            app.Send("go AboutPage");
+            Assert.Contains("DeviceListPage", app.Send("back"));
             var none = app.Send("tap 腕带式自主神经传感器");
             Assert.Contains("» [loading] 设备搜索中", none);
             Assert.Contains("未搜索到设备，请确认设备已开启", none);

@@ -83,8 +83,8 @@ namespace CALVOVIK.Tests.App
 
             Assert.Contains("text=\"*********\"", AppProcess.Line(app.Send("type VCodeEntry secret123"), "#VCodeEntry"));
             Assert.Contains("UpdateUserInfoPage", app.Send("tap btnLogin"));
-            Assert.Contains("GET /cloud-bracelet/login/login -> -4 用户名或密码错误", backend.Console);
-            Assert.Contains("GET /cloud-bracelet/login/login -> 1", backend.Console);
+            Assert.Contains("POST /cloud-bracelet/login/login -> -4 用户名或密码错误", backend.Console);
+            Assert.Contains("POST /cloud-bracelet/login/login -> 1", backend.Console);
         }
 
         [Fact]

@@ -256,7 +256,9 @@ namespace CALVOVIK.Tests.App
             var clips = new List<string>();
             creator.UpdateVisual_Fatigue_Feel(clips, 2);
             creator.UpdateZuKangLevel(clips, 3);
-            Assert.Equal(new[] { "C2_2", "F2_2" }, clips);
+            creator.CurrentTime = TimeSpan.FromMinutes(10);
+            creator.UpdateEnergy_Energy_State(clips, 5);
+            Assert.Equal(new[] { "C2_2", "F2_2", "AB5_2" }, clips);
             _app.Ui(() => ZennoRia.Helpers.AudioHelper.Instance.AddAudioCollection(clips, "请注意休息"));
             Assert.True(SpinWait.SpinUntil(() => _app.Console.ToString().Contains("请注意休息"), TimeSpan.FromSeconds(5)));
         }

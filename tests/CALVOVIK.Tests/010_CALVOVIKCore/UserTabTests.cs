@@ -1,4 +1,5 @@
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -43,9 +44,20 @@ namespace CALVOVIK.Tests.App
             using var backend = new Backend();
             using var app = backend.NewApp();
             backend.LogInNewUser(app, "13800000096", "小六");
-            Assert.Contains("Image [UserPage_Button_Enter]", app.Send("tap 我  的"));
+            // logged out and in again, then back past the login page to the first tabs: the second tabs are gone
+            app.Send("tap 我  的");
+            app.Send("tap 注销用户");
+            app.Send("退出");
+            app.Send("tap LabelUserName");
+            app.Send("type MobilePhone 13800000096");
+            app.Send("tap btnTracking");
+            app.Send("type VCodeEntry " + backend.SmsCode("13800000096"));
+            app.Send("tap btnLogin");
+            app.Send("tap 不绑定设备 >>");
+            Assert.Contains("LoginPage", app.Send("back"));
+            Assert.Contains("Image [UserPage_Button_Enter]", app.Send("back"));
             var dark = app.Send("run AnimationCommand");
-            Assert.Contains("web view hybridWebView runs script: appChangeNight()", dark);
+            Assert.Single(Regex.Matches(dark, Regex.Escape("web view hybridWebView runs script: appChangeNight()")));
             Assert.Contains("Image [UserPage_Button_Enter_White]", dark);
             Assert.Equal(0, app.Quit());
 

@@ -87,7 +87,7 @@ namespace CALVOVIK.Core.ViewModels
             _mindReadingModel = MindReadingViewModel.InnerModel;
 
             // 实例化数据分析器
-            int age = new DateTime(DateTime.Now.Subtract(SleepInterventionSystem.Helpers.Settings.Instance.User.Birth).Ticks).Year;
+            int age = new DateTime(DateTime.Now.Subtract(SleepInterventionSystem.Helpers.Settings.Instance.User.Birth).Ticks).Year - 1;
             WaveAnalyser = new WaveAnalyser(new WaveAnalyseOption(), waveCalculator, new WaveRange(), age,
                 (int)SleepInterventionSystem.Helpers.Settings.Instance.User.Gender == 0
                     ? BRARENEX.Standard.HrvModulePlugin.Models.Gender.Male
@@ -299,6 +299,8 @@ namespace CALVOVIK.Core.ViewModels
             base.Stop();
 
             MindReadingViewModel?.Stop();
+            StateAssessment?.Dispose();
+            WaveAnalyser?.Dispose();
 
             ProcessController.PositionChanged -= ProcessController_PositionChanged;
         }

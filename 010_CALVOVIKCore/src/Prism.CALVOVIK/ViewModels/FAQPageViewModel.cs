@@ -53,6 +53,15 @@ namespace SleepInterventionSystem.ViewModels
             _wxChatHelper.MessageSubscribed -= _wxChatHelper_MessageSubscribed;
         }
 
+        public override void OnNavigatedTo(INavigationParameters parameters)
+        {
+            base.OnNavigatedTo(parameters);
+            if (parameters.GetNavigationMode() == NavigationMode.Back)
+            {
+                _wxChatHelper.MessageSubscribed += _wxChatHelper_MessageSubscribed;
+            }
+        }
+
         public ICommand LiveChatCommand { get; }
 
         string webViewSource;

@@ -17,7 +17,15 @@ namespace SleepInterventionSystem.ViewModels
                 (INavigationService navigationService) : base(navigationService)
         {
             Title = "报告图表";
-            ThemeHelper.ThemeChanged += (sender, e) => ChangeTheme();
+            ThemeHelper.ThemeChanged += ThemeHelper_ThemeChanged;
+        }
+
+        private void ThemeHelper_ThemeChanged(object sender, EventArgs e) => ChangeTheme();
+
+        public override void Destroy()
+        {
+            base.Destroy();
+            ThemeHelper.ThemeChanged -= ThemeHelper_ThemeChanged;
         }
 
         internal async void ChangeTheme()

@@ -120,7 +120,8 @@ namespace SleepInterventionSystem.ViewModels
             }
             catch (TaskCanceledException)
             {
-                // 不处理 Task 已取消异常。
+                // 不处理 Task 已取消异常，只恢复繁忙状态和导航。
+                UpdateIsBusy(false, false);
             }
             catch (AggregateException aex)
             {

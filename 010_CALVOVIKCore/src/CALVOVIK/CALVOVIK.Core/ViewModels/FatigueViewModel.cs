@@ -68,7 +68,7 @@ namespace ZennoRia.ViewModels
                 IsAnalyseVisualFatigue = true,
                 IsAnalyseWorry = false,
                 IsAnalyseWorryTrait = false,
-            }, waveCalculator, new WaveRange(), new DateTime(DateTime.Now.Subtract(Settings.Instance.User.Birth).Ticks).Year, (Gender)Enum.ToObject(typeof(Gender), (int)Settings.Instance.User.Gender));
+            }, waveCalculator, new WaveRange(), new DateTime(DateTime.Now.Subtract(Settings.Instance.User.Birth).Ticks).Year - 1, (Gender)Enum.ToObject(typeof(Gender), (int)Settings.Instance.User.Gender));
 
             waveAnalyser.OnAnalyzeCompleted += WaveAnalyser_OnAnalyzeCompleted;
             waveAnalyser.Start();
@@ -112,11 +112,11 @@ namespace ZennoRia.ViewModels
 
             if (e.Depression == null)
             {
-                InnerModel.Depression = InnerModel.LowDepression = null;
+                InnerModel.Depression = InnerModel.MidDepression = InnerModel.LowDepression = null;
             }
             else if (e.Depression == -1)
             {
-                InnerModel.LowDepression = InnerModel.Depression = -1;
+                InnerModel.LowDepression = InnerModel.MidDepression = InnerModel.Depression = -1;
             }
             else if (e.Depression == 1)
             {

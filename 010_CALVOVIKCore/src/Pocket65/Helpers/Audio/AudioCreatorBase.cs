@@ -56,7 +56,7 @@ namespace MindReadingBand.Helpers.Audio
                             case 5:
                             case 6:
                             case 7:
-                                audioCollection.Add($"AB{Energy_Energy_State_Level}_{ModeIndex}");
+                                audioCollection.Add($"AB{energy_energy_state_level}_{ModeIndex}");
                                 break;
                             case 1:
                             case 2:

@@ -446,6 +446,16 @@ namespace SleepInterventionSystem.ViewModels
 
             DataProducerManager.ScanTimeoutElapsed -= DataProducerManager_ScanTimeoutElapsed;
         }
+
+        public override void OnNavigatedTo(INavigationParameters parameters)
+        {
+            base.OnNavigatedTo(parameters);
+
+            if (parameters.GetNavigationMode() == NavigationMode.Back)
+            {
+                DataProducerManager.ScanTimeoutElapsed += DataProducerManager_ScanTimeoutElapsed;
+            }
+        }
         #endregion
     }
 }
