@@ -85,6 +85,32 @@ namespace CALVOVIK.Tests.HrvScreening
         }
 
         [Fact]
+        public void ASubscriberThatThrowsDoesNotStopTheLaterAnalyses()
+        {
+            var analyser = new WaveAnalyser(new WaveAnalyseOption(), new WaveCalculator(), new WaveRange(), 45, Gender.Male);
+            int calls = 0;
+            using (var second = new ManualResetEventSlim())
+            {
+                analyser.OnAnalyzeCompleted += (s, r) =>
+                {
+                    if (Interlocked.Increment(ref calls) == 1)
+                    {
+                        throw new InvalidOperationException("subscriber failed");
+                    }
+                    second.Set();
+                };
+                analyser.Start();
+                foreach (var hrv in Records(2))
+                {
+                    analyser.AddHrv(hrv);
+                }
+                bool analysed = second.Wait(TimeSpan.FromSeconds(5));
+                analyser.Dispose();
+                Assert.True(analysed, "the record after the failed subscriber was not analysed");
+            }
+        }
+
+        [Fact]
         public void WaveRangeJsonReachesTheScreening()
         {
             var range = new WaveRange();
