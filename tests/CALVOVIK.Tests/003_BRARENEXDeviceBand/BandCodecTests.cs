@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using BRARENEX.Device.Band;
 using BRARENEX.Device.Band.Codec;
 using BRARENEX.Device.Band.Data;
+using SelreLix.Core.Buffer;
 using SelreLix.Core.Codec;
 using Xunit;
 
@@ -90,6 +92,25 @@ namespace CALVOVIK.Tests.BandCodec
             var frames = DecodeAll(new DataDecoder(), chunk);
 
             Assert.Equal("V2.1", Assert.IsType<DecodeVersionData>(Assert.Single(frames)).Version);
+        }
+
+        [Fact]
+        public void BufferFindsUtf16CharsAtWholeCharsOnly()
+        {
+            var buffer = new DataBuffer().PutChar('A').PutChar('B');   // 00 41 00 42
+
+            Assert.Equal(2, buffer.GetCharIndex('B'));
+            Assert.Equal(-1, buffer.GetCharIndex('\u4100'));   // 41 00 straddles two chars
+            Assert.Equal(-1, buffer.GetCharIndex('C'));
+        }
+
+        [Fact]
+        public void BufferReadsANullTerminatedUtf16String()
+        {
+            var buffer = new DataBuffer().PutString("AB", Encoding.Unicode).Put(new byte[] { 0, 0 }).PutString("C", Encoding.Unicode);
+
+            Assert.Equal("AB", buffer.GetString(Encoding.Unicode));
+            Assert.Equal("C", buffer.GetString(Encoding.Unicode));
         }
 
         [Fact]

@@ -126,7 +126,7 @@ namespace SelreLix.Core.Buffer
 
         public int GetCharIndex(char c)
         {
-            for (var i = Position; i < Capacity; i++)
+            for (var i = Position; i + 1 < Capacity; i += 2)
             {
                 var co = GetChar(i);
                 if (co == c)
@@ -202,14 +202,14 @@ namespace SelreLix.Core.Buffer
                     if (j >= limit)
                         break;
 
-                    if (Get(j) != 0x00)
+                    if (!endOfString || Get(j) != 0x00)
                     {
                         j++;
 
                         if (j >= limit)
                             break;
                     }
-                    else if (endOfString)
+                    else
                     {
                         i = j - 1;
                         break;
