@@ -1,5 +1,11 @@
+using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using CALVOVIK.Server;
+using SelreLix.Droid.Net;
 using Xunit;
 
 namespace CALVOVIK.Tests.App
@@ -33,6 +39,42 @@ namespace CALVOVIK.Tests.App
             Assert.Contains("下载完成，请点击安装", installed);
             Assert.Contains($"install page: ACTION_VIEW {path}", installed);
             Assert.Equal(apk, File.ReadAllBytes(path));
+        }
+
+        [Fact]
+        public async Task ADownloadThatBrokeOffIsNotTakenForTheFinishedFile()
+        {
+            var apk = new byte[100];
+            new System.Random(7).NextBytes(apk);
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/esleep.apk";
+            _ = Task.Run(async () =>
+            {
+                foreach (var sent in new[] { 10, 100 })   // the first reply breaks off after 10 of its 100 bytes
+                {
+                    using var client = await listener.AcceptTcpClientAsync();
+                    var stream = client.GetStream();
+                    var request = new StreamReader(stream);
+                    while (!string.IsNullOrEmpty(await request.ReadLineAsync())) { }
+                    await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 100\r\nConnection: close\r\n\r\n"));
+                    await stream.WriteAsync(apk, 0, sent);
+                }
+            });
+            var folder = Path.Combine(Path.GetTempPath(), "calvovik-test-" + Guid.NewGuid().ToString("N"));
+            var service = new DownloadService();
+            try
+            {
+                await Assert.ThrowsAnyAsync<IOException>(() => service.StartDownload(url, "esleep.apk", null, false, folder));
+                Assert.Equal(100, await service.StartDownload(url, "esleep.apk", null, false, folder));
+                Assert.True(service.IsFinished);
+                Assert.Equal(apk, File.ReadAllBytes(Path.Combine(folder, "esleep.apk")));
+            }
+            finally
+            {
+                listener.Stop();
+                Directory.Delete(folder, true);
+            }
         }
     }
 }

@@ -42,7 +42,7 @@ namespace SelreLix.Droid.Net
                 TotalBytes = response.Content.Headers.ContentLength ?? 0;
                 BytesReceived = 0;
                 using (var source = await response.Content.ReadAsStreamAsync())
-                using (var target = File.Create(Filename))
+                using (var target = File.Create(Filename + ".part"))
                 {
                     var buffer = new byte[8192];
                     int read;
@@ -53,6 +53,8 @@ namespace SelreLix.Droid.Net
                         PercentCompleteChanged?.Invoke(this, EventArgs.Empty);
                     }
                 }
+                File.Delete(Filename);
+                File.Move(Filename + ".part", Filename);
             }
             IsFinished = true;
             return BytesReceived;
