@@ -100,7 +100,7 @@ namespace WeChat.Android
         public bool SupportTimeline => _api != null && _api.WXAppSupportAPI >= 553779201;
         public bool HandleIntent(Intent intent, IWXAPIEventHandler handler)
         {
-            return this._api.HandleIntent(intent, handler);
+            return this._api != null && this._api.HandleIntent(intent, handler);
         }
 
         /// <summary>
