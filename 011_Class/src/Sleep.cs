@@ -154,7 +154,7 @@ namespace Sleep
                new string[] { "6e4e79968c3a4af99f3483e92f6abdd0.ogg", "88ca8e5528ac461e9b8c78ce2f13dca7.ogg" },
             };
                     vBrainWavesChange = new string[][] {
-               new string[] { "1f25e17ff25a476d8325443047a89c48.ogg", "ee3b5b3d27b94ab79a81d6235679ae0b.ogg", "5418f22b37534d0097fc08e75616c084.ogg", "428f00ca1bc341f98e50afcbf2133ac5.ogg", "b4f62b3d429f47a88fbe8a4816c2efdf", "20ab11245fb843d3baadfd51c0033d04", "b8b8656e711a475aad9a76b565dd9dbb.ogg", "761fc64026d54c84896e28024fe730f3.ogg", "b5a0f1d3ef3e4cd58770211b5f59c455.ogg" },
+               new string[] { "1f25e17ff25a476d8325443047a89c48.ogg", "ee3b5b3d27b94ab79a81d6235679ae0b.ogg", "5418f22b37534d0097fc08e75616c084.ogg", "428f00ca1bc341f98e50afcbf2133ac5.ogg", "b4f62b3d429f47a88fbe8a4816c2efdf.ogg", "20ab11245fb843d3baadfd51c0033d04.ogg", "b8b8656e711a475aad9a76b565dd9dbb.ogg", "761fc64026d54c84896e28024fe730f3.ogg", "b5a0f1d3ef3e4cd58770211b5f59c455.ogg" },
                new string[] { "929da83415de459fb2ad65d090e7b4f4.ogg", "c8654074d6544ee1865ee38e65c53d0f.ogg", "fd1e9bf37f6d415285b4a66d8b4920cc.ogg", "4d83f1ce30b1490d8dad1c5e8738a009.ogg", "5d0da7c0b34d455592cb4be4d7fe9ca2.ogg", "cd3361cf0b1e423ba36d68a52b7e839a.ogg", "062a43318ba34248b75c79b876764793.ogg" },
                new string[] { "57af1e366de140ec8f2aba2238b8e51e.ogg", "d4895675aec540698a6aeea9dfbba1b4.ogg", "88ca8e5528ac461e9b8c78ce2f13dca7.ogg", "6e4e79968c3a4af99f3483e92f6abdd0.ogg", "36d92590c5924ca4a1bd95e06c6e2e16.ogg", "474dadfbc0544383b27eb54daed3c15a.ogg", "2ce1fbf535e748d79e2c3a2034564c2f.ogg" },
             };
@@ -167,7 +167,7 @@ namespace Sleep
                new string[] { "84bf67006ddc40ce9feca5321cf07979.ogg" }
             };
                     vNaturalChange = new string[][] {
-               new string[] { "9d5e9046234c46fbbf67aac3cc6f0fd6.ogg", "083e88f8f7394a0daa91534de136eff6.ogg", "2cdfaa97380e4c9a829b86b4194e6b68" },
+               new string[] { "9d5e9046234c46fbbf67aac3cc6f0fd6.ogg", "083e88f8f7394a0daa91534de136eff6.ogg", "2cdfaa97380e4c9a829b86b4194e6b68.ogg" },
                new string[] { "9d5e9046234c46fbbf67aac3cc6f0fd6.ogg", "083e88f8f7394a0daa91534de136eff6.ogg", "a84cc489d3c14698858faf8abcda23e2.ogg" }
             };
                     vAtmosphereFixed = new string[][] {
@@ -183,7 +183,7 @@ namespace Sleep
                new string[] { "1fc68174850a42e5bf4c05b019645653.ogg", "e9a877c201cd46d1a7575e870f79bdb3.ogg" },
                new string[] { "1fc68174850a42e5bf4c05b019645653.ogg", "ddca94291ae44438a9d5c6bf5538d889.ogg" },
                new string[] { "e1e931e435f34f93ac7697e7dfcbb8d3.ogg", "e9a877c201cd46d1a7575e870f79bdb3.ogg" },
-               new string[] { "e1e931e435f34f93ac7697e7dfcbb8d3.ogg", "ddca94291ae44438a9d5c6bf5538d889" },
+               new string[] { "e1e931e435f34f93ac7697e7dfcbb8d3.ogg", "ddca94291ae44438a9d5c6bf5538d889.ogg" },
                new string[] { "e9a877c201cd46d1a7575e870f79bdb3.ogg", "1fc68174850a42e5bf4c05b019645653.ogg" },
                new string[] { "e9a877c201cd46d1a7575e870f79bdb3.ogg", "e1e931e435f34f93ac7697e7dfcbb8d3.ogg" },
                new string[] { "ddca94291ae44438a9d5c6bf5538d889.ogg", "1fc68174850a42e5bf4c05b019645653.ogg" },

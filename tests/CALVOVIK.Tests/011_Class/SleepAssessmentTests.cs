@@ -89,10 +89,44 @@ namespace CALVOVIK.Tests.SleepJob
         }
 
         [Fact]
+        public void MovementInOneTenSecondWindowIsNotCarriedIntoTheNext()
+        {
+            var (job, events) = Started();
+            // BM5 80 in the first five records only: one level-5 window of ten is not a restless minute.
+            var seen = Feed(job, events, 1, () => new SleepData { data = 25, bm = Enumerable.Range(0, 50).Select(k => new BM { BM5 = k < 5 ? 80 : 0 }).ToList() });
+            job.Dispose();
+
+            Assert.Equal(1, seen[0].Move);
+        }
+
+        [Fact]
+        public void ChangeRateAveragesTheRisesOfTheWindowNotJustTheLastMinute()
+        {
+            var (job, events) = Started();
+            var rates = new ConcurrentQueue<double>();
+            job.Sleep_Change_Event += p => rates.Enqueue(p.Change_Rate_1);
+            var lfn = new Queue<double>(new double[] { 10, 50, 50, 50, 50, 50, 10, 10 });
+            Feed(job, events, 8, () => Minute(lfn.Dequeue()));
+            job.Dispose(); // joins the worker, so every event has been handled
+
+            // Minutes 2–6 rise above minute 1, 7–8 do not; minute 8's mean rise 5/7 keeps the averaged means above 0.7.
+            Assert.Equal(new double[] { 0, 0, 0, 1, 1, 1, 1, 1 }, rates);
+        }
+
+        [Fact]
+        public void AHandlerThatThrowsDoesNotEndTheCalculation()
+        {
+            var (job, events) = Started();
+            job.Sleep_Change_Event += _ => throw new InvalidOperationException();
+            Feed(job, events, 2, () => Minute(25));
+            job.Dispose();
+        }
+
+        [Fact]
         public void AudioPlanStartsEveryTrackThenFadesItOut()
         {
             foreach (var mode in new[] { 1, 2 }) // 1 fixed, 2 changing — for all five tracks
-                for (int run = 0; run < 10; run++) // the plan is randomised
+                for (int run = 0; run < 100; run++) // the plan is randomised; enough runs to pick every set
                 {
                     var json = new SleepAudioPlan().GetAudioPlan(1, mode, mode, mode, mode, mode);
                     var plan = JsonConvert.DeserializeObject<List<ClsAudioPlan>>(json);
@@ -101,7 +135,7 @@ namespace CALVOVIK.Tests.SleepJob
                     foreach (var track in plan.GroupBy(p => p.AudioTrack).Select(g => g.ToList()))
                     {
                         Assert.All(track, s => Assert.InRange(s.Volume, 0.0, 1.0));
-                        Assert.All(track, s => Assert.True(s.Operation == 1 ? !string.IsNullOrEmpty(s.FileNameWithExtension)
+                        Assert.All(track, s => Assert.True(s.Operation == 1 ? s.FileNameWithExtension.EndsWith(".ogg")
                                                                              : s.Operation == 3 && s.FileNameWithExtension == "", $"bad step {JsonConvert.SerializeObject(s)}"));
                         Assert.Equal(1, track[0].Operation);
                         Assert.True(track.Zip(track.Skip(1)).All(p => p.First.PlanSeconds <= p.Second.PlanSeconds), $"track {track[0].AudioTrack} goes back in time");

@@ -185,8 +185,11 @@ namespace Sleep
 
                     if (vData.bm.Count == 50)
                     {
-                        _lstDataTemp.Add(vData.data);
-                        _lst_bm_Temp.AddRange(vData.bm);
+                        lock (_lstDataTemp)
+                        {
+                            _lstDataTemp.Add(vData.data);
+                            _lst_bm_Temp.AddRange(vData.bm);
+                        }
 
                     }
 
@@ -380,11 +383,11 @@ namespace Sleep
 
 
 
-            try
+            while (IsDo)
             {
 
 
-                while (IsDo)
+                try
                 {
 
                     if (_lstDataTemp.Count > 0 && _lst_bm_Temp.Count > 0)
@@ -393,20 +396,23 @@ namespace Sleep
                         #region 振幅符号
 
 
-                        _LstDataAll.Add(_lstDataTemp[0]);
+                        lock (_lstDataTemp)
+                        {
+                            _LstDataAll.Add(_lstDataTemp[0]);
 
 
 
-                        _lstData.Add(_lstDataTemp[0]);
+                            _lstData.Add(_lstDataTemp[0]);
 
 
-                        _lst_Sleep_Data.Add(_lstDataTemp[0]);
+                            _lst_Sleep_Data.Add(_lstDataTemp[0]);
 
-                        _lst_bm = _lst_bm_Temp.GetRange(0, 50);
+                            _lst_bm = _lst_bm_Temp.GetRange(0, 50);
 
-                        _lstDataTemp.RemoveRange(0, 1);
+                            _lstDataTemp.RemoveRange(0, 1);
 
-                        _lst_bm_Temp.RemoveRange(0, 50);
+                            _lst_bm_Temp.RemoveRange(0, 50);
+                        }
 
 
 
@@ -472,7 +478,7 @@ namespace Sleep
 
 
 
-                                _A_Temp = _A;
+                                _A_Temp = _A.ToList();
 
                                 _A_Temp.RemoveRange(0, 1);
 
@@ -481,7 +487,7 @@ namespace Sleep
 
 
 
-                                _B_Temp = _B;
+                                _B_Temp = _B.ToList();
 
                                 _B_Temp.RemoveRange(0, 1);
 
@@ -890,6 +896,9 @@ namespace Sleep
                         #region 体动算法
                         for (i = 0; i < 10; i++)
                         {
+                            douBM1 = 0; douBM2 = 0; douBM3 = 0; douBM4 = 0; douBM5 = 0;
+                            numBM1 = 0; numBM2 = 0; numBM3 = 0; numBM4 = 0; numBM5 = 0;
+                            _Body_Movement10S = 1;
                             for (b = 0; b < 5; b++)
                             {
                                 if (_lst_bm[i * 5 + b].BM1 > 0)
@@ -1399,12 +1408,12 @@ namespace Sleep
 
 
                 }
+                catch (Exception ex)
+                {
 
 
+                }
 
-            }
-            catch (Exception ex)
-            {
 
 
             }
