@@ -615,7 +615,8 @@ namespace BRARENEX.Bracelet.State
         {
             try
             {
-                _lst_InputParameters_Temp.Add(vData);
+                lock (_lst_InputParameters_Temp)
+                    _lst_InputParameters_Temp.Add(vData);
             }
             catch (Exception)
             {
@@ -634,7 +635,8 @@ namespace BRARENEX.Bracelet.State
 
             _lst_InputParameters.Clear();
 
-            _lst_InputParameters_Temp.Clear();
+            lock (_lst_InputParameters_Temp)
+                _lst_InputParameters_Temp.Clear();
 
             _lst_Hand_LFn_All.Clear();
             _lst_Hand_Energy_All.Clear();
@@ -682,7 +684,9 @@ namespace BRARENEX.Bracelet.State
                 {
                     if (_lst_InputParameters_Temp.Count > 0)
                     {
-                        Bracelet_State_Real_CalculationData();
+                        lock (_lst_InputParameters_Temp)
+                            if (!Bracelet_State_Real_CalculationData())
+                                continue;
 
                         if (State_Event != null)
                             if (_return != null)
@@ -705,7 +709,7 @@ namespace BRARENEX.Bracelet.State
         /// <summary>
         /// 状态场景-实时运行状态
         /// </summary>
-        private void Bracelet_State_Real_CalculationData()
+        private bool Bracelet_State_Real_CalculationData()
         {
             try
             {
@@ -1345,7 +1349,7 @@ namespace BRARENEX.Bracelet.State
 
                         if (_lst_InputParameters.Count % _Windows_Fatigue_State_2_Num == 0)
                         {
-                            for (int i = 0; i < _Windows_Fatigue_State_2_Num; i++)
+                            for (int i = 0; i < _Windows_Fatigue_State_2_Num && i <= _lst_X_Y_All.Count - _Windows_Fatigue_State_2_Num; i++)
                             {
                                 var _temp = _lst_X_Y_All.GetRange(_lst_X_Y_All.Count - _Windows_Fatigue_State_2_Num - i, _Windows_Fatigue_State_2_Num).GroupBy(item => item).OrderByDescending(gro => gro.Count()).Select(gro => new { num = gro.Key, count = gro.Count() }).Take(1);
 
@@ -2008,7 +2012,7 @@ namespace BRARENEX.Bracelet.State
                                 {
                                     Emotional_Disturbance = 1;
                                 }
-                                else
+                                else if (_Condition_2 > 0 || _Condition_3 > 0)
                                 {
                                     if (_Condition_4 >= _Condition_2)
                                     {
@@ -2444,7 +2448,7 @@ namespace BRARENEX.Bracelet.State
                                 }
                                 else
                                 {
-                                    str_Broadcast = str_Broadcast + Conjunctions_Level[0].Split('|')[_userInfo.Mode - 1].Split('*')[6] + str_Part_3 + "，";
+                                    str_Broadcast = str_Broadcast + Conjunctions_Level[0].Split('|')[_userInfo.Mode - 1].Split('*')[5] + str_Part_3 + "，";
                                 }
                             }
 
@@ -2485,10 +2489,12 @@ namespace BRARENEX.Bracelet.State
 
                     #endregion
                 }
+
+                return true;
             }
             catch (Exception)
             {
-
+                return false;
             }
         }
 
@@ -2586,7 +2592,7 @@ namespace BRARENEX.Bracelet.State
 
             }
 
-            if (Int_Temp != 5)
+            if (Int_Temp != 5 && Int_Temp != 4)
             {
                 if (lst_temp.Count == 0)
                 {

@@ -103,7 +103,7 @@ namespace BRARENEX.Bracelet.State
         /// 将新数据加入到待处理列表中
         /// </summary>
         /// <param name="vData">InputParameter</param>
-        public void AddData(InputParameter vData) { try { _lst_InputParameters_Temp.Add(vData); } catch (Exception) { } }
+        public void AddData(InputParameter vData) { try { lock (_lst_InputParameters_Temp) _lst_InputParameters_Temp.Add(vData); } catch (Exception) { } }
 
 
 
@@ -112,7 +112,7 @@ namespace BRARENEX.Bracelet.State
             IsDo = false;
             Is_First_ShiYing_State = false;
             _lst_InputParameters.Clear();
-            _lst_InputParameters_Temp.Clear();
+            lock (_lst_InputParameters_Temp) _lst_InputParameters_Temp.Clear();
 
             _lst_Hand_LFn_All.Clear();
             _lst_Hand_Energy_All.Clear();
@@ -138,7 +138,7 @@ namespace BRARENEX.Bracelet.State
             _lst_Sleep_Visual_Fatigue_State.Clear();
             _lst_Sleep_Mental_Fatigue_State.Clear();
 
-            if (threadState != null) { if (threadState.IsAlive) { threadState.Abort(); } }
+            if (threadState != null) { if (threadState.IsAlive) { threadState.Join(1000); } }
         }
         #endregion------------------方法------------------
 
@@ -157,7 +157,8 @@ namespace BRARENEX.Bracelet.State
                 {
                     if (_lst_InputParameters_Temp.Count>0) // 有数据存在
                     {
-                        Bracelet_State_Real_CalculationData();
+                        lock (_lst_InputParameters_Temp)
+                            Bracelet_State_Real_CalculationData();
                         if (State_Event!=null)
                         {
                             if (_return != null)
@@ -564,7 +565,7 @@ namespace BRARENEX.Bracelet.State
                     if (_lst_InputParameters.Count % _Windows_Fatigue_State_2_Num == 0)
                     {
 
-                        for (int i = 0; i < _Windows_Fatigue_State_2_Num; i++)
+                        for (int i = 0; i < _Windows_Fatigue_State_2_Num && i <= _lst_X_Y_All.Count - _Windows_Fatigue_State_2_Num; i++)
                         {
                             foreach (var item in _lst_X_Y_All.GetRange(_lst_X_Y_All.Count - _Windows_Fatigue_State_2_Num - i, (_Windows_Fatigue_State_2_Num)).GroupBy(item => item).OrderByDescending(gro => gro.Count()).Take(1).Select(gro => new { num = gro.Key, Count = gro.Count() }))
                             {
@@ -988,7 +989,7 @@ namespace BRARENEX.Bracelet.State
                                 }
                             }
                             if (un_minggan40 == 6) { unEmotional_Disturbance = 1; }
-                            else
+                            else if (un_sleep30 > 0 || un_fml40 > 0)
                             {
                                 if (un_gaoESD >= un_sleep30)
                                 {
@@ -1248,7 +1249,7 @@ namespace BRARENEX.Bracelet.State
             #endregion **************第一层判断
 
             #region ************第二层判断
-            if (unHandReturn != 5)
+            if (unHandReturn != 5 && unHandReturn != 4)
             {
 
                 if (lst.Count == 0) { unHandReturn = 1; }

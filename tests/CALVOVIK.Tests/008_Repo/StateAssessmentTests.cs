@@ -24,9 +24,9 @@ namespace CALVOVIK.Tests.StateAssessmentJob
             return output;
         }
 
-        static (StateAssessment, BlockingCollection<Output_State>) Started()
+        static (StateAssessment, BlockingCollection<Output_State>) Started(int mode = 1)
         {
-            var assessment = new StateAssessment(new UserInfo { Age = 30, Mode = 1 }, "", "CHS");
+            var assessment = new StateAssessment(new UserInfo { Age = 30, Mode = mode }, "", "CHS");
             var outputs = new BlockingCollection<Output_State>();
             assessment.State_Event += o => outputs.Add(o);
             assessment.Start();
@@ -56,6 +56,48 @@ namespace CALVOVIK.Tests.StateAssessmentJob
             assessment.AddData(Tick(-1));
 
             Assert.Equal("连接断开", Next(outputs).Summary_Display);
+            assessment.Dispose();
+        }
+
+        [Fact]
+        public void ATickThatCannotBeAssessedRaisesNoState()
+        {
+            var (assessment, outputs) = Started();
+
+            assessment.AddData(Tick(70, shiYing: 4));   // no such adaptation level
+
+            Assert.False(outputs.TryTake(out _, TimeSpan.FromMilliseconds(300)));
+            assessment.Dispose();
+        }
+
+        [Fact]
+        public void WindowsAfterALateAdaptationAreAssessed()
+        {
+            var (assessment, outputs) = Started(mode: 2);
+            Output_State output = null;
+
+            for (int tick = 1; tick <= 24; tick++)
+            {
+                var data = Tick(70, tick < 15 ? 0 : 2);
+                data.BM_New = Enumerable.Repeat(100.0, 50).ToList();
+                data.VisualFatigue = 1;
+                assessment.AddData(data);
+                output = Next(outputs);
+                if (tick == 19)
+                    Assert.Equal("当前高度投入，伴随视觉疲劳", output.Summary_Broadcast);
+            }
+
+            Assert.Equal(4, output.BM_State_Level);                       // 连续中等动作
+            Assert.Equal(1, output.Fatigue_State_2_Level);                // half the window visually fatigued
+            Assert.Equal(0, output.Emotional_Disturbance_State_Level);    // no emotional stress at all
+            assessment.Dispose();
+        }
+
+        [Fact]
+        public void TheOlderAssessmentStopsWhenDisposed()
+        {
+            var assessment = new StateAssessment备份(new StateParameter备份.UserInfo { Age = 30, Mode = 1 });
+            assessment.Start();
             assessment.Dispose();
         }
     }
