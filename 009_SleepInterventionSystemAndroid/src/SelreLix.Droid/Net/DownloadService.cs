@@ -53,8 +53,7 @@ namespace SelreLix.Droid.Net
                         PercentCompleteChanged?.Invoke(this, EventArgs.Empty);
                     }
                 }
-                File.Delete(Filename);
-                File.Move(Filename + ".part", Filename);
+                File.Move(Filename + ".part", Filename, true);
             }
             IsFinished = true;
             return BytesReceived;
