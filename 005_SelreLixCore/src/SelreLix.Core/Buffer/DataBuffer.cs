@@ -291,9 +291,9 @@ namespace SelreLix.Core.Buffer
                     }
                 }
             }
-            var limit2 = i;
+            var stringEnd = i;
 
-            if (oldPosition >= limit2)
+            if (oldPosition >= stringEnd)
             {
                 Position = end;
                 return string.Empty;
@@ -303,12 +303,12 @@ namespace SelreLix.Core.Buffer
             string s;
             if (HasArray)
             {
-                var array = GetRemaining(limit2 - oldPosition);
+                var array = GetRemaining(stringEnd - oldPosition);
                 s = encoding.GetString(array.Array, array.Offset, array.Count);
             }
             else
             {
-                var bytes = new byte[limit2 - oldPosition];
+                var bytes = new byte[stringEnd - oldPosition];
                 Get(bytes, 0, bytes.Length);
                 s = encoding.GetString(bytes, 0, bytes.Length);
             }
@@ -317,7 +317,7 @@ namespace SelreLix.Core.Buffer
         }
 
         #region PutString
-        public DataBuffer PuString(string s) { return PutString(s, Encoding.UTF8); }
+        public DataBuffer PutString(string s) { return PutString(s, Encoding.UTF8); }
 
         public DataBuffer PutString(string s, Encoding encoding)
         {
