@@ -8,6 +8,6 @@ namespace SelreLix.Core.Services
 
         double Top { get; set; }
 
-        double GetＭissValue(double value);
+        double GetMissValue(double value);
     }
 }
