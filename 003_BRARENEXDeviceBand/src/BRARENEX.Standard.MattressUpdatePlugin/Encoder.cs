@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using BRARENEX.Device.Band;
 
 namespace BRARENEX.Standard.MattressUpdatePlugin
 {
@@ -14,7 +15,7 @@ namespace BRARENEX.Standard.MattressUpdatePlugin
                 return null;
             var pack = new byte[6 + firmware.Length + 1];
             pack[0] = 0xaa;
-            pack[1] = 0x0a;
+            pack[1] = (byte)DataType.Update;
             for (int i = 0; i < 4; i++)
                 pack[2 + i] = (byte)(firmware.Length >> (24 - 8 * i));
             Array.Copy(firmware, 0, pack, 6, firmware.Length);
