@@ -91,7 +91,7 @@ namespace BRARENEX.Device.Band.Codec
                                         pdata.BodyMovementCollection.Add(data[18] << 8 | data[19]);
                                         return pdata;
                                     case FeiYan:
-                                        var feiYan = new DecodeFeiYanData()
+                                        return new DecodeFeiYanData()
                                         {
                                             Time = DateTime.Now,
                                             ID = data[3],
@@ -110,12 +110,11 @@ namespace BRARENEX.Device.Band.Codec
                                             Temperature = ((data[19] << 8) + data[20]) / 10.0,
                                             Power = data[21]
                                         };
-                                        return feiYan;
 
                                 }
                                 return null;
                             case DeviceData:
-                                DataType dataType = (DataType)Enum.ToObject(typeof(DataType), data[4]);
+                                DataType dataType = (DataType)data[4];
                                 var sliceData = new byte[dataLength - this.MinDecodableLength];
                                 Array.Copy(data, 6, sliceData, 0, sliceData.Length);
                                 switch (dataType)
@@ -124,7 +123,7 @@ namespace BRARENEX.Device.Band.Codec
                                         if (sliceData.Length != 0x01) return null;
                                         return new DecodeUpdateData()
                                         {
-                                            IsSucceed = (sliceData[0] == 0x00 ? 1 : 0) == 1
+                                            IsSucceed = sliceData[0] == 0x00
                                         };
                                     case DataType.DeviceID:
                                         if (sliceData.Length != 0x0c) return null;
