@@ -57,7 +57,7 @@ namespace CALVOVIK.Tests.BandCodec
             Assert.Equal(new[] { 1, 2, 3, 4, 5 }, p.BodyMovementCollection);
             Assert.Equal(36.5f, p.Temperature);
             Assert.Equal(2, p.BodyMovementLevel);
-            Assert.Equal(1000, p.HeartBeatInterphas);
+            Assert.Equal(1000, p.HeartBeatInterphase);
             Assert.Equal(60, p.HeartRate);
             Assert.Equal(98, p.BloodOxygen);
             Assert.Equal(80, p.Power);
@@ -77,7 +77,7 @@ namespace CALVOVIK.Tests.BandCodec
             var frame = Frame(Physiology);
 
             Assert.Null(decoder.Decode(frame.Take(20).ToArray()));
-            Assert.Equal(1000, Assert.IsType<DecodeData>(decoder.Decode(frame.Skip(20).ToArray())).HeartBeatInterphas);
+            Assert.Equal(1000, Assert.IsType<DecodeData>(decoder.Decode(frame.Skip(20).ToArray())).HeartBeatInterphase);
             Assert.Equal(0, decoder.Buffer.Remaining);
         }
 

@@ -90,7 +90,7 @@ namespace CALVOVIK.Tests.App
 
         static SleepBandDecodeData SleepBandData(DecodeData d) => new SleepBandDecodeData
         {
-            HeartRate = d.HeartRate, HeartBeatInterphase = d.HeartBeatInterphas, Power = d.Power, BodyMovementLevel = d.BodyMovementLevel,
+            HeartRate = d.HeartRate, HeartBeatInterphase = d.HeartBeatInterphase, Power = d.Power, BodyMovementLevel = d.BodyMovementLevel,
             BodyMovementCollection = d.BodyMovementCollection.Select(b => (double)b).ToList(), BodyMovementRawDataCollection = d.BodyMovementCollection,
         };
 

@@ -78,11 +78,11 @@ namespace BRARENEX.Device.Band.Codec
                                             Time = DateTime.Now,
                                             Temperature = (data[10] << 8 | data[11]) / 10.0f,
                                             BodyMovementLevel = data[13],
-                                            HeartBeatInterphas = data[14] << 8 | data[15],
+                                            HeartBeatInterphase = data[14] << 8 | data[15],
                                             BloodOxygen = data[16],
                                             Power = data[21]
                                         };
-                                        pdata.HeartRate = pdata.HeartBeatInterphas == 0 ? 0 : 60 * 1000 / (double)pdata.HeartBeatInterphas;
+                                        pdata.HeartRate = pdata.HeartBeatInterphase == 0 ? 0 : 60 * 1000 / (double)pdata.HeartBeatInterphase;
                                         pdata.BodyMovementCollection.Add(data[3]);
                                         for (int i = 0; i < 3; i++)
                                         {

@@ -18,7 +18,7 @@ namespace BRARENEX.Device.Band.Data
         [DisplayName("心率")]
         public double HeartRate { get; set; }
         [DisplayName("心跳间期")]
-        public int HeartBeatInterphas { get; set; }
+        public int HeartBeatInterphase { get; set; }
         [DisplayName("血氧")]
         public byte BloodOxygen { get; set; }
         [DisplayName("电量")]

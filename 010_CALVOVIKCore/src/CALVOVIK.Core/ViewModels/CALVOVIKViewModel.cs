@@ -141,7 +141,7 @@ namespace CALVOVIK.Core.ViewModels
                 var decodeData = new SleepBandDecodeData
                 {
                     HeartRate = sleepCes.HeartRate,
-                    HeartBeatInterphase = sleepCes.HeartBeatInterphas,
+                    HeartBeatInterphase = sleepCes.HeartBeatInterphase,
                 };
                 MindReadingViewModel.AddData(decodeData);
                 return true;
