@@ -25,7 +25,6 @@ namespace SelreLix.Core.Buffer
                     var newbuffer = new byte[value];
                     if (_hb != null) System.Buffer.BlockCopy(_hb, 0, newbuffer, 0, Capacity);
                     _hb = newbuffer;
-                    Capacity = value;
                 }
             }
         }
