@@ -719,8 +719,8 @@ namespace BRARENEX.Bracelet.State
 
                     _lst_InputParameters.Clear();
 
-                    _return.Summary_Broadcast = Conjunctions_Level[1].Split('|')[_userInfo.Mode - 1].Split('*')[0].ToString();
-                    _return.Summary_Display = Conjunctions_Level[1].Split('|')[_userInfo.Mode - 1].Split('*')[0].ToString();
+                    _return.Summary_Broadcast = Conjunctions_Level[1].Split('|')[_userInfo.Mode - 1].Split('*')[0];
+                    _return.Summary_Display = Conjunctions_Level[1].Split('|')[_userInfo.Mode - 1].Split('*')[0];
                 }
                 else if (_lst_InputParameters_Temp[0].HR.Where(x => x == 0).Count() == 10)
                 {
@@ -728,8 +728,8 @@ namespace BRARENEX.Bracelet.State
 
                     _lst_InputParameters.Clear();
 
-                    _return.Summary_Broadcast = Conjunctions_Level[1].Split('|')[_userInfo.Mode - 1].Split('*')[1].ToString();
-                    _return.Summary_Display = Conjunctions_Level[1].Split('|')[_userInfo.Mode - 1].Split('*')[1].ToString();
+                    _return.Summary_Broadcast = Conjunctions_Level[1].Split('|')[_userInfo.Mode - 1].Split('*')[1];
+                    _return.Summary_Display = Conjunctions_Level[1].Split('|')[_userInfo.Mode - 1].Split('*')[1];
                 }
                 else
                 {
@@ -792,29 +792,29 @@ namespace BRARENEX.Bracelet.State
                     #endregion
 
 
-                    int int_Test = 0;
-                    int int_Test2 = 0;
+                    int int_Visual_Fatigue = 0;
+                    int int_Mental_Fatigue = 0;
 
 
                     #region 视觉疲劳和脑力疲劳
 
-                    int_Test = _lst_InputParameters[_lst_InputParameters.Count - 1].VisualFatigue == null ? 0 : Convert.ToInt32(_lst_InputParameters[_lst_InputParameters.Count - 1].VisualFatigue);
-                    int_Test2 = _lst_InputParameters[_lst_InputParameters.Count - 1].MentalFatigue == null ? 0 : Convert.ToInt32(_lst_InputParameters[_lst_InputParameters.Count - 1].MentalFatigue);
+                    int_Visual_Fatigue = _lst_InputParameters[_lst_InputParameters.Count - 1].VisualFatigue == null ? 0 : Convert.ToInt32(_lst_InputParameters[_lst_InputParameters.Count - 1].VisualFatigue);
+                    int_Mental_Fatigue = _lst_InputParameters[_lst_InputParameters.Count - 1].MentalFatigue == null ? 0 : Convert.ToInt32(_lst_InputParameters[_lst_InputParameters.Count - 1].MentalFatigue);
 
-                    _return.VisualFatigue_State = VisualFatigue_Level[int_Test].Split('|')[_userInfo.Mode - 1].Split('*')[0];
-                    _return.MentalFatigue_State = MentalFatigue_Level[int_Test2].Split('|')[_userInfo.Mode - 1].Split('*')[0];
-                    _return.VisualFatigue_State_Level = int_Test;
-                    _return.MentalFatigue_State_Level = int_Test2;
+                    _return.VisualFatigue_State = VisualFatigue_Level[int_Visual_Fatigue].Split('|')[_userInfo.Mode - 1].Split('*')[0];
+                    _return.MentalFatigue_State = MentalFatigue_Level[int_Mental_Fatigue].Split('|')[_userInfo.Mode - 1].Split('*')[0];
+                    _return.VisualFatigue_State_Level = int_Visual_Fatigue;
+                    _return.MentalFatigue_State_Level = int_Mental_Fatigue;
 
-                    _lst_Mental_Fatigue_State_Level.Add(int_Test2);
+                    _lst_Mental_Fatigue_State_Level.Add(int_Mental_Fatigue);
 
                     if (_lst_Mental_Fatigue_State_Level.Count > _Windows_Fatigue_Start_Num)
                     {
                         _lst_Mental_Fatigue_State_Level.RemoveAt(0);
                     }
 
-                    _lst_Visual_Fatigue_State_Level_All.Add(int_Test);
-                    _lst_Mental_Fatigue_State_Level_All.Add(int_Test2);
+                    _lst_Visual_Fatigue_State_Level_All.Add(int_Visual_Fatigue);
+                    _lst_Mental_Fatigue_State_Level_All.Add(int_Mental_Fatigue);
 
 
                     #endregion
@@ -864,13 +864,13 @@ namespace BRARENEX.Bracelet.State
                     #endregion
 
                     //x轴取比例最大值所在的位置，y轴 3-交感，2-平衡，1-副交感
-                    double double_Temp = 0;
+                    double double_Max = 0;
                     int Int_X = 0;
                     for (int i = 0; i < _lst_Hand_Energy_Percentage.Count; i++)
                     {
-                        if (_lst_Hand_Energy_Percentage[i] > double_Temp)
+                        if (_lst_Hand_Energy_Percentage[i] > double_Max)
                         {
-                            double_Temp = _lst_Hand_Energy_Percentage[i];
+                            double_Max = _lst_Hand_Energy_Percentage[i];
                             Int_X = 3 - i;
                         }
                     }
@@ -928,51 +928,51 @@ namespace BRARENEX.Bracelet.State
 
                         #region XY
 
-                        int int_X_1 = 0;
-                        int int_X_2 = 0;
-                        int int_X_3 = 0;
+                        int int_Energy_Energy = 0;
+                        int int_Mental_Fatigue_Num = 0;
+                        int int_Window_Num = 0;
 
 
                         if (_lst_X_Y_All.Count % _Windows_Energy_Energy_State_Num_Short == 0)
                         {
-                            int_X_3 = _Windows_Energy_Energy_State_Num_Short;
+                            int_Window_Num = _Windows_Energy_Energy_State_Num_Short;
                         }
 
                         if (_lst_X_Y_All.Count % _Windows_Energy_Energy_State_Num == 0)
                         {
-                            int_X_3 = _Windows_Energy_Energy_State_Num;
+                            int_Window_Num = _Windows_Energy_Energy_State_Num;
                         }
 
                         if (_lst_X_Y_All.Count % _Windows_Energy_Energy_State_Num_Short == 0 || _lst_X_Y_All.Count % _Windows_Energy_Energy_State_Num == 0)
                         {
-                            var _temp = _lst_X_Y_All.GetRange(_lst_X_Y_All.Count - int_X_3, int_X_3).GroupBy(item => item).OrderByDescending(gro => gro.Count()).Select(gro => new { num = gro.Key, count = gro.Count() }).Take(1);
+                            var _temp = _lst_X_Y_All.GetRange(_lst_X_Y_All.Count - int_Window_Num, int_Window_Num).GroupBy(item => item).OrderByDescending(gro => gro.Count()).Select(gro => new { num = gro.Key, count = gro.Count() }).Take(1);
 
                             foreach (var s in _temp)
                             {
                                 //x,y轴求和加上适应性
-                                int_X_1 = _lst_ShiYing_State_Level_All[_lst_ShiYing_State_Level_All.Count - 1] + Convert.ToInt32(s.num.Substring(0, 1)) + Convert.ToInt32(s.num.Substring(1, 1));
+                                int_Energy_Energy = _lst_ShiYing_State_Level_All[_lst_ShiYing_State_Level_All.Count - 1] + Convert.ToInt32(s.num.Substring(0, 1)) + Convert.ToInt32(s.num.Substring(1, 1));
                             }
 
-                            if (int_X_1 <= 4)
+                            if (int_Energy_Energy <= 4)
                             {
-                                int_X_2 = _lst_Mental_Fatigue_State_Level_All.GetRange(_lst_Mental_Fatigue_State_Level_All.Count - int_X_3, int_X_3).Where(x => x == 1).Count();
+                                int_Mental_Fatigue_Num = _lst_Mental_Fatigue_State_Level_All.GetRange(_lst_Mental_Fatigue_State_Level_All.Count - int_Window_Num, int_Window_Num).Where(x => x == 1).Count();
 
-                                if (int_X_3 * 0.5 <= int_X_2 && int_X_2 <= int_X_3 * 0.67)
+                                if (int_Window_Num * 0.5 <= int_Mental_Fatigue_Num && int_Mental_Fatigue_Num <= int_Window_Num * 0.67)
                                 {
-                                    int_X_1 = 2;
+                                    int_Energy_Energy = 2;
                                 }
-                                else if (int_X_3 * 0.66 < int_X_2 && int_X_2 < int_X_3 * 0.84)
+                                else if (int_Window_Num * 0.66 < int_Mental_Fatigue_Num && int_Mental_Fatigue_Num < int_Window_Num * 0.84)
                                 {
-                                    int_X_1 = 1;
+                                    int_Energy_Energy = 1;
                                 }
-                                else if (int_X_2 == int_X_3)
+                                else if (int_Mental_Fatigue_Num == int_Window_Num)
                                 {
-                                    int_X_1 = 0;
+                                    int_Energy_Energy = 0;
                                 }
                             }
 
-                            _return.Energy_Energy_State = Energy_Energy_Level[int_X_1].Split('|')[_userInfo.Mode - 1].Split('*')[0];
-                            _return.Energy_Energy_State_Level = int_X_1;
+                            _return.Energy_Energy_State = Energy_Energy_Level[int_Energy_Energy].Split('|')[_userInfo.Mode - 1].Split('*')[0];
+                            _return.Energy_Energy_State_Level = int_Energy_Energy;
 
 
                         }
@@ -1155,23 +1155,23 @@ namespace BRARENEX.Bracelet.State
 
                         #region 情感刺激
 
-                        int int_Test4 = 0;
+                        int int_Cognitive_Stress = 0;
 
-                        int_Test4 = _lst_InputParameters[_lst_InputParameters.Count - 1].CognitiveStress == null ? 0 : Convert.ToInt32(_lst_InputParameters[_lst_InputParameters.Count - 1].CognitiveStress);
+                        int_Cognitive_Stress = _lst_InputParameters[_lst_InputParameters.Count - 1].CognitiveStress == null ? 0 : Convert.ToInt32(_lst_InputParameters[_lst_InputParameters.Count - 1].CognitiveStress);
 
-                        _return.CognitiveStress_State = CognitiveStress_Level[int_Test4].Split('|')[_userInfo.Mode - 1].Split('*')[0];
-                        _return.CognitiveStress_State_Level = int_Test4;
+                        _return.CognitiveStress_State = CognitiveStress_Level[int_Cognitive_Stress].Split('|')[_userInfo.Mode - 1].Split('*')[0];
+                        _return.CognitiveStress_State_Level = int_Cognitive_Stress;
 
-                        int int_Test3 = 0;
+                        int int_Emotional_Stress = 0;
 
-                        int_Test3 = _lst_InputParameters[_lst_InputParameters.Count - 1].EmotionalStress == null ? 0 : Convert.ToInt32(_lst_InputParameters[_lst_InputParameters.Count - 1].EmotionalStress);
+                        int_Emotional_Stress = _lst_InputParameters[_lst_InputParameters.Count - 1].EmotionalStress == null ? 0 : Convert.ToInt32(_lst_InputParameters[_lst_InputParameters.Count - 1].EmotionalStress);
 
-                        _return.EmotionalStress_State = EmotionalStress_Level[int_Test3].Split('|')[_userInfo.Mode - 1].Split('*')[0];
-                        _return.EmotionalStress_State_Level = int_Test3;
+                        _return.EmotionalStress_State = EmotionalStress_Level[int_Emotional_Stress].Split('|')[_userInfo.Mode - 1].Split('*')[0];
+                        _return.EmotionalStress_State_Level = int_Emotional_Stress;
 
 
-                        int int_Temp = 0;
-                        int int_Num = 0;
+                        int int_Anxiety_Emotion = 0;
+                        int int_Continuous = 0;
                         int int_Smax = 0;
                         List<int?> lst_temp = new List<int?>();
 
@@ -1183,11 +1183,11 @@ namespace BRARENEX.Bracelet.State
 
                                 if (_lst_InputParameters[_lst_InputParameters.Count - i].Anxiety == 2 || _lst_InputParameters[_lst_InputParameters.Count - i].Anxiety == 1)
                                 {
-                                    int_Num += 1;
+                                    int_Continuous += 1;
                                 }
                                 else
                                 {
-                                    int_Num = 0;
+                                    int_Continuous = 0;
                                 }
                             }
 
@@ -1203,16 +1203,16 @@ namespace BRARENEX.Bracelet.State
 
                             if (int_Smax >= 4)
                             {
-                                int_Temp = 1;
+                                int_Anxiety_Emotion = 1;
                             }
 
-                            if (int_Num >= 4)
+                            if (int_Continuous >= 4)
                             {
-                                int_Temp = 2;
+                                int_Anxiety_Emotion = 2;
                             }
 
-                            _return.Anxiety_Emotion_State = Anxiety_Emotion_Level[int_Temp].Split('|')[_userInfo.Mode - 1].Split('*')[0];
-                            _return.Anxiety_Emotion_State_Level = int_Temp;
+                            _return.Anxiety_Emotion_State = Anxiety_Emotion_Level[int_Anxiety_Emotion].Split('|')[_userInfo.Mode - 1].Split('*')[0];
+                            _return.Anxiety_Emotion_State_Level = int_Anxiety_Emotion;
                         }
                         else
                         {
@@ -1714,36 +1714,36 @@ namespace BRARENEX.Bracelet.State
 
                                 List<bool> lst_Temp_1 = new List<bool>();
 
-                                int a1 = 0;
-                                int a2 = 0;
+                                int int_Start = 0;
+                                int int_Step = 0;
 
-                                for (a1 = _Windows_Special_2_Num * 2 - 1; a1 >= _Windows_Special_2_Num; a1--)
+                                for (int_Start = _Windows_Special_2_Num * 2 - 1; int_Start >= _Windows_Special_2_Num; int_Start--)
                                 {
                                     lst_Temp.Clear();
 
-                                    for (a2 = 0; a2 < _Windows_Special_2_Num; a2++)
+                                    for (int_Step = 0; int_Step < _Windows_Special_2_Num; int_Step++)
                                     {
                                         switch (lst_Temp.Count)
                                         {
                                             case 0:
-                                                if (_lst_InputParameters[_lst_InputParameters.Count - (a1 - a2)].JijiLevel > 0)
+                                                if (_lst_InputParameters[_lst_InputParameters.Count - (int_Start - int_Step)].JijiLevel > 0)
                                                 {
                                                     lst_Temp.Add(true);
                                                 }
                                                 break;
                                             case 1:
-                                                if (_lst_InputParameters[_lst_InputParameters.Count - (a1 - a2)].CognitiveStress != null)
+                                                if (_lst_InputParameters[_lst_InputParameters.Count - (int_Start - int_Step)].CognitiveStress != null)
                                                 {
-                                                    if (_lst_InputParameters[_lst_InputParameters.Count - (a1 - a2)].CognitiveStress > 0)
+                                                    if (_lst_InputParameters[_lst_InputParameters.Count - (int_Start - int_Step)].CognitiveStress > 0)
                                                     {
                                                         lst_Temp.Add(true);
                                                     }
                                                 }
                                                 break;
                                             case 2:
-                                                if (_lst_InputParameters[_lst_InputParameters.Count - (a1 - a2)].Anxiety != null)
+                                                if (_lst_InputParameters[_lst_InputParameters.Count - (int_Start - int_Step)].Anxiety != null)
                                                 {
-                                                    if (_lst_InputParameters[_lst_InputParameters.Count - (a1 - a2)].Anxiety > 1)
+                                                    if (_lst_InputParameters[_lst_InputParameters.Count - (int_Start - int_Step)].Anxiety > 1)
                                                     {
                                                         lst_Temp.Add(true);
                                                     }
@@ -1764,33 +1764,33 @@ namespace BRARENEX.Bracelet.State
 
 
 
-                                for (a1 = _Windows_Special_3_Num * 2 - 1; a1 >= _Windows_Special_3_Num; a1--)
+                                for (int_Start = _Windows_Special_3_Num * 2 - 1; int_Start >= _Windows_Special_3_Num; int_Start--)
                                 {
                                     lst_Temp_1.Clear();
 
-                                    for (a2 = 0; a2 < _Windows_Special_3_Num; a2++)
+                                    for (int_Step = 0; int_Step < _Windows_Special_3_Num; int_Step++)
                                     {
                                         switch (lst_Temp_1.Count)
                                         {
                                             case 0:
-                                                if (_lst_InputParameters[_lst_InputParameters.Count - (a1 - a2)].JijiLevel > 0)
+                                                if (_lst_InputParameters[_lst_InputParameters.Count - (int_Start - int_Step)].JijiLevel > 0)
                                                 {
                                                     lst_Temp_1.Add(true);
                                                 }
                                                 break;
                                             case 1:
-                                                if (_lst_InputParameters[_lst_InputParameters.Count - (a1 - a2)].CognitiveStress != null)
+                                                if (_lst_InputParameters[_lst_InputParameters.Count - (int_Start - int_Step)].CognitiveStress != null)
                                                 {
-                                                    if (_lst_InputParameters[_lst_InputParameters.Count - (a1 - a2)].CognitiveStress > 0)
+                                                    if (_lst_InputParameters[_lst_InputParameters.Count - (int_Start - int_Step)].CognitiveStress > 0)
                                                     {
                                                         lst_Temp_1.Add(true);
                                                     }
                                                 }
                                                 break;
                                             case 2:
-                                                if (_lst_InputParameters[_lst_InputParameters.Count - (a1 - a2)].Depression != null)
+                                                if (_lst_InputParameters[_lst_InputParameters.Count - (int_Start - int_Step)].Depression != null)
                                                 {
-                                                    if (_lst_InputParameters[_lst_InputParameters.Count - (a1 - a2)].Depression > 1)
+                                                    if (_lst_InputParameters[_lst_InputParameters.Count - (int_Start - int_Step)].Depression > 1)
                                                     {
                                                         lst_Temp_1.Add(true);
                                                     }
@@ -1887,32 +1887,32 @@ namespace BRARENEX.Bracelet.State
                                 }
                             }
 
-                            int int_Temp_1 = 0;
-                            int int_Temp_2 = 0;
-                            int int_Temp_3 = 0;
+                            int int_QiFuXinTai = 0;
+                            int int_DiMiZhuangTai = 0;
+                            int int_FuNengLiangZhuangTai = 0;
 
                             if (int_Special_4_1 >= 1)
                             {
-                                int_Temp_1 = 1;
+                                int_QiFuXinTai = 1;
                             }
 
-                            _return.QiFuXinTai_State = QiFuXinTai_Level[int_Temp_1].Split('|')[_userInfo.Mode - 1].Split('*')[0];
-                            _return.QiFuXinTai_State_Level = int_Temp_1;
+                            _return.QiFuXinTai_State = QiFuXinTai_Level[int_QiFuXinTai].Split('|')[_userInfo.Mode - 1].Split('*')[0];
+                            _return.QiFuXinTai_State_Level = int_QiFuXinTai;
 
                             if (int_Special_4_2 >= 1)
                             {
-                                int_Temp_2 = 1;
+                                int_DiMiZhuangTai = 1;
                             }
-                            _return.DiMiZhuangTai_State = DiMiZhuangTai_Level[int_Temp_2].Split('|')[_userInfo.Mode - 1].Split('*')[0];
-                            _return.DiMiZhuangTai_State_Level = int_Temp_2;
+                            _return.DiMiZhuangTai_State = DiMiZhuangTai_Level[int_DiMiZhuangTai].Split('|')[_userInfo.Mode - 1].Split('*')[0];
+                            _return.DiMiZhuangTai_State_Level = int_DiMiZhuangTai;
 
                             if (int_Special_4_3 >= 1)
                             {
-                                int_Temp_3 = 1;
+                                int_FuNengLiangZhuangTai = 1;
                             }
 
-                            _return.FuNengLiangZhuangTai_State = FuNengLiangZhuangTai_Level[int_Temp_3].Split('|')[_userInfo.Mode - 1].Split('*')[0];
-                            _return.FuNengLiangZhuangTai_State_Level = int_Temp_3;
+                            _return.FuNengLiangZhuangTai_State = FuNengLiangZhuangTai_Level[int_FuNengLiangZhuangTai].Split('|')[_userInfo.Mode - 1].Split('*')[0];
+                            _return.FuNengLiangZhuangTai_State_Level = int_FuNengLiangZhuangTai;
 
 
                         }
@@ -1927,22 +1927,22 @@ namespace BRARENEX.Bracelet.State
                         {
                             if (_lst_InputParameters.Count % _Windows_Depression_Num == 0)
                             {
-                                int int_Ts_1 = 0;
+                                int int_Distraction_Absorbed = 0;
 
                                 List<bool> lst_Temp = new List<bool>();
 
-                                int a1 = 0;
-                                for (a1 = 1; a1 <= _Windows_Depression_Num; a1++)
+                                int i = 0;
+                                for (i = 1; i <= _Windows_Depression_Num; i++)
                                 {
-                                    if (_lst_InputParameters[_lst_InputParameters.Count - a1].CognitiveStress != null)
+                                    if (_lst_InputParameters[_lst_InputParameters.Count - i].CognitiveStress != null)
                                     {
-                                        if (_lst_InputParameters[_lst_InputParameters.Count - a1].JijiLevel == 3 && _lst_InputParameters[_lst_InputParameters.Count - a1].CognitiveStress >= 1)
+                                        if (_lst_InputParameters[_lst_InputParameters.Count - i].JijiLevel == 3 && _lst_InputParameters[_lst_InputParameters.Count - i].CognitiveStress >= 1)
                                         {
-                                            int_Ts_1 = 2;
+                                            int_Distraction_Absorbed = 2;
                                         }
 
 
-                                        if (_lst_InputParameters[_lst_InputParameters.Count - a1].JijiLevel == 0 && (_lst_InputParameters[_lst_InputParameters.Count - a1].CognitiveStress == 0 || _lst_InputParameters[_lst_InputParameters.Count - a1].CognitiveStress == -1) && _return.Energy_Energy_State_Level > 4)
+                                        if (_lst_InputParameters[_lst_InputParameters.Count - i].JijiLevel == 0 && (_lst_InputParameters[_lst_InputParameters.Count - i].CognitiveStress == 0 || _lst_InputParameters[_lst_InputParameters.Count - i].CognitiveStress == -1) && _return.Energy_Energy_State_Level > 4)
                                         {
                                             lst_Temp.Add(true);
                                         }
@@ -1957,15 +1957,15 @@ namespace BRARENEX.Bracelet.State
                                     }
                                 }
 
-                                if (lst_Temp.Where(x => x == true).Count() == 6)
+                                if (lst_Temp.Where(x => x == true).Count() == _Windows_Depression_Num)
                                 {
-                                    int_Ts_1 = 1;
+                                    int_Distraction_Absorbed = 1;
                                 }
 
 
 
-                                _return.Distraction_Absorbed_State = Distraction_Absorbed_Level[int_Ts_1].Split('|')[_userInfo.Mode - 1].Split('*')[0];
-                                _return.Distraction_Absorbed_State_Level = int_Ts_1;
+                                _return.Distraction_Absorbed_State = Distraction_Absorbed_Level[int_Distraction_Absorbed].Split('|')[_userInfo.Mode - 1].Split('*')[0];
+                                _return.Distraction_Absorbed_State_Level = int_Distraction_Absorbed;
                             }
                         }
 
@@ -2008,7 +2008,7 @@ namespace BRARENEX.Bracelet.State
                                     }
                                 }
 
-                                if (_Condition_1 == 6)
+                                if (_Condition_1 == _Windows_Depression_Num)
                                 {
                                     Emotional_Disturbance = 1;
                                 }
@@ -2118,7 +2118,7 @@ namespace BRARENEX.Bracelet.State
                         {
                             if (_lst_InputParameters.Count % _Windows_Depression_Num == 0)
                             {
-                                int BPCondition_91 = 0;
+                                int int_Fatigue_Sober = 0;
 
                                 if (_return.Fatigue_State_2_Level >= 2)
                                 {
@@ -2128,14 +2128,14 @@ namespace BRARENEX.Bracelet.State
                                         {
                                             if (_lst_InputParameters[_lst_InputParameters.Count - i].EmotionalStress >= 1)
                                             {
-                                                BPCondition_91 = 1;
+                                                int_Fatigue_Sober = 1;
                                                 break;
                                             }
                                         }
                                     }
                                 }
-                                _return.Fatigue_Sober_State = Fatigue_Sober_Level[BPCondition_91].Split('|')[_userInfo.Mode - 1].Split('*')[0];
-                                _return.Fatigue_Sober_State_Level = BPCondition_91;
+                                _return.Fatigue_Sober_State = Fatigue_Sober_Level[int_Fatigue_Sober].Split('|')[_userInfo.Mode - 1].Split('*')[0];
+                                _return.Fatigue_Sober_State_Level = int_Fatigue_Sober;
                             }
                         }
 
@@ -2506,12 +2506,12 @@ namespace BRARENEX.Bracelet.State
         /// <returns></returns>
         private int Hand_Movements(List<double> lst_Hand_BM = null)
         {
-            int Int_Temp = 0;
+            int Int_BM_Level = 0;
 
             double int_Hand_BM_Now = 0;
-            double i3_Value = 0;
-            int i1_Value = 0;
-            int i2_Value = 0;
+            double double_Time = 0;
+            int int_Start = 0;
+            int int_End = 0;
 
             List<HandData1> lst = new List<HandData1>();
 
@@ -2530,20 +2530,20 @@ namespace BRARENEX.Bracelet.State
                 }
                 else
                 {
-                    i1_Value = lst_Hand_BM.FindIndex(x => x == int_Hand_BM_Now);
-                    i2_Value = lst_Hand_BM.FindIndex(x => x != int_Hand_BM_Now);
+                    int_Start = lst_Hand_BM.FindIndex(x => x == int_Hand_BM_Now);
+                    int_End = lst_Hand_BM.FindIndex(x => x != int_Hand_BM_Now);
 
-                    i3_Value = i2_Value - i1_Value;
+                    double_Time = int_End - int_Start;
 
                     data = new HandData1();
 
                     data.status = int_Hand_BM_Now;
 
-                    data.time = i3_Value;
+                    data.time = double_Time;
 
                     lst.Add(data);
 
-                    lst_Hand_BM.RemoveRange(0, i2_Value);
+                    lst_Hand_BM.RemoveRange(0, int_End);
 
                     int_Hand_BM_Now = lst_Hand_BM[0];
                 }
@@ -2557,7 +2557,7 @@ namespace BRARENEX.Bracelet.State
                 //状态为200且持续超过20，判断为连续大动作
                 if ((lst[j].status == 200 && lst[j].time > 20))
                 {
-                    Int_Temp = 5;
+                    Int_BM_Level = 5;
 
                     break;
                 }
@@ -2570,7 +2570,7 @@ namespace BRARENEX.Bracelet.State
                 //状态为100且持续超过20，判断为连续中等动作
                 if (lst[j].status == 100 && lst[j].time > 20)
                 {
-                    Int_Temp = 4;
+                    Int_BM_Level = 4;
                 }
                 else if (lst[j].status == 100 && lst[j].time >= 2 && (lst[j].status == 100 && lst[j].time <= 20))
                 {
@@ -2592,11 +2592,11 @@ namespace BRARENEX.Bracelet.State
 
             }
 
-            if (Int_Temp != 5 && Int_Temp != 4)
+            if (Int_BM_Level != 5 && Int_BM_Level != 4)
             {
                 if (lst_temp.Count == 0)
                 {
-                    Int_Temp = 1;
+                    Int_BM_Level = 1;
                 }
 
 
@@ -2619,18 +2619,18 @@ namespace BRARENEX.Bracelet.State
                     {
                         if (int_sum > 10)
                         {   
-                            Int_Temp = 5;
+                            Int_BM_Level = 5;
                         }
                         else
                         {
                             if (int_1 <= 1 && int_2 == 0)
                             {   
-                                Int_Temp = 3;
+                                Int_BM_Level = 3;
                             }
                             else
                             {
                                 
-                                Int_Temp = 5;
+                                Int_BM_Level = 5;
                             }
                         }
                     }
@@ -2638,18 +2638,18 @@ namespace BRARENEX.Bracelet.State
                     {
                         if (int_sum > 10)
                         {
-                            Int_Temp = 4;
+                            Int_BM_Level = 4;
                         }
                         else
                         {
                             if (int_1 <= 1 && int_2 == 0)
                             {                               
-                                Int_Temp = 2;
+                                Int_BM_Level = 2;
                             }
 
                             else
                             {                               
-                                Int_Temp = 4;
+                                Int_BM_Level = 4;
                             }
                         }
                     }
@@ -2657,17 +2657,17 @@ namespace BRARENEX.Bracelet.State
                 //偶发动作
                 else if (int_sum > 0 && int_sum <= 5)
                 {                 
-                    Int_Temp = 6;
+                    Int_BM_Level = 6;
                 }
                 //安静无动作
                 else
                 {
-                    Int_Temp = 1;
+                    Int_BM_Level = 1;
                 }
             }
 
 
-            return Int_Temp;
+            return Int_BM_Level;
         }
 
         #endregion
