@@ -225,8 +225,8 @@ namespace BRARENEX.Bracelet.State
 
                 if (_lst_Hand_LFn_All.Count >= 3)
                 {
-                    double db_sum_out1 = Math.Round(_lst_Hand_LFn_All.GetRange(_lst_Hand_LFn_All.Count - 3, 3).Average(), 2);
-                    _lst_Hand_Energy_All.Add(db_sum_out1 >= 63 ? 1 : db_sum_out1 >= 45 ? 0 : -1);
+                    double db_Mean = Math.Round(_lst_Hand_LFn_All.GetRange(_lst_Hand_LFn_All.Count - 3, 3).Average(), 2);
+                    _lst_Hand_Energy_All.Add(db_Mean >= 63 ? 1 : db_Mean >= 45 ? 0 : -1);
 
                     _lst_Hand_Energy_Percentage.Add(Math.Round((double)(_lst_Hand_Energy_All.GetRange(_lst_Hand_Energy_All.Count - 3, 3).Count(s => s == 1)) / 3 * 100, 2));
                     _lst_Hand_Energy_Percentage.Add(Math.Round((double)(_lst_Hand_Energy_All.GetRange(_lst_Hand_Energy_All.Count - 3, 3).Count(s => s == 0)) / 3 * 100, 2));
@@ -308,7 +308,7 @@ namespace BRARENEX.Bracelet.State
                         int unEnergy_Num = 0;
 
                         int unRule = 0;
-                        int unNum = 0;
+                        int unMental_Fatigue_Num = 0;
 
                         if (_lst_X_Y_All.Count % (_Windows_Energy_Energy_State_Num_Short) == 0)
                         {
@@ -325,17 +325,17 @@ namespace BRARENEX.Bracelet.State
                         }
                         if (unEnergy_Num <= 4)
                         {
-                            unNum = _lst_Mental_Fatigue_State_Level_All.GetRange(_lst_Mental_Fatigue_State_Level_All.Count - unRule, unRule).Count(x => x == 1);
+                            unMental_Fatigue_Num = _lst_Mental_Fatigue_State_Level_All.GetRange(_lst_Mental_Fatigue_State_Level_All.Count - unRule, unRule).Count(x => x == 1);
 
-                            if (unRule * 0.50 <= unNum && unNum <= unRule * 0.67)
+                            if (unRule * 0.50 <= unMental_Fatigue_Num && unMental_Fatigue_Num <= unRule * 0.67)
                             {
                                 unEnergy_Num = 2;
                             }
-                            else if (unRule * 0.66 < unNum && unNum < unRule * 0.84)
+                            else if (unRule * 0.66 < unMental_Fatigue_Num && unMental_Fatigue_Num < unRule * 0.84)
                             {
                                 unEnergy_Num = 1;
                             }
-                            else if (unNum == unRule)
+                            else if (unMental_Fatigue_Num == unRule)
                             {
                                 unEnergy_Num = 0;
                             }
@@ -559,8 +559,8 @@ namespace BRARENEX.Bracelet.State
 
                     string str_xy_Visual_Mental = "";
 
-                    int unNum1 = 0;
-                    int unNum2 = 0;
+                    int unVisual_Num = 0;
+                    int unMental_Num = 0;
 
                     if (_lst_InputParameters.Count % _Windows_Fatigue_State_2_Num == 0)
                     {
@@ -571,43 +571,43 @@ namespace BRARENEX.Bracelet.State
                             {
                                 str_xy_Visual_Mental = _lst_ShiYing_State_Level_All[_lst_ShiYing_State_Level_All.Count - i - 1] + "|" + item.num;
                             }
-                            unNum1 = _lst_Visual_Fatigue_State_Level_All.GetRange(_lst_Visual_Fatigue_State_Level_All.Count - _Windows_Fatigue_State_2_Num - i, _Windows_Fatigue_State_2_Num).Count(x => x == 1);
-                            unNum2 = _lst_Mental_Fatigue_State_Level_All.GetRange(_lst_Mental_Fatigue_State_Level_All.Count - _Windows_Fatigue_State_2_Num - i, _Windows_Fatigue_State_2_Num).Count(x => x == 1);
+                            unVisual_Num = _lst_Visual_Fatigue_State_Level_All.GetRange(_lst_Visual_Fatigue_State_Level_All.Count - _Windows_Fatigue_State_2_Num - i, _Windows_Fatigue_State_2_Num).Count(x => x == 1);
+                            unMental_Num = _lst_Mental_Fatigue_State_Level_All.GetRange(_lst_Mental_Fatigue_State_Level_All.Count - _Windows_Fatigue_State_2_Num - i, _Windows_Fatigue_State_2_Num).Count(x => x == 1);
 
                             if (str_xy_Visual_Mental == "2|12" || str_xy_Visual_Mental == "2|21" || str_xy_Visual_Mental == "2|22")
                             {
-                                if ((unNum1 + unNum2) >= (_Windows_Fatigue_State_2_Num * 2 * 0.83))
+                                if ((unVisual_Num + unMental_Num) >= (_Windows_Fatigue_State_2_Num * 2 * 0.83))
                                 { unFatigue_State_2 = 3; }
-                                else if (((_Windows_Fatigue_State_2_Num * 2) * 0.66) <= (unNum1 + unNum2) && (unNum1 + unNum2) < ((_Windows_Fatigue_State_2_Num * 2) * 0.83))
+                                else if (((_Windows_Fatigue_State_2_Num * 2) * 0.66) <= (unVisual_Num + unMental_Num) && (unVisual_Num + unMental_Num) < ((_Windows_Fatigue_State_2_Num * 2) * 0.83))
                                 { unFatigue_State_2 = 2; }
-                                else if (((_Windows_Fatigue_State_2_Num * 2) * 0.50) <= (unNum1 + unNum2) && (unNum1 + unNum2) < ((_Windows_Fatigue_State_2_Num * 2) * 0.66))
+                                else if (((_Windows_Fatigue_State_2_Num * 2) * 0.50) <= (unVisual_Num + unMental_Num) && (unVisual_Num + unMental_Num) < ((_Windows_Fatigue_State_2_Num * 2) * 0.66))
                                 { unFatigue_State_2 = 1; }
                             }
                             else if (str_xy_Visual_Mental == "2|11")
                             {
-                                if ((unNum1 + unNum2) >= (_Windows_Fatigue_State_2_Num * 2 * 0.66))
+                                if ((unVisual_Num + unMental_Num) >= (_Windows_Fatigue_State_2_Num * 2 * 0.66))
                                 { unFatigue_State_2 = 3; }
-                                else if (((_Windows_Fatigue_State_2_Num * 2) * 0.50) <= (unNum1 + unNum2) && (unNum1 + unNum2) < ((_Windows_Fatigue_State_2_Num * 2) * 0.66))
+                                else if (((_Windows_Fatigue_State_2_Num * 2) * 0.50) <= (unVisual_Num + unMental_Num) && (unVisual_Num + unMental_Num) < ((_Windows_Fatigue_State_2_Num * 2) * 0.66))
                                 { unFatigue_State_2 = 2; }
-                                else if (((_Windows_Fatigue_State_2_Num * 2) * 0.33) <= (unNum1 + unNum2) && (unNum1 + unNum2) < ((_Windows_Fatigue_State_2_Num * 2) * 0.50))
+                                else if (((_Windows_Fatigue_State_2_Num * 2) * 0.33) <= (unVisual_Num + unMental_Num) && (unVisual_Num + unMental_Num) < ((_Windows_Fatigue_State_2_Num * 2) * 0.50))
                                 { unFatigue_State_2 = 1; }
                             }
                             else if (str_xy_Visual_Mental == "1|12" || str_xy_Visual_Mental == "1|21" || str_xy_Visual_Mental == "1|22")
                             {
-                                if ((unNum1 + unNum2) >= (_Windows_Fatigue_State_2_Num * 2 * 0.66))
+                                if ((unVisual_Num + unMental_Num) >= (_Windows_Fatigue_State_2_Num * 2 * 0.66))
                                 { unFatigue_State_2 = 3; }
-                                else if (((_Windows_Fatigue_State_2_Num * 2) * 0.50) <= (unNum1 + unNum2) && (unNum1 + unNum2) < ((_Windows_Fatigue_State_2_Num * 2) * 0.66))
+                                else if (((_Windows_Fatigue_State_2_Num * 2) * 0.50) <= (unVisual_Num + unMental_Num) && (unVisual_Num + unMental_Num) < ((_Windows_Fatigue_State_2_Num * 2) * 0.66))
                                 { unFatigue_State_2 = 2; }
-                                else if (((_Windows_Fatigue_State_2_Num * 2) * 0.33) <= (unNum1 + unNum2) && (unNum1 + unNum2) < ((_Windows_Fatigue_State_2_Num * 2) * 0.50))
+                                else if (((_Windows_Fatigue_State_2_Num * 2) * 0.33) <= (unVisual_Num + unMental_Num) && (unVisual_Num + unMental_Num) < ((_Windows_Fatigue_State_2_Num * 2) * 0.50))
                                 { unFatigue_State_2 = 1; }
                             }
                             else if (str_xy_Visual_Mental == "1|11")
                             {
-                                if ((unNum1 + unNum2) >= (_Windows_Fatigue_State_2_Num * 2 * 0.50))
+                                if ((unVisual_Num + unMental_Num) >= (_Windows_Fatigue_State_2_Num * 2 * 0.50))
                                 { unFatigue_State_2 = 3; }
-                                else if (((_Windows_Fatigue_State_2_Num * 2) * 0.33) <= (unNum1 + unNum2) && (unNum1 + unNum2) < ((_Windows_Fatigue_State_2_Num * 2) * 0.50))
+                                else if (((_Windows_Fatigue_State_2_Num * 2) * 0.33) <= (unVisual_Num + unMental_Num) && (unVisual_Num + unMental_Num) < ((_Windows_Fatigue_State_2_Num * 2) * 0.50))
                                 { unFatigue_State_2 = 2; }
-                                else if (((_Windows_Fatigue_State_2_Num * 2) * 0.16) <= (unNum1 + unNum2) && (unNum1 + unNum2) < ((_Windows_Fatigue_State_2_Num * 2) * 0.33))
+                                else if (((_Windows_Fatigue_State_2_Num * 2) * 0.16) <= (unVisual_Num + unMental_Num) && (unVisual_Num + unMental_Num) < ((_Windows_Fatigue_State_2_Num * 2) * 0.33))
                                 { unFatigue_State_2 = 1; }
                             }
 
@@ -842,19 +842,19 @@ namespace BRARENEX.Bracelet.State
                     if (_lst_InputParameters.Count % _Windows_Special_1_Num == 0)
                     {
                         int unQiFuXinTai_Level = 0;
-                        int unNum560 = 0;
+                        int unQiFuXinTai_Num = 0;
                         for (int i = 0; i < _Windows_Special_1_Num; i++)
                         {
                             if (_lst_InputParameters[_lst_InputParameters.Count - i - 1].Neuroticism != null && _lst_InputParameters[_lst_InputParameters.Count - i - 1].LowEmotionalStress != null)
                             {
                                 if (_lst_InputParameters[_lst_InputParameters.Count - i - 1].Neuroticism == 1 && _lst_InputParameters[_lst_InputParameters.Count - i - 1].LowEmotionalStress == 1)
                                 {
-                                    unNum560++;
+                                    unQiFuXinTai_Num++;
                                 }
                             }
                         }
 
-                        int unNum561 = 0;
+                        int unDiMiZhuangTai_Num = 0;
                         for (int i = 0; i < _Windows_Special_1_Num; i++)
                         {
                             if (_lst_InputParameters[_lst_InputParameters.Count - i - 1].Anxiety != null)
@@ -863,51 +863,51 @@ namespace BRARENEX.Bracelet.State
                                 {
                                     if (_lst_InputParameters[_lst_InputParameters.Count - i - 1].ShiYingLevel == 1)
                                     {
-                                        unNum561++;
+                                        unDiMiZhuangTai_Num++;
                                     }
                                 }
                             }
                         }
 
 
-                        bool bool_540_value1 = false;
-                        bool bool_540_value2 = false;
-                        int unNum = 0;
+                        bool b_LowDepression = false;
+                        bool b_MidDepression = false;
+                        int unFuNengLiangZhuangTai_Num = 0;
 
                         for (int i = 0; i < _Windows_Special_1_Num; i++)
                         {
-                            bool_540_value1 = false;
-                            bool_540_value2 = false;
+                            b_LowDepression = false;
+                            b_MidDepression = false;
                             if (_lst_InputParameters[_lst_InputParameters.Count - i - 1].TypeD != null && _lst_InputParameters[_lst_InputParameters.Count - i - 1].LowDepression != null)
                             {
                                 if (_lst_InputParameters[_lst_InputParameters.Count - i - 1].TypeD == 1 && _lst_InputParameters[_lst_InputParameters.Count - i - 1].LowDepression == 1)
                                 {
-                                    bool_540_value1 = true;
+                                    b_LowDepression = true;
                                 }
                             }
                             if (_lst_InputParameters[_lst_InputParameters.Count - i - 1].TypeD != null && _lst_InputParameters[_lst_InputParameters.Count - i - 1].MidDepression != null)
                             {
                                 if (_lst_InputParameters[_lst_InputParameters.Count - i - 1].TypeD == 1 && _lst_InputParameters[_lst_InputParameters.Count - i - 1].MidDepression == 1)
                                 {
-                                    bool_540_value2 = true;
+                                    b_MidDepression = true;
                                 }
                             }
-                            if (bool_540_value1 || bool_540_value2)
+                            if (b_LowDepression || b_MidDepression)
                             {
-                                unNum++;
+                                unFuNengLiangZhuangTai_Num++;
                             }
                         }
-                        if (unNum560 >= 3) { unQiFuXinTai_Level = 1; }
+                        if (unQiFuXinTai_Num >= 3) { unQiFuXinTai_Level = 1; }
                         _return.QiFuXinTai_State = QiFuXinTai_Level[unQiFuXinTai_Level].Split('|')[_userInfo.Mode - 1];
                         _return.QiFuXinTai_State_Level = unQiFuXinTai_Level;
 
                         int unDiMiZhuangTai_Level = 0;
-                        if (unNum561 >= 3) { unDiMiZhuangTai_Level = 1; }
+                        if (unDiMiZhuangTai_Num >= 3) { unDiMiZhuangTai_Level = 1; }
                         _return.DiMiZhuangTai_State = DiMiZhuangTai_Level[unDiMiZhuangTai_Level].Split('|')[_userInfo.Mode - 1];
                         _return.DiMiZhuangTai_State_Level = unDiMiZhuangTai_Level;
 
                         int unFuNengLiangZhuangTai_Level = 0;
-                        if (unNum >= 3) { unFuNengLiangZhuangTai_Level = 1; }
+                        if (unFuNengLiangZhuangTai_Num >= 3) { unFuNengLiangZhuangTai_Level = 1; }
                         _return.FuNengLiangZhuangTai_State = FuNengLiangZhuangTai_Level[unFuNengLiangZhuangTai_Level].Split('|')[_userInfo.Mode - 1];
                         _return.FuNengLiangZhuangTai_State_Level = unFuNengLiangZhuangTai_Level;
                     }
@@ -945,7 +945,7 @@ namespace BRARENEX.Bracelet.State
                                     lst_Distraction_Absorbed_Level.Add(false);
                                 }
                             }
-                            if (lst_Distraction_Absorbed_Level.Count(x => x == true) == 6) { un_Distraction_Absorbed_Level = 1; }
+                            if (lst_Distraction_Absorbed_Level.Count(x => x == true) == _Windows_Depression_Num) { un_Distraction_Absorbed_Level = 1; }
 
                             _return.Distraction_Absorbed_State = Distraction_Absorbed_Level[un_Distraction_Absorbed_Level].Split('|')[_userInfo.Mode - 1];
                             _return.Distraction_Absorbed_State_Level = un_Distraction_Absorbed_Level;
@@ -988,7 +988,7 @@ namespace BRARENEX.Bracelet.State
                                     }
                                 }
                             }
-                            if (un_minggan40 == 6) { unEmotional_Disturbance = 1; }
+                            if (un_minggan40 == _Windows_Depression_Num) { unEmotional_Disturbance = 1; }
                             else if (un_sleep30 > 0 || un_fml40 > 0)
                             {
                                 if (un_gaoESD >= un_sleep30)
