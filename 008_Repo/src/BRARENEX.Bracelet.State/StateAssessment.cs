@@ -2513,9 +2513,9 @@ namespace BRARENEX.Bracelet.State
             int int_Start = 0;
             int int_End = 0;
 
-            List<HandData1> lst = new List<HandData1>();
+            List<HandData> lst = new List<HandData>();
 
-            HandData1 data = new HandData1();
+            HandData data = new HandData();
 
             lst_Hand_BM.Add(1000);
 
@@ -2535,7 +2535,7 @@ namespace BRARENEX.Bracelet.State
 
                     double_Time = int_End - int_Start;
 
-                    data = new HandData1();
+                    data = new HandData();
 
                     data.status = int_Hand_BM_Now;
 

@@ -1194,8 +1194,8 @@ namespace BRARENEX.Bracelet.State
             lst_Hand_BM.Add(1000);
             int_Hand_BM_Now = lst_Hand_BM[0];
 
-            List<HandData1> lst_Hand_BM_out = new List<HandData1>();
-            HandData1 handEvents = new HandData1();
+            List<HandData> lst_Hand_BM_out = new List<HandData>();
+            HandData handEvents = new HandData();
 
             do
             {
@@ -1212,7 +1212,7 @@ namespace BRARENEX.Bracelet.State
                     intHandBmEnd = lst_Hand_BM.FindIndex(x => (x != int_Hand_BM_Now));
 
                     dbTime = (intHandBmEnd - intHandBmStart);
-                    handEvents = new HandData1();
+                    handEvents = new HandData();
                     handEvents.status = int_Hand_BM_Now;
                     handEvents.time = dbTime;
                     lst_Hand_BM_out.Add(handEvents);

@@ -241,7 +241,7 @@ namespace BRARENEX.Bracelet.State
             public double Output_Y { get; set; }
         }
 
-        public class HandData1
+        public class HandData
         {
             public double status { get; set; }
             public double time { get; set; }

@@ -1,9 +1,9 @@
 namespace SleepInterventionSystem.DAL
 {
     /// <summary>
-    /// 睡眠监测的分段状态（status, time），与 StateParameter.HandData1 相同
+    /// 睡眠监测的分段状态（status, time），与 StateParameter.HandData 相同
     /// </summary>
-    public class StatusData1 : BRARENEX.Bracelet.State.StateParameter.HandData1
+    public class StatusData1 : BRARENEX.Bracelet.State.StateParameter.HandData
     {
     }
 }
