@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace BRARENEX.Bracelet.State
 {
-    public class StateParameter
+    public class StateParameter备份
     {
 
         public class UserInfo
@@ -10,19 +10,12 @@ namespace BRARENEX.Bracelet.State
             public double Age { get; set; }
             public int Mode { get; set; }
         }
-        public class DictionaryContent
-        {
-            public int ID { get; set; }
-            public string Content { get; set; }
-            public int serial_number { get; set; }
-            public int group { get; set; }
-            public string language { get; set; }
-        }
-        
         public class InputParameter
         {
-            public List<double> HR { get; set; }
             public double LFn { get; set; }
+            public double Spo { get; set; }
+            public List<BM> BM { get; set; }
+
             /// <summary>
             /// HRV代谢功率
             /// </summary>
@@ -95,15 +88,6 @@ namespace BRARENEX.Bracelet.State
                 set => neuroticism = value;
             }
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-            private sbyte? anxietyTrait = default;
-
-            public sbyte? AnxietyTrait
-            {
-                get => anxietyTrait;
-
-                set => anxietyTrait = value;
-            }
-            [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             private sbyte? typeD = default;
 
             public sbyte? TypeD
@@ -113,22 +97,31 @@ namespace BRARENEX.Bracelet.State
                 set => typeD = value;
             }
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-            private sbyte? flow = default;
+            private sbyte? lowEmotionalStress = default;
 
-            public sbyte? Flow
+            public sbyte? LowEmotionalStress
             {
-                get => flow;
+                get => lowEmotionalStress;
 
-                set => flow = value;
+                set => lowEmotionalStress = value;
             }
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-            private sbyte? boredom = default;
+            private sbyte? lowDepression = default;
 
-            public sbyte? Boredom
+            public sbyte? LowDepression
             {
-                get => boredom;
+                get => lowDepression;
 
-                set => boredom = value;
+                set => lowDepression = value;
+            }
+            [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+            private sbyte? midDepression = default;
+
+            public sbyte? MidDepression
+            {
+                get => midDepression;
+
+                set => midDepression = value;
             }
         }
         public class BM
@@ -151,15 +144,20 @@ namespace BRARENEX.Bracelet.State
             public int Mental_Fatigue_Feel_State_Level { get; set; }
             public string Jiji_State { get; set; }
             public int Jiji_State_Level { get; set; }
+            public string CognitiveStress_State { get; set; }
+            public int CognitiveStress_State_Level { get; set; }
             /// <summary>
             /// 组康状态
             /// </summary>
             public string ZuKang_State { get; set; }
             public int ZuKang_State_Level { get; set; }
-            public string Anxiety_Emotion_State { get; set; }
-            public int Anxiety_Emotion_State_Level { get; set; }
-            public string Depression_Emotion_State { get; set; }
-            public int Depression_Emotion_State_Level { get; set; }
+
+            public string EmotionalStress_State { get; set; }
+            public int EmotionalStress_State_Level { get; set; }
+            public string Anxiety_State { get; set; }
+            public int Anxiety_State_Level { get; set; }
+            public string Depression_State { get; set; }
+            public int Depression_State_Level { get; set; }
             public string Rate_Of_Change_2 { get; set; }
             public int Rate_Of_Change_2_Level { get; set; }
             public string Fatigue_State_2 { get; set; }
@@ -210,31 +208,6 @@ namespace BRARENEX.Bracelet.State
             public string Fatigue_Sober_State { get; set; }
             public int Fatigue_Sober_State_Level { get; set; }
 
-            #region 新加6种状态
-            //新加六种状态
-            public string Flow_State { get; set; }
-            public int Flow_State_Level { get; set; }
-
-            public string Boredom_State { get; set; }
-            public int Boredom_State_Level { get; set; }
-
-            public string Anxiety_State { get; set; }
-            public int Anxiety_State_Level { get; set; }
-
-            public string Depression_State { get; set; }
-            public int Depression_State_Level { get; set; }
-
-            public string CognitiveStress_State { get; set; }
-            public int CognitiveStress_State_Level { get; set; }
-
-            public string EmotionalStress_State { get; set; }
-            public int EmotionalStress_State_Level { get; set; }
-            #endregion
-            public string Summary_Broadcast { get; set; }
-            //播报
-            public string Summary_Display { get; set; }
-            //显示
-            
             public string VisualFatigue_State { get; set; }
             public int VisualFatigue_State_Level { get; set; }
 
@@ -268,13 +241,11 @@ namespace BRARENEX.Bracelet.State
             public double Output_Y { get; set; }
         }
 
-        public class HandData1
+        public class HandData
         {
             public double status { get; set; }
             public double time { get; set; }
         }
     }
-
-    public delegate void State_Handle(StateParameter.Output_State _return);
-  
+    public delegate void State_Handle1(StateParameter.Output_State _return);
 }
