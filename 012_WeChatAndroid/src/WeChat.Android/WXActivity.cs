@@ -43,8 +43,7 @@ namespace WeChat.Android
 
         public void OnResp(Com.Tencent.MM.Opensdk.Modelbase.BaseResp baseResp)
         {
-            var type = baseResp.Type;
-            switch (type)
+            switch (baseResp.Type)
             {
                 case 19:
                     var launchResp = (WXLaunchMiniProgram.Resp)baseResp;
