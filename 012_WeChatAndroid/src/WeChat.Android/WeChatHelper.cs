@@ -259,12 +259,12 @@ namespace WeChat.Android
             }
 
 
-            SendMessageToWX.Req r = new SendMessageToWX.Req();
-            r.Transaction = BuildTransaction("miniProgram"); //transaction字段用于唯一标识一个请求
-            r.Message = msg;
-            r.Scene = SendMessageToWX.Req.WXSceneSession; // 目前支持会话
+            SendMessageToWX.Req req = new SendMessageToWX.Req();
+            req.Transaction = BuildTransaction("miniProgram"); //transaction字段用于唯一标识一个请求
+            req.Message = msg;
+            req.Scene = SendMessageToWX.Req.WXSceneSession; // 目前支持会话
 
-            _api.SendReq(r);
+            _api.SendReq(req);
         }
 
         private string BuildTransaction(string type)
