@@ -77,7 +77,7 @@ namespace Sleep
         /// </summary>
         private int _Awaken_Be_Lost_Num = 3;
 
-        private bool _Is_True = false;
+        private bool _Is_Detected = false;
 
 
         private List<double> _lst_Sleep_Data = new List<double>();
@@ -624,13 +624,13 @@ namespace Sleep
                                 if (_LstDataAll[_LstDataAll.Count - i] >= 80)
                                 {
 
-                                    _Is_True = true;
+                                    _Is_Detected = true;
 
                                 }
                                 else
                                 {
 
-                                    _Is_True = false;
+                                    _Is_Detected = false;
 
                                     break;
 
@@ -643,7 +643,7 @@ namespace Sleep
 
 
 
-                            _Awaken.Add(_Is_True ? 1 : 0);
+                            _Awaken.Add(_Is_Detected ? 1 : 0);
 
 
 
@@ -657,14 +657,14 @@ namespace Sleep
                                 if (_LstDataAll[_LstDataAll.Count - i] <= 20)
                                 {
 
-                                    _Is_True = true;
+                                    _Is_Detected = true;
 
 
                                 }
                                 else
                                 {
 
-                                    _Is_True = false;
+                                    _Is_Detected = false;
 
                                     break;
 
@@ -678,7 +678,7 @@ namespace Sleep
 
 
 
-                            _Be_Lost.Add(_Is_True ? -1 : 0);
+                            _Be_Lost.Add(_Is_Detected ? -1 : 0);
 
 
 
@@ -777,13 +777,13 @@ namespace Sleep
                         int can = 0;
 
 
-                        for (i = 0; i < _Energy_Percentage.ToArray().Length; i++)
+                        for (i = 0; i < _Energy_Percentage.Count; i++)
                         {
 
 
-                            if (_Energy_Percentage.ToArray()[i] > maxS)
+                            if (_Energy_Percentage[i] > maxS)
                             {
-                                maxS = _Energy_Percentage.ToArray()[i];
+                                maxS = _Energy_Percentage[i];
 
                                 can = i;
 

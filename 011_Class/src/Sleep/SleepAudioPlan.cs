@@ -9,8 +9,7 @@ namespace Sleep
         public string GetAudioPlan(int vBigMode, int vMode_1, int vMode_2, int vMode_3, int vMode_4, int vMode_5)
         {
             getBasics();
-            string vReturn = Newtonsoft.Json.JsonConvert.SerializeObject(getAudioPlan(vBigMode, vMode_1, vMode_2, vMode_3, vMode_4, vMode_5));
-            return vReturn;
+            return Newtonsoft.Json.JsonConvert.SerializeObject(getAudioPlan(vBigMode, vMode_1, vMode_2, vMode_3, vMode_4, vMode_5));
         }
         public string GetAudioPlan(int vBigMode)
         {
@@ -28,8 +27,7 @@ namespace Sleep
             vMode_4 = r.Next(1, 3);
             vMode_5 = vMode_2_5;
             getBasics();
-            string vReturn = Newtonsoft.Json.JsonConvert.SerializeObject(getAudioPlan(vBigMode, vMode_1, vMode_2, vMode_3, vMode_4, vMode_5));
-            return vReturn;
+            return Newtonsoft.Json.JsonConvert.SerializeObject(getAudioPlan(vBigMode, vMode_1, vMode_2, vMode_3, vMode_4, vMode_5));
         }
         private void getBasics()
         {
@@ -56,7 +54,7 @@ namespace Sleep
             string[] vGuideLanguage_Advance = null;
 
             int vMode = 0;
-            TempInfo(vBigMode);
+            SetClipLists(vBigMode);
 
             //脑电波频率
             vMode = vMode_1;
@@ -143,7 +141,7 @@ namespace Sleep
 
             return vAudioPlan;
         }
-        private static void TempInfo(int vBigMode)
+        private static void SetClipLists(int vBigMode)
         {
             switch (vBigMode)
             {
@@ -512,14 +510,14 @@ namespace Sleep
                         vNewL.Insert(r.Next(vNewL.Count + 1), vItemk);
                     }
                     vID = r.Next(vStart, vCount + 1);
-                    List<int> vL1 = vNewL.GetRange(0, vID);
-                    for (int vIndex = 0; vIndex < vL1.Count; vIndex++)
+                    List<int> vChosen = vNewL.GetRange(0, vID);
+                    for (int vIndex = 0; vIndex < vChosen.Count; vIndex++)
                     {
                         vItem = new ClsAudioPlan();
                         vItem.AudioTrack = 3;
                         vItem.PlanSeconds = vIntervalSeconds * vIndex * iStep + vStartUpOrder[2] * vIntervalTime;
                         vItem.Operation = 1;
-                        vItem.FileNameWithExtension = vAtmosphere[vL1[vIndex]];
+                        vItem.FileNameWithExtension = vAtmosphere[vChosen[vIndex]];
                         if (vBigMode == 1)
                         {
                             vItem.Volume = vVolume_1 / 100.0;
@@ -535,7 +533,7 @@ namespace Sleep
                     {
                         vItem = new ClsAudioPlan();
                         vItem.AudioTrack = 3;
-                        vItem.PlanSeconds = vIntervalSeconds * iStep * vL1.Count + vIntervalSeconds * vIndex * 2;
+                        vItem.PlanSeconds = vIntervalSeconds * iStep * vChosen.Count + vIntervalSeconds * vIndex * 2;
                         vItem.Operation = 3;
                         vItem.FileNameWithExtension = "";
                         if (vBigMode == 1)
