@@ -1,4 +1,4 @@
-// Stand-in for the AppUpdate library's com.dalvarix.appupdate.listener package, which DownloadService1 imports; nothing in it is called.
+// Stand-in for the AppUpdate library's com.dalvarix.appupdate.listener package, which AppUpdateService imports; nothing in it is called.
 using Android.Runtime;
 
 namespace Com.Dalvarix.Appupdate.Listener

@@ -42,7 +42,7 @@ namespace SleepInterventionSystem.ViewModels
 
     public static System.Timers.Timer TimerAutoRun;
 
-    IDownloadService1 _downloadService;
+    IAppUpdateService _downloadService;
 
     bool autoRun;
 
@@ -76,7 +76,7 @@ namespace SleepInterventionSystem.ViewModels
       #endregion
 
       if (Device.RuntimePlatform == "Android") {
-        _downloadService = DependencyService.Get<IDownloadService1>();
+        _downloadService = DependencyService.Get<IAppUpdateService>();
       }
 
       #region 初始化多个命令

@@ -1,6 +1,6 @@
 namespace SleepInterventionSystem
 {
-    public interface IDownloadService1
+    public interface IAppUpdateService
     {
         void StartDownload(string urlToDownload, string file, int versionCode, string versionName, string description, bool forcedUpdate = false);
     }

@@ -8,11 +8,11 @@ using Com.Dalvarix.Appupdate.Listener;
 using Com.Dalvarix.Appupdate.Manager;
 using Xamarin.Forms;
 
-[assembly: Dependency(typeof(CALVOVIK.Droid.DownloadService1))]
+[assembly: Dependency(typeof(CALVOVIK.Droid.AppUpdateService))]
 
 namespace CALVOVIK.Droid
 {
-    public class DownloadService1 : SleepInterventionSystem.IDownloadService1
+    public class AppUpdateService : SleepInterventionSystem.IAppUpdateService
     {
         public void StartDownload(string urlToDownload, string file, int versionCode, string versionName,
             string description, bool forcedUpdate = false)
