@@ -70,7 +70,7 @@ namespace CALVOVIK.Droid
 
             if (manufacturerName.Contains("huawei") && majorVersion == 5 && minorVersion == 1)//Android 5.1 版本
             {
-                var keepService = Prism.Ioc.IContainerProviderExtensions.Resolve<IKeepLiveService>(PrismApplicationBase.Current.Container) as KeepLiveService_Droid;
+                var keepService = PrismApplicationBase.Current.Container.Resolve<IKeepLiveService>() as KeepLiveService_Droid;
                 keepService.IsHuaWeiWithAndroidLevel22 = true;
             }
 
@@ -132,28 +132,28 @@ namespace CALVOVIK.Droid
 
         void CheckAppPermissions()
         {
-            List<string> requestPermissources = new List<string>();
+            List<string> permissionsToRequest = new List<string>();
             if (PackageManager.CheckPermission(Manifest.Permission.Internet, PackageName) != Permission.Granted)
             {
-                requestPermissources.Add(Manifest.Permission.Internet);
+                permissionsToRequest.Add(Manifest.Permission.Internet);
             }
-            if ((int)global::Android.OS.Build.VERSION.SdkInt >= 23)
+            if (global::Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 if (PackageManager.CheckPermission(Manifest.Permission.ReadExternalStorage, PackageName) != Permission.Granted ||
                     PackageManager.CheckPermission(Manifest.Permission.WriteExternalStorage, PackageName) != Permission.Granted)
                 {
-                    requestPermissources.Add(Manifest.Permission.ReadExternalStorage);
-                    requestPermissources.Add(Manifest.Permission.WriteExternalStorage);
+                    permissionsToRequest.Add(Manifest.Permission.ReadExternalStorage);
+                    permissionsToRequest.Add(Manifest.Permission.WriteExternalStorage);
                 }
             }
             if ((PackageManager.CheckPermission(Manifest.Permission.Bluetooth, PackageName) != Permission.Granted &&
                 PackageManager.CheckPermission(Manifest.Permission.BluetoothAdmin, PackageName) != Permission.Granted))
             {
-                requestPermissources.Add(Manifest.Permission.Bluetooth);
-                requestPermissources.Add(Manifest.Permission.BluetoothAdmin);
+                permissionsToRequest.Add(Manifest.Permission.Bluetooth);
+                permissionsToRequest.Add(Manifest.Permission.BluetoothAdmin);
             }
-            if (requestPermissources.Count > 0)
-                RequestPermissions(requestPermissources.ToArray(), 1);
+            if (permissionsToRequest.Count > 0)
+                RequestPermissions(permissionsToRequest.ToArray(), 1);
         }
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
