@@ -15,7 +15,7 @@ namespace SleepInterventionSystem.Controls
         {
             Headers = new ObservableCollection<string>();
             ShowColumnHeader = true;
-            PopulateDateCollection(0, 23, 0, 59);
+            PopulateTimeCollection(0, 23, 0, 59);
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace SleepInterventionSystem.Controls
         /// <summary>
         /// 填充时、分两列
         /// </summary>
-        public void PopulateDateCollection(int minHour, int maxHour, int minMinute, int maxMinute)
+        public void PopulateTimeCollection(int minHour, int maxHour, int minMinute, int maxMinute)
         {
             ItemsSource = new ObservableCollection<object> { Range(minHour, maxHour), Range(minMinute, maxMinute) };
         }

@@ -87,7 +87,7 @@ namespace SleepInterventionSystem.Views
                     Headers=new System.Collections.ObjectModel.ObservableCollection<string> { "小时", "分钟" },
                 };
 
-                TimePicker.PopulateDateCollection(0, 12, 0, 59);
+                TimePicker.PopulateTimeCollection(0, 12, 0, 59);
                 TimePicker.OkButtonClicked += CustomTimePicker_OkButtonClicked;
                 Root.Children.Add(TimePicker);
             }
