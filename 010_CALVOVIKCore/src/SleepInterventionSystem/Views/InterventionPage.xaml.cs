@@ -26,13 +26,11 @@ namespace SleepInterventionSystem.Views
         // Represents the keep live service.
         private static IKeepLiveService _keepLiveService;
 
-        // Represents the sleep control.
         /// <summary>
         /// Represents the sleep control.
         /// </summary>
         public static ISleepControl SleepControl { get; private set; }
 
-        // Represents the time remaining.
         /// <summary>
         /// Represents the time remaining.
         /// </summary>
@@ -48,7 +46,7 @@ namespace SleepInterventionSystem.Views
         {
             InitializeComponent();
             NavigationPage.SetBackButtonTitle(this, string.Empty);
-            if (Device.RuntimePlatform == "Android") if (_keepLiveService == null) _keepLiveService = Prism.PrismApplicationBase.Current.Container.Resolve(typeof(IKeepLiveService)) as IKeepLiveService;
+            if (Device.RuntimePlatform == Device.Android) if (_keepLiveService == null) _keepLiveService = Prism.PrismApplicationBase.Current.Container.Resolve(typeof(IKeepLiveService)) as IKeepLiveService;
             _vm = (InterventionPageViewModel)BindingContext;
             _vm.AutoStarted += _vm_AutoStarted;
             _vm.Resumed += _vm_Resumed;
