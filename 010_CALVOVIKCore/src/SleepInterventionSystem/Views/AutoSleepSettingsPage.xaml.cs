@@ -48,15 +48,15 @@ namespace SleepInterventionSystem.Views
 
             if (picker != null)
             {
-                var data = picker.SelectedItem as IList;
+                var selection = picker.SelectedItem as IList;
 
-                if (data != null && data.Count == 2)
+                if (selection != null && selection.Count == 2)
                 {
                     var mode = picker.BindingContext as SleepTimeMode;
 
                     if (mode != null)
                     {
-                        var value = new TimeSpan(int.Parse(data[0].ToString()), int.Parse(data[1].ToString()), 0);
+                        var value = new TimeSpan(int.Parse(selection[0].ToString()), int.Parse(selection[1].ToString()), 0);
 
                         if (mode.Type == SleepTimeType.Countdown && value == TimeSpan.Zero)
                         {
