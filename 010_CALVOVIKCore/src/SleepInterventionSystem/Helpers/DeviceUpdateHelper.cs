@@ -63,8 +63,7 @@ namespace SleepInterventionSystem.Helpers
                 return "暂不支持该连接方式。";
             }
 
-            var errMessage = await UpdateAsync(update, deviceSettings, new BLEDataProducer(endPoint, new DataDecoder(), new DataEncoder()) { AutoReconnect = false }, false);
-            return errMessage;
+            return await UpdateAsync(update, deviceSettings, new BLEDataProducer(endPoint, new DataDecoder(), new DataEncoder()) { AutoReconnect = false }, false);
         }
         /// <summary>
         /// 升级

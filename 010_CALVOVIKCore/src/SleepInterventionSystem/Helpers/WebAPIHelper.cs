@@ -141,8 +141,7 @@ namespace SleepInterventionSystem.Helpers
             RestClient client = new RestClient(IXSATRO__APP_URI + "/login/login");
             RestRequest request = new RestRequest(Method.GET);
             request.AddParameter("uuid", uuid);
-            var login = await Login(client, request);
-            return login;
+            return await Login(client, request);
         }
 
         static async Task<WebAPIResponse> Login(RestClient client, RestRequest request, bool updateUserInfo = true)
@@ -488,9 +487,7 @@ namespace SleepInterventionSystem.Helpers
             request.AddParameter("flag", audioPlanMode);
             request.AddParameter("uuid", uuid);
 
-            var response = await AccessWebAPIAsync<SleepSchemeResponse>(client, request);
-
-            return response;
+            return await AccessWebAPIAsync<SleepSchemeResponse>(client, request);
         }
 
         /// <summary>
@@ -504,8 +501,7 @@ namespace SleepInterventionSystem.Helpers
             RestRequest request = new RestRequest(Method.POST);
             request.AddJsonBody(appUserRecord);
 
-            var response = await AccessWebAPIAsync<object>(client, request);
-            return response;
+            return await AccessWebAPIAsync<object>(client, request);
         }
 
         //记录错误日志
@@ -558,8 +554,7 @@ namespace SleepInterventionSystem.Helpers
             request.AddParameter("org_user_uuid", org_user_uuid);
             request.AddParameter("src_user_uuid", src_user_uuid);
 
-            var response = await AccessWebAPIAsync<object>(client, request);
-            return response;
+            return await AccessWebAPIAsync<object>(client, request);
         }
 
         public static async Task<WebAPIResponse> GetCoupons(string uuid, int page = 0, int pageSize = 0, int isUsed = -1, bool overdue = false)
@@ -772,8 +767,7 @@ namespace SleepInterventionSystem.Helpers
                 }
             }
 
-            var response = await AccessWebAPIAsync<object>(client, request);
-            return response;
+            return await AccessWebAPIAsync<object>(client, request);
         }
 
         // 注册
@@ -786,8 +780,7 @@ namespace SleepInterventionSystem.Helpers
             request.AddParameter("username", userName);
             request.AddParameter("password", password);
 
-            var register = await Login(client, request, false);
-            return register;
+            return await Login(client, request, false);
         }
 
         // 登陆
@@ -798,8 +791,7 @@ namespace SleepInterventionSystem.Helpers
             request.AddParameter("mobile_phone", mobilePhone);
             request.AddParameter("password", password);
             request.AddParameter("uuid", uuid);
-            var login = await Login(client, request);
-            return login;
+            return await Login(client, request);
         }
 
         // 验证码登陆
@@ -816,8 +808,7 @@ namespace SleepInterventionSystem.Helpers
             request.AddParameter("phone_brand", phoneBrand);
             request.AddParameter("phone_model", phoneModel);
 
-            var login = await Login(client, request);
-            return login;
+            return await Login(client, request);
         }
 
         // 修改用户信息
@@ -830,8 +821,7 @@ namespace SleepInterventionSystem.Helpers
             request.AddParameter("user_gender", (int)gender);
             request.AddParameter("user_birth", ConvertToMilliseconds(birth) / 1000);
             request.AddParameter("user_address", address);
-            var login = await Login(client, request);
-            return login;
+            return await Login(client, request);
         }
 
         // 获取状态值
@@ -840,8 +830,7 @@ namespace SleepInterventionSystem.Helpers
             RestClient client = new RestClient(IXSATRO__APP_URI + "/scheme/getFactorStatus");
             RestRequest request = new RestRequest(Method.GET);
             request.AddParameter("uuid", uuid);
-            var response = await AccessWebAPIAsync<object>(client, request);
-            return response;
+            return await AccessWebAPIAsync<object>(client, request);
         }
 
         public static async Task<WebAPIResponse> GetSleepAudio()
@@ -849,9 +838,7 @@ namespace SleepInterventionSystem.Helpers
             RestClient client = new RestClient(IXSATRO__APP_URI + "/scheme/getSleepAudio");
             RestRequest request = new RestRequest(Method.GET);
 
-            var response = await AccessWebAPIAsync<GetSleepAudioResp>(client, request);
-
-            return response;
+            return await AccessWebAPIAsync<GetSleepAudioResp>(client, request);
         }
 
         public static DateTime ConvertMillisecondsToDateTime(long? milliseconds)
@@ -890,8 +877,7 @@ namespace SleepInterventionSystem.Helpers
             RestRequest request = new RestRequest(Method.POST);
             request.AddParameter("user_uuid", uuid);
             request.AddParameter("bracelet_id", braceletId);
-            var response = await AccessWebAPIAsync<object>(client, request);
-            return response;
+            return await AccessWebAPIAsync<object>(client, request);
         }
 
         public static async Task<WebAPIResponse> BindBracelet(string uuid, string braceletId, string macAddress, string cpu, string version)
@@ -903,8 +889,7 @@ namespace SleepInterventionSystem.Helpers
             request.AddParameter("mac_address", macAddress);
             request.AddParameter("bracelet_cpu", cpu);
             request.AddParameter("version", version);
-            var response = await AccessWebAPIAsync<BindMattressResp>(client, request);
-            return response;
+            return await AccessWebAPIAsync<BindMattressResp>(client, request);
         }
 
         // 提交睡眠监测数据
@@ -926,8 +911,7 @@ namespace SleepInterventionSystem.Helpers
             request.AddParameter("trans", trans);
             request.AddParameter("period_json", JsonConvert.SerializeObject(periodJson));
 
-            var response = await AccessWebAPIAsync<SubmitMonitorDataResp>(client, request);
-            return response;
+            return await AccessWebAPIAsync<SubmitMonitorDataResp>(client, request);
         }
 
         public static async Task<WebAPIResponse> SubmitMonitorData(string braceletID, string startTime, BRARENEX.Bracelet.State.StateParameter.Output_State output_State, string audioCollection, double heartRate, string doughnut, CALVOVIKModel calvovikModel)
@@ -948,8 +932,7 @@ namespace SleepInterventionSystem.Helpers
             request.AddParameter("energy_energy_state_level", output_State.Energy_Energy_State_Level);
             request.AddParameter("doughnut", doughnut);
 
-            var response = await AccessWebAPIAsync<SubmitMonitorDataResp>(client, request);
-            return response;
+            return await AccessWebAPIAsync<SubmitMonitorDataResp>(client, request);
         }
 
         // 开始使用床垫
@@ -965,9 +948,7 @@ namespace SleepInterventionSystem.Helpers
             request.AddParameter("user_uuid", Settings.Instance.UUID);
             request.AddParameter("mattress_id", mattressId);
 
-            var response = await AccessWebAPIAsync<object>(client, request);
-
-            return response;
+            return await AccessWebAPIAsync<object>(client, request);
         }
 
         // 停止使用床垫
@@ -983,9 +964,7 @@ namespace SleepInterventionSystem.Helpers
             request.AddParameter("user_uuid", Settings.Instance.UUID);
             request.AddParameter("mattress_id", mattressId);
 
-            var response = await AccessWebAPIAsync<object>(client, request);
-
-            return response;
+            return await AccessWebAPIAsync<object>(client, request);
         }
 
         // 获取用户登陆二维码
@@ -1011,8 +990,7 @@ namespace SleepInterventionSystem.Helpers
             request.AddParameter("mattress_id", mattressId);
             request.AddParameter("version", version);
 
-            var response = await AccessWebAPIAsync<object>(client, request);
-            return response;
+            return await AccessWebAPIAsync<object>(client, request);
         }
 
         /// <summary>
@@ -1049,8 +1027,7 @@ namespace SleepInterventionSystem.Helpers
             RestRequest request = new RestRequest(Method.GET);
             request.AddParameter("bracelet_id", mattressId);
             request.AddParameter("version", version);
-            var response = await AccessWebAPIAsync<CheckDeviceResp>(client, request);
-            return response;
+            return await AccessWebAPIAsync<CheckDeviceResp>(client, request);
         }
 
         // 开始使用手环
@@ -1061,9 +1038,7 @@ namespace SleepInterventionSystem.Helpers
             request.AddParameter("user_uuid", Settings.Instance.UUID);
             request.AddParameter("bracelet_id", braceletId);
 
-            var response = await AccessWebAPIAsync<object>(client, request);
-
-            return response;
+            return await AccessWebAPIAsync<object>(client, request);
         }
 
         // 停止使用手环
@@ -1074,9 +1049,7 @@ namespace SleepInterventionSystem.Helpers
             request.AddParameter("user_uuid", Settings.Instance.UUID);
             request.AddParameter("bracelet_id", braceletId);
 
-            var response = await AccessWebAPIAsync<object>(client, request);
-
-            return response;
+            return await AccessWebAPIAsync<object>(client, request);
         }
 
         internal static async Task<WebAPIResponse> GetBraceletState()
@@ -1084,9 +1057,7 @@ namespace SleepInterventionSystem.Helpers
             RestClient client = new RestClient(IXSATRO__APP_URI + "/bracelet/getBraceletState");
             RestRequest request = new RestRequest(Method.GET);
 
-            var response = await AccessWebAPIAsync<GetBraceletStateResp>(client, request);
-
-            return response;
+            return await AccessWebAPIAsync<GetBraceletStateResp>(client, request);
         }
     }
 }
