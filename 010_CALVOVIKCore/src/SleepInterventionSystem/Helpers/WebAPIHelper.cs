@@ -893,7 +893,7 @@ namespace SleepInterventionSystem.Helpers
         }
 
         // 提交睡眠监测数据
-        public static async Task<WebAPIResponse> SubmitMonitorData(string mattressId, string startTime, int status, int heartRate, int breath, int move, int trans, List<StatusData1> periodJson)
+        public static async Task<WebAPIResponse> SubmitMonitorData(string mattressId, string startTime, int status, int heartRate, int breath, int move, int trans, List<StatusData> periodJson)
         {
             if (string.IsNullOrEmpty(mattressId))
             {
