@@ -1021,11 +1021,11 @@ namespace SleepInterventionSystem.Helpers
         }
 
         // 检查手环设备
-        public static async Task<WebAPIResponse> CheckBraceletDevice(string mattressId, string version)
+        public static async Task<WebAPIResponse> CheckBraceletDevice(string braceletId, string version)
         {
             RestClient client = new RestClient(IXSATRO__APP_URI + "/bracelet/checkBraceletDevice");
             RestRequest request = new RestRequest(Method.GET);
-            request.AddParameter("bracelet_id", mattressId);
+            request.AddParameter("bracelet_id", braceletId);
             request.AddParameter("version", version);
             return await AccessWebAPIAsync<CheckDeviceResp>(client, request);
         }
