@@ -239,12 +239,12 @@ namespace SleepInterventionSystem.Helpers
 
         public SleepType SleepType
         {
-            get => (SleepType)Enum.ToObject(typeof(SleepType), Preferences.Get(nameof(SleepType), 1));
+            get => (SleepType)Preferences.Get(nameof(SleepType), (int)SleepType.Sleep);
             set
             {
                 if (SleepType != value)
                 {
-                    Preferences.Set(nameof(SleepType), ((int)value));
+                    Preferences.Set(nameof(SleepType), (int)value);
                     SleepTypeChanged?.Invoke(this, value);
                 }
             }
@@ -254,7 +254,7 @@ namespace SleepInterventionSystem.Helpers
 
         public AudioPlanMode AudioPlanMode
         {
-            get => (AudioPlanMode)Preferences.Get(nameof(AudioPlanMode), -1);
+            get => (AudioPlanMode)Preferences.Get(nameof(AudioPlanMode), (int)AudioPlanMode.Invalid);
             set => Preferences.Set(nameof(AudioPlanMode), (int)value);
         }
 
@@ -585,12 +585,10 @@ namespace SleepInterventionSystem.Helpers
         /// </summary>
         public void SaveSleepBandDevice(DeviceSettings sleepBandDeviceSettings)
         {
-            TypeNameSerializationBinder binder = new TypeNameSerializationBinder();
-
             var str = JsonConvert.SerializeObject(sleepBandDeviceSettings, Formatting.Indented, new JsonSerializerSettings
             {
                 TypeNameHandling = TypeNameHandling.Auto,
-                SerializationBinder = binder
+                SerializationBinder = new TypeNameSerializationBinder()
             });
             Preferences.Set(nameof(SleepBandDeviceSettings), str);
         }
