@@ -278,13 +278,13 @@ namespace MindReadingBand.Controls
         }
         private async void StartProcess()
         {
-            WebAPIResponse brlr = await WebAPIHelper.GetBraceletState();
-            GetBraceletStateResp brld = brlr.Response as GetBraceletStateResp;
-            if ((brld != null) && !string.IsNullOrEmpty(brld.list))
+            WebAPIResponse stateResponse = await WebAPIHelper.GetBraceletState();
+            GetBraceletStateResp braceletState = stateResponse.Response as GetBraceletStateResp;
+            if ((braceletState != null) && !string.IsNullOrEmpty(braceletState.list))
             {
                 MindBodyViewModel = new CALVOVIKViewModel(ProcessController, waveCalculator,
                                     mode: 1,
-                                    dictionary: brld.list, language: CALVOVIK.Core.Enums.Language.CHS);
+                                    dictionary: braceletState.list, language: CALVOVIK.Core.Enums.Language.CHS);
             }
             else
             {
@@ -355,26 +355,26 @@ namespace MindReadingBand.Controls
                 switch (changeType)
                 {
                     case ChangeType.Up:
-                        labelChange1.Text = "上";
+                        labelChangeLeft.Text = "上";
                         imageChange.IsVisible = true;
                         imageChange.Source = "Icon_Change_Up";
-                        labelChange2.Text = "升";
+                        labelChangeRight.Text = "升";
                         break;
                     case ChangeType.Keep:
-                        labelChange1.Text = "维";
+                        labelChangeLeft.Text = "维";
                         imageChange.IsVisible = false;
-                        labelChange2.Text = "持";
+                        labelChangeRight.Text = "持";
                         break;
                     case ChangeType.Down:
-                        labelChange1.Text = "下";
+                        labelChangeLeft.Text = "下";
                         imageChange.IsVisible = true;
                         imageChange.Source = "Icon_Change_Down";
-                        labelChange2.Text = "降";
+                        labelChangeRight.Text = "降";
                         break;
                     case ChangeType.None:
-                        labelChange1.Text = "";
+                        labelChangeLeft.Text = "";
                         imageChange.IsVisible = false;
-                        labelChange2.Text = "";
+                        labelChangeRight.Text = "";
                         break;
                     default:
                         break;
@@ -384,19 +384,19 @@ namespace MindReadingBand.Controls
                 switch (fatigueState2)
                 {
                     case 0:
-                        labelFatoigueState2.Text = "无";
+                        labelFatigueState.Text = "无";
                         break;
                     case 1:
-                        labelFatoigueState2.Text = "低";
+                        labelFatigueState.Text = "低";
                         break;
                     case 2:
-                        labelFatoigueState2.Text = "中";
+                        labelFatigueState.Text = "中";
                         break;
                     case 3:
-                        labelFatoigueState2.Text = "高";
+                        labelFatigueState.Text = "高";
                         break;
                     default:
-                        labelFatoigueState2.Text = "";
+                        labelFatigueState.Text = "";
                         break;
                 }
 
@@ -453,7 +453,7 @@ namespace MindReadingBand.Controls
         {
             Device.BeginInvokeOnMainThread(() =>
             {
-                ChartGradientColorCollection chgColls = new ChartGradientColorCollection();
+                ChartGradientColorCollection gradientColors = new ChartGradientColorCollection();
                 DoughnutItemsSource = e.DoughnutStringCollection.Select(s => new DoughnutDataPoint
                 {
                     YValue = 1,
@@ -462,22 +462,22 @@ namespace MindReadingBand.Controls
 
                 if (DoughnutItemsSource != null && DoughnutItemsSource.Count > 0)
                 {
-                    foreach (var da in DoughnutItemsSource)
+                    foreach (var point in DoughnutItemsSource)
                     {
-                        ChartGradientColor chgColl = null;
-                        if (GradientStringDic.ContainsKey(da.Title) && GradientColorsDic.ContainsKey(GradientStringDic[da.Title]))
+                        ChartGradientColor gradientColor = null;
+                        if (GradientStringDic.ContainsKey(point.Title) && GradientColorsDic.ContainsKey(GradientStringDic[point.Title]))
                         {
-                            chgColl = GradientColorsDic[GradientStringDic[da.Title]];
+                            gradientColor = GradientColorsDic[GradientStringDic[point.Title]];
                         }
                         else
                         {
-                            chgColl = GradientColorsDic["Default"];
+                            gradientColor = GradientColorsDic["Default"];
                         }
-                        da.TitleColor = chgColl.GradientStops[1].Color;
-                        chgColls.Add(chgColl);
+                        point.TitleColor = gradientColor.GradientStops[1].Color;
+                        gradientColors.Add(gradientColor);
                     }
                 }
-                GradientColors = chgColls;
+                GradientColors = gradientColors;
 
                 labelMarquee.Text = e.Summary_Display;
 
@@ -515,13 +515,13 @@ namespace MindReadingBand.Controls
 
         private void ProcessController_PositionChanged(object sender, ProcessPositionChangedEventArgs e)
         {
-            var flag = SleepBandDP?.State == DataProducerState.Connected;
+            var isConnected = SleepBandDP?.State == DataProducerState.Connected;
 
             if (e.Position.Seconds % 10 == 0)//10秒刷新一次倒计时
             {
                 _currentTime = e.Position;
 
-                if (flag)
+                if (isConnected)
                 {
                     Task.Run(async () =>
                     {
