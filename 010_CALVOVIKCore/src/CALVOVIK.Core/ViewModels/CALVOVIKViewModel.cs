@@ -89,11 +89,11 @@ namespace CALVOVIK.Core.ViewModels
             // 实例化数据分析器
             int age = new DateTime(DateTime.Now.Subtract(SleepInterventionSystem.Helpers.Settings.Instance.User.Birth).Ticks).Year - 1;
             WaveAnalyser = new WaveAnalyser(new WaveAnalyseOption(), waveCalculator, new WaveRange(), age,
-                (int)SleepInterventionSystem.Helpers.Settings.Instance.User.Gender == 0
+                SleepInterventionSystem.Helpers.Settings.Instance.User.Gender == SleepInterventionSystem.Enums.Gender.Unknown
                     ? BRARENEX.Standard.HrvModulePlugin.Models.Gender.Male
                     : (BRARENEX.Standard.HrvModulePlugin.Models.Gender)Enum.ToObject(typeof(BRARENEX.Standard.HrvModulePlugin.Models.Gender), (int)SleepInterventionSystem.Helpers.Settings.Instance.User.Gender));
 
-            WaveAnalyser.OnAnalyzeCompleted += _waveAnalyser_OnAnalyzeCompleted;
+            WaveAnalyser.OnAnalyzeCompleted += WaveAnalyser_OnAnalyzeCompleted;
 
             // 状态评估
             var userInfo = new StateParameter.UserInfo
@@ -130,18 +130,18 @@ namespace CALVOVIK.Core.ViewModels
         /// <param name="data"></param>
         protected override bool AddDataInner(IDecodeData data)
         {
-            if (data is DecodeData sleepCes)
+            if (data is DecodeData bandData)
             {
-                this._currentDecodeData = sleepCes;
+                this._currentDecodeData = bandData;
 
-                _tempSecBMNewCollection.Add(sleepCes.BodyMovementLevel);
+                _tempSecBMNewCollection.Add(bandData.BodyMovementLevel);
 
-                InnerModel.BloodOxygen = sleepCes.BloodOxygen;
+                InnerModel.BloodOxygen = bandData.BloodOxygen;
 
                 var decodeData = new SleepBandDecodeData
                 {
-                    HeartRate = sleepCes.HeartRate,
-                    HeartBeatInterphase = sleepCes.HeartBeatInterphase,
+                    HeartRate = bandData.HeartRate,
+                    HeartBeatInterphase = bandData.HeartBeatInterphase,
                 };
                 MindReadingViewModel.AddData(decodeData);
                 return true;
@@ -166,22 +166,22 @@ namespace CALVOVIK.Core.ViewModels
                 _tempHRCollection.Add(-1);
             }
 
-            var bBodyMovementCollection = _tempSecBMNewCollection;
+            var bodyMovementCollection = _tempSecBMNewCollection;
             _tempSecBMNewCollection = new List<double>();
-            if (bBodyMovementCollection.Count > 5)
+            if (bodyMovementCollection.Count > 5)
             {
-                bBodyMovementCollection.RemoveRange(5, bBodyMovementCollection.Count - 5);
+                bodyMovementCollection.RemoveRange(5, bodyMovementCollection.Count - 5);
             }
             else
             {
-                var v = (bBodyMovementCollection.Count == 0) ? -1 : bBodyMovementCollection.Last();
-                for (int i = bBodyMovementCollection.Count; i < 5; i++)
+                var v = (bodyMovementCollection.Count == 0) ? -1 : bodyMovementCollection.Last();
+                for (int i = bodyMovementCollection.Count; i < 5; i++)
                 {
-                    bBodyMovementCollection.Add(v);
+                    bodyMovementCollection.Add(v);
                 }
             }
 
-            _tempBMNewCollection.AddRange(bBodyMovementCollection);
+            _tempBMNewCollection.AddRange(bodyMovementCollection);
 
             // 计算
             if (e.Position.Seconds % 10 != 0)
@@ -260,9 +260,9 @@ namespace CALVOVIK.Core.ViewModels
         /// <summary>
         /// 当分析完成后，给状态评估提供数据
         /// </summary>
-        private void _waveAnalyser_OnAnalyzeCompleted(object sender, WaveResult e)
+        private void WaveAnalyser_OnAnalyzeCompleted(object sender, WaveResult e)
         {
-            var x = new StateParameter.InputParameter
+            var input = new StateParameter.InputParameter
             {
                 LFn = InnerModel.LFNorm,
                 ShiYingLevel = (int)_mindReadingModel.ShiYingLevel,
@@ -283,7 +283,7 @@ namespace CALVOVIK.Core.ViewModels
                 BM_New = _bmNewCollection,
                 HR = _hrCollection
             };
-            StateAssessment.AddData(x);
+            StateAssessment.AddData(input);
         }
 
         /// <summary>
