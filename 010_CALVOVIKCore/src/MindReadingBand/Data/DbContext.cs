@@ -41,9 +41,7 @@ namespace MindReadingBand.Data
 
         public async Task<List<T>> GetEntities<T>() where T : new()
         {
-            var data = await _db.Table<T>().ToListAsync();
-
-            return data;
+            return await _db.Table<T>().ToListAsync();
         }
         public async Task DeleteEntities<T>(IEnumerable<T> entities) where T : new()
         {
@@ -52,40 +50,30 @@ namespace MindReadingBand.Data
 
         public async Task<int> UpdateEntity<T>(T entity) where T : new()
         {
-            var raw = await _db.UpdateAsync(entity);
-
-            return raw;
+            return await _db.UpdateAsync(entity);
         }
 
         public async Task<int> UpdateEntities<T>(List<T> entities) where T : new()
         {
-            var raw = await _db.UpdateAllAsync(entities);
-
-            return raw;
+            return await _db.UpdateAllAsync(entities);
         }
 
         public async Task<int> AddEntity<T>(T entity)
         {
-            var raw = await _db.InsertAsync(entity);
-
-            return raw;
+            return await _db.InsertAsync(entity);
         }
 
         public async Task<List<BraceletReport>> GetBraceletReports(DateTime startTime)
         {
-            var data = await _db.Table<BraceletReport>()
+            return await _db.Table<BraceletReport>()
                 .Where(r => r.start_time >= startTime)
                 .ToListAsync();
-
-            return data;
         }
         public async Task<BraceletReport> GetMattressReport(DateTime startTime)
         {
-           var data = await _db.Table<BraceletReport>()
+            return await _db.Table<BraceletReport>()
                 .Where(r => r.start_time == startTime)
                 .FirstOrDefaultAsync();
-
-            return data;
         }
     }
 }

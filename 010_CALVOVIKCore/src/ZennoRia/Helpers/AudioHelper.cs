@@ -216,9 +216,7 @@ namespace ZennoRia.Helpers
         protected System.IO.Stream GetStreamFromFile(string fileName)
         {
             var assembly = typeof(SleepInterventionSystem.App).GetTypeInfo().Assembly;
-            var audioStream = assembly.GetManifestResourceStream("CALVOVIK.Core.Assets." + fileName + ".ogg");
-
-            return audioStream;
+            return assembly.GetManifestResourceStream("CALVOVIK.Core.Assets." + fileName + ".ogg");
         }
 
         public void Stop()
