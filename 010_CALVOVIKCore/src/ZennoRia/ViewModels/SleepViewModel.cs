@@ -79,9 +79,9 @@ namespace ZennoRia.ViewModels
         }
         protected override bool AddDataInner(SelreLix.Core.Codec.IDecodeData data)
         {
-            if (data as Data.SleepBandDecodeData is Data.SleepBandDecodeData band)
+            if (data is Data.SleepBandDecodeData band)
             {
-                var _currentBMRecord = new BodyMovementRecord()
+                var bmRecord = new BodyMovementRecord()
                 {
                     BM1 = band.BodyMovementCollection[0],
                     BM2 = band.BodyMovementCollection[1],
@@ -89,15 +89,15 @@ namespace ZennoRia.ViewModels
                     BM4 = band.BodyMovementCollection[3],
                     BM5 = band.BodyMovementCollection[4]
                 };
-                _currentBMRecordCollection.Add(_currentBMRecord);
-                _prevBMRecord = _currentBMRecord;
+                _currentBMRecordCollection.Add(bmRecord);
+                _prevBMRecord = bmRecord;
 
-                var _currentBMLevelRecord = new BodyMovementLevelRecord()
+                var bmLevelRecord = new BodyMovementLevelRecord()
                 {
                     BMLevel = band.BodyMovementLevel
                 };
-                _currentBMLevelRecordCollection.Add(_currentBMLevelRecord);
-                _prevBMLevelRecord = _currentBMLevelRecord;
+                _currentBMLevelRecordCollection.Add(bmLevelRecord);
+                _prevBMLevelRecord = bmLevelRecord;
                 InnerModel.AddBMColumn(band);
                 _hrCollection.Add(band.HeartRate);
             }
@@ -121,7 +121,6 @@ namespace ZennoRia.ViewModels
             _currentBMRecordCollection = new List<BodyMovementRecord>();
             _bmRecordCollection.Add(_currentBMRecordCollection);
 
-            var _prevBMRecord = this._prevBMRecord;
             if (current.Count != 5)
             {
                 if (current.Count > 5)
@@ -164,7 +163,6 @@ namespace ZennoRia.ViewModels
             _currentBMLevelRecordCollection = new List<BodyMovementLevelRecord>();
             _bmLevelRecordCollection.Add(_currentBMLevelRecordCollection);
 
-            var _prevBMRecord = this._prevBMLevelRecord;
             if (current.Count != 5)
             {
                 if (current.Count > 5)
@@ -185,7 +183,7 @@ namespace ZennoRia.ViewModels
                         current.Add(new BodyMovementLevelRecord()
                         {
                             IsSimulation = true,
-                            BMLevel = _prevBMRecord.BMLevel
+                            BMLevel = _prevBMLevelRecord.BMLevel
                         });
                     }
                 }
