@@ -31,10 +31,10 @@ namespace CALVOVIK.Core.Views
 
         private void CustomTimePicker_OkButtonClicked(object sender, Syncfusion.SfPicker.XForms.SelectionChangedEventArgs e)
         {
-            SfPicker TimePicker = sender as SfPicker;
-            if (TimePicker != null)
+            SfPicker picker = sender as SfPicker;
+            if (picker != null)
             {
-                IList items = TimePicker.SelectedItem as IList;
+                IList items = picker.SelectedItem as IList;
                 if (items != null && items.Count == 2)
                 {
                     string hour = items[0].ToString();

@@ -130,10 +130,10 @@ namespace MindReadingBand.Controls
                 {
                     control.Root.Children.Remove(view);
                 }
-                if (newValue is View newValue2)
+                if (newValue is View newView)
                 {
-                    Grid.SetColumn(newValue2, 0);
-                    control.Root.Children.Add(newValue2);
+                    Grid.SetColumn(newView, 0);
+                    control.Root.Children.Add(newView);
                 }
             }
         }

@@ -30,11 +30,11 @@ namespace ZennoRia.ViewModels
                 this.StateAssessment = null;
             }
 
-            var birth = new DateTime(DateTime.Now.Subtract(Settings.Instance.User.Birth).Ticks).Year - 1;
+            var age = new DateTime(DateTime.Now.Subtract(Settings.Instance.User.Birth).Ticks).Year - 1;
 
             this.StateAssessment = new StateAssessment(new UserInfo
             {
-                Age = birth,
+                Age = age,
                 Mode = (int)Mode,
             }, "", "CHS");
             this.StateAssessment.State_Event += StateAssessment_State_Event;

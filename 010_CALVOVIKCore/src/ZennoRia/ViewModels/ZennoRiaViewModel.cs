@@ -128,10 +128,10 @@ namespace ZennoRia.ViewModels
 
             this.SleepViewModel?.AddData(data);
 
-            var mb = data as DecodeData;
-            if (mb != null)
+            var bandData = data as DecodeData;
+            if (bandData != null)
             {
-                this.InnerModel.BloodOxygen = mb.BloodOxygen;
+                this.InnerModel.BloodOxygen = bandData.BloodOxygen;
             }
 
             if (hrv)

@@ -302,13 +302,13 @@ namespace MindReadingBand.Helpers.Audio
             //300秒填入数据
             if (this.BMLevel300Collection.Count >= 30)
             {
-                var group1 =
+                var levelGroups =
                     this.BMLevel300Collection.GroupBy(b => b).OrderByDescending(g => g.Count());//分组->最大数量的组->易疲劳
 
-                int count1 = group1.Count();
-                if (count1 > 0)
+                int groupCount = levelGroups.Count();
+                if (groupCount > 0)
                 {
-                    var modeLevel = group1.First().FirstOrDefault();//计算mode值
+                    var modeLevel = levelGroups.First().FirstOrDefault();//计算mode值
                     if (modeLevel == 4)
                     {
                         audioCollection.Add($"H3_{ModeIndex}");
