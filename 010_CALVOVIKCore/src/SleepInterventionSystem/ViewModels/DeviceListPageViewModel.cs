@@ -74,9 +74,8 @@ namespace SleepInterventionSystem.ViewModels
             {
                 await RunTask(Task.Run(async () =>
                 {
-                    if (para is DeviceSettings)
+                    if (para is DeviceSettings deviceSettings)
                     {
-                        var deviceSettings = para as DeviceSettings;
                         if (deviceSettings.DeviceType == DeviceType.SleepBand)
                         {
                             await Device.InvokeOnMainThreadAsync(async () =>
@@ -127,11 +126,11 @@ namespace SleepInterventionSystem.ViewModels
             }
             else
             {
-                var ret = await _userDialogs.ActionSheetAsync("发现多个设备，请选择其中一个", string.Empty, "取消", null, filterSessions.Select(s => s.Title).ToArray());
+                var selectedTitle = await _userDialogs.ActionSheetAsync("发现多个设备，请选择其中一个", string.Empty, "取消", null, filterSessions.Select(s => s.Title).ToArray());
 
-                if (!string.IsNullOrEmpty(ret))
+                if (!string.IsNullOrEmpty(selectedTitle))
                 {
-                    session = filterSessions.FirstOrDefault(s => s.Title == ret);
+                    session = filterSessions.FirstOrDefault(s => s.Title == selectedTitle);
                 }
             }
 
@@ -306,8 +305,8 @@ namespace SleepInterventionSystem.ViewModels
             _updateData = null;
             _currentVersion = _latestVersion = _uuid = string.Empty;
 
-            var ep = Settings.GetMattressEndPoint(session.DeviceGuid);
-            var dataProducer = new BLEDataProducer(ep, new BRARENEX.Device.Band.Codec.DataDecoder(), new BRARENEX.Device.Band.Codec.DataEncoder()) { AutoReconnect = false };
+            var endPoint = Settings.GetMattressEndPoint(session.DeviceGuid);
+            var dataProducer = new BLEDataProducer(endPoint, new BRARENEX.Device.Band.Codec.DataDecoder(), new BRARENEX.Device.Band.Codec.DataEncoder()) { AutoReconnect = false };
             dataProducer.Opened += DataProducer_Opened;
             dataProducer.DataReceived += DataProducer_DataReceived;
 
@@ -345,7 +344,7 @@ namespace SleepInterventionSystem.ViewModels
 
                         response = await WebAPIHelper.BindBracelet(Settings.Instance.UUID, uuid, session.MacAddress, uuid, _versionData.Version);
 
-                        if (response.Code == 1)
+                        if (response.Code == WebAPIHelper.SUCCEED)
                         {
                             var resp = response.Response as BindMattressResp;
 
