@@ -155,34 +155,34 @@ namespace SleepInterventionSystem.ViewModels
 
       var result = response.Response as FindESleepAppUpdateResp;
       if (result != null) {
-                bool updata = false;
-                var localAPPvsionInfoIntArr = VersionTracking.CurrentBuild.Split('.');
+                bool needUpdate = false;
+                var localVersionParts = VersionTracking.CurrentBuild.Split('.');
 
-                if (localAPPvsionInfoIntArr.Length > 0)
+                if (localVersionParts.Length > 0)
                 {
 
-                    int[] localVersions = new int[localAPPvsionInfoIntArr.Length];
+                    int[] localVersions = new int[localVersionParts.Length];
                     //检查本地版本
-                    for (int i = 0; i < localAPPvsionInfoIntArr.Length; i++)
+                    for (int i = 0; i < localVersionParts.Length; i++)
                     {
-                        if (!int.TryParse(localAPPvsionInfoIntArr[i], out localVersions[i]))
+                        if (!int.TryParse(localVersionParts[i], out localVersions[i]))
                         {
                             localVersions[i] = 0;
                         }
                     }
 
                     //检查远程版本
-                    var remoteAPPVerInfoArr
+                    var remoteVersionParts
                         = result.update.version.Split('.');
 
-                    if (remoteAPPVerInfoArr.Length > 0)
+                    if (remoteVersionParts.Length > 0)
                     {
                         int[] remoteVersions =
-                            new int[remoteAPPVerInfoArr.Length];
+                            new int[remoteVersionParts.Length];
                         for (int i = 0;
-                            i < remoteAPPVerInfoArr.Length; i++)
+                            i < remoteVersionParts.Length; i++)
                         {
-                            if (!int.TryParse(remoteAPPVerInfoArr[i],
+                            if (!int.TryParse(remoteVersionParts[i],
                             out remoteVersions[i]))
                             {
                                 remoteVersions[i] = 0;
@@ -200,12 +200,12 @@ namespace SleepInterventionSystem.ViewModels
                                 //当远程的版本号大于本地的版本号时则更新
                                 if (remoteVersions[i] > localVersions[i])
                                 {
-                                    updata = true;
+                                    needUpdate = true;
                                     break;
                                 }
                                 else if (remoteVersions[i] < localVersions[i])
                                 {
-                                    updata = false;
+                                    needUpdate = false;
                                     break;
                                 }
                                 continue;
@@ -213,7 +213,7 @@ namespace SleepInterventionSystem.ViewModels
                             else
                             {
                                 //本地版本号位数更少时，则表明远程的版本是一个新的版本
-                                updata = true;
+                                needUpdate = true;
                                 break;
                             }
                         }
@@ -222,11 +222,11 @@ namespace SleepInterventionSystem.ViewModels
                 }
                 else
                 {
-                    updata = true;
+                    needUpdate = true;
                 }
 
 
-                if (updata)
+                if (needUpdate)
                 {
                     int versionCode;
                     int.TryParse(result.update.version, out versionCode);
@@ -238,26 +238,26 @@ namespace SleepInterventionSystem.ViewModels
         string GetVersionName(string url)
         {
             string ver = string.Empty;
-            var urlSplitArr = url.Split('_');
-            foreach (var str in urlSplitArr)
+            var urlParts = url.Split('_');
+            foreach (var part in urlParts)
             {
                 string verName = string.Empty;
-                if (str.StartsWith("v"))
+                if (part.StartsWith("v"))
                 {
-                    verName = str.Substring(1);
+                    verName = part.Substring(1);
                 }
                 else
                 {
-                    ver = str;
+                    ver = part;
                 }
 
-                var arr = verName.Split('.');
-                if (arr.Length == 4)
+                var verParts = verName.Split('.');
+                if (verParts.Length == 4)
                 {
                     int val = -1;
-                    for (int i = 0; i < arr.Length; i++)
+                    for (int i = 0; i < verParts.Length; i++)
                     {
-                        if (!int.TryParse(arr[i], out val))
+                        if (!int.TryParse(verParts[i], out val))
                         {
                             val = -1;
                             break;
