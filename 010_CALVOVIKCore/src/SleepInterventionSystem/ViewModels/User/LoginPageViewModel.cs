@@ -104,16 +104,16 @@ namespace SleepInterventionSystem.ViewModels
                     {
                         var dataBytes = md5.ComputeHash(Encoding.UTF8.GetBytes(Password));
 
-                        var veryfyString = new StringBuilder();
+                        var passwordMd5 = new StringBuilder();
                         foreach (var @byte in dataBytes)
                         {
-                            veryfyString.Append(@byte.ToString("x2"));
+                            passwordMd5.Append(@byte.ToString("x2"));
                         }
 
-                        var rep = await WebAPIHelper.Login(MobilePhone, veryfyString.ToString(), string.Empty);
-                        if (!string.IsNullOrEmpty(rep.Message))
+                        var resp = await WebAPIHelper.Login(MobilePhone, passwordMd5.ToString(), string.Empty);
+                        if (!string.IsNullOrEmpty(resp.Message))
                         {
-                            _notify.Long($"登录失败。{rep.Message}");
+                            _notify.Long($"登录失败。{resp.Message}");
                         }
                         else
                         {
@@ -151,10 +151,10 @@ namespace SleepInterventionSystem.ViewModels
                                 break;
                             case LoginType.VCode:
                                 {
-                                    var rep = await WebAPIHelper.VCodeLogin(MobilePhone, VCode, DeviceInfo.Platform.ToString(), DeviceInfo.VersionString, DeviceInfo.Manufacturer, DeviceInfo.Model);
-                                    if (!string.IsNullOrEmpty(rep.Message))
+                                    var resp = await WebAPIHelper.VCodeLogin(MobilePhone, VCode, DeviceInfo.Platform.ToString(), DeviceInfo.VersionString, DeviceInfo.Manufacturer, DeviceInfo.Model);
+                                    if (!string.IsNullOrEmpty(resp.Message))
                                     {
-                                        _notify.Long($"{rep.Message}");
+                                        _notify.Long($"{resp.Message}");
                                         return;
                                     }
 
@@ -260,7 +260,7 @@ namespace SleepInterventionSystem.ViewModels
             });
         }
 
-        async void WxChatHelper_AuthorizationResponsed(object sender, WeChatResponseEventArgs<AuthorizationResp> e)
+        async void WeChatHelper_AuthorizationResponsed(object sender, WeChatResponseEventArgs<AuthorizationResp> e)
         {
             _loginWithWeChat = false;
             _returnFromWeChat = true;
@@ -279,12 +279,12 @@ namespace SleepInterventionSystem.ViewModels
             // 判断登录状态
             var errMessage = string.Empty;
 
-            var rep = await WebAPIHelper.LoginAsync(e.Resp.Code, DeviceInfo.Platform.ToString(), DeviceInfo.VersionString,
+            var resp = await WebAPIHelper.LoginAsync(e.Resp.Code, DeviceInfo.Platform.ToString(), DeviceInfo.VersionString,
                         DeviceInfo.Manufacturer, DeviceInfo.Model, string.Empty);
 
-            if (rep != null && !string.IsNullOrEmpty(rep.Message))
+            if (resp != null && !string.IsNullOrEmpty(resp.Message))
             {
-                errMessage = rep.Message;
+                errMessage = resp.Message;
             }
 
             Device.BeginInvokeOnMainThread(async () =>
@@ -306,14 +306,14 @@ namespace SleepInterventionSystem.ViewModels
 
         async Task Login()
         {
-            var model = Settings.Instance.User;
-            if (string.IsNullOrEmpty(model.MobilePhone))
+            var user = Settings.Instance.User;
+            if (string.IsNullOrEmpty(user.MobilePhone))
             {
                 await NavigationService.NavigateAsync("RegisterMobilePhonePage");
                 return;
             }
 
-            if (!model.CheckBasicInfo())
+            if (!user.CheckBasicInfo())
             {
                 await NavigationService.NavigateAsync("UpdateUserInfoPage");
                 return;
@@ -332,13 +332,13 @@ namespace SleepInterventionSystem.ViewModels
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
             base.OnNavigatedTo(parameters);
-            _weChatHelper.AuthorizationResponsed += WxChatHelper_AuthorizationResponsed;
+            _weChatHelper.AuthorizationResponsed += WeChatHelper_AuthorizationResponsed;
         }
 
         public override void OnNavigatedFrom(INavigationParameters parameters)
         {
             base.OnNavigatedFrom(parameters);
-            _weChatHelper.AuthorizationResponsed -= WxChatHelper_AuthorizationResponsed;
+            _weChatHelper.AuthorizationResponsed -= WeChatHelper_AuthorizationResponsed;
         }
 
         public void OnResume()
