@@ -14,21 +14,21 @@ namespace SleepInterventionSystem.ViewModels
 {
     public class FAQPageViewModel : ViewModelBase
     {
-        IWeChatHelper _wxChatHelper;
+        IWeChatHelper _weChatHelper;
         IPageDialogService _pageDialogService;
         INotifyService _notify;
         public FAQPageViewModel(IWeChatHelper weChatHelper, IPageDialogService pageDialogService, INotifyService notify, INavigationService navigationService) : base(navigationService)
         {
             Title = "帮助反馈";
-            _wxChatHelper = weChatHelper;
-            _wxChatHelper.MessageSubscribed += _wxChatHelper_MessageSubscribed;
+            _weChatHelper = weChatHelper;
+            _weChatHelper.MessageSubscribed += _weChatHelper_MessageSubscribed;
             WebViewSource = WebAPIHelper.IXSATRO_URI_HTTPS + "vue-xm-examine/faqinfo.html";
             _pageDialogService = pageDialogService;
             _notify = notify;
             LiveChatCommand = new Command(async () => await NavigateAsync(nameof(FeedbackPage)), AllowNavigation);
         }
 
-        async void _wxChatHelper_MessageSubscribed(object sender, WeChatResponseEventArgs<SubscribeMessageResp> e)
+        async void _weChatHelper_MessageSubscribed(object sender, WeChatResponseEventArgs<SubscribeMessageResp> e)
         {
             if (!e.Resp.IsConfirm)
             {
@@ -50,7 +50,7 @@ namespace SleepInterventionSystem.ViewModels
         public override void OnNavigatedFrom(INavigationParameters parameters)
         {
             base.OnNavigatedFrom(parameters);
-            _wxChatHelper.MessageSubscribed -= _wxChatHelper_MessageSubscribed;
+            _weChatHelper.MessageSubscribed -= _weChatHelper_MessageSubscribed;
         }
 
         public override void OnNavigatedTo(INavigationParameters parameters)
@@ -58,7 +58,7 @@ namespace SleepInterventionSystem.ViewModels
             base.OnNavigatedTo(parameters);
             if (parameters.GetNavigationMode() == NavigationMode.Back)
             {
-                _wxChatHelper.MessageSubscribed += _wxChatHelper_MessageSubscribed;
+                _weChatHelper.MessageSubscribed += _weChatHelper_MessageSubscribed;
             }
         }
 
