@@ -93,9 +93,9 @@ namespace SleepInterventionSystem.ViewModels
                     {
                         msg = $"是否要退出当前账号?";
                     }
-                    var action = await _pageDialogService.DisplayAlertAsync("提示", msg,
+                    var confirmed = await _pageDialogService.DisplayAlertAsync("提示", msg,
                             "退出", "取消");
-                    if (action)
+                    if (confirmed)
                     {
                         if (InterventionPage.SleepControl != null &&
                             InterventionPage.SleepControl.Status == ProcessStatus.IsStarted)
@@ -114,10 +114,10 @@ namespace SleepInterventionSystem.ViewModels
                             if (InterventionPage.SleepControl != null &&
                                 InterventionPage.SleepControl.Status == ProcessStatus.IsStarted)
                             {
-                                var action = await _pageDialogService.DisplayAlertAsync("提示", $"是否要结束{Helpers.StringHelper.GetProjectString()}",
+                                var confirmed = await _pageDialogService.DisplayAlertAsync("提示", $"是否要结束{Helpers.StringHelper.GetProjectString()}",
                                     "确定", "取消");
 
-                                if (!action)
+                                if (!confirmed)
                                     return;
 
                                 await InterventionPage.SleepControl?.Stop();
