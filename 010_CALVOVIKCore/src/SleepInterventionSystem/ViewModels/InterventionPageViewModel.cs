@@ -75,7 +75,7 @@ namespace SleepInterventionSystem.ViewModels
       UserDialogs = userDialogs;
       #endregion
 
-      if (Device.RuntimePlatform == "Android") {
+      if (Device.RuntimePlatform == Device.Android) {
         _downloadService = DependencyService.Get<IAppUpdateService>();
       }
 
@@ -135,7 +135,7 @@ namespace SleepInterventionSystem.ViewModels
 
     public async System.Threading.Tasks.Task CheckUpdate()
     {
-      if (Device.RuntimePlatform != "Android")
+      if (Device.RuntimePlatform != Device.Android)
         return;
 
       var fileService = DependencyService.Get<IFileService>();
