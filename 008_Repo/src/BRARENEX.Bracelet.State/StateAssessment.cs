@@ -633,32 +633,34 @@ namespace BRARENEX.Bracelet.State
 
             Is_First_ShiYing_State = false;
 
-            _lst_InputParameters.Clear();
-
             lock (_lst_InputParameters_Temp)
+            {
+                _lst_InputParameters.Clear();
+
                 _lst_InputParameters_Temp.Clear();
 
-            _lst_Hand_LFn_All.Clear();
-            _lst_Hand_Energy_All.Clear();
-            _lst_Jiji_State_Level_All.Clear();
-            _lst_ShiYing_State_Level_All.Clear();
+                _lst_Hand_LFn_All.Clear();
+                _lst_Hand_Energy_All.Clear();
+                _lst_Jiji_State_Level_All.Clear();
+                _lst_ShiYing_State_Level_All.Clear();
 
-            _lst_X_Y_All.Clear();
-            _lst_X_All.Clear();
-            _lst_Y_All.Clear();
+                _lst_X_Y_All.Clear();
+                _lst_X_All.Clear();
+                _lst_Y_All.Clear();
 
-            _lst_Visual_Fatigue_State_Level_All.Clear();
-            _lst_Mental_Fatigue_State_Level_All.Clear();
-            _Lst_Fatigue_State_2_Level_All.Clear();
-            _lst_Hand_Energy_Percentage.Clear();
-            _lst_Hand_BM.Clear();
-            _lst_Body_Movement_Temp.Clear();
-            _lst_Rate_Of_Change_State_Level.Clear();
-            _lst_Rate_Of_Change_State_Level_Long.Clear();
-            _lst_Mental_Fatigue_State_Level.Clear();
-            _lst_X_Y.Clear();
-            _lst_Sleep_Visual_Fatigue_State.Clear();
-            _lst_Sleep_Mental_Fatigue_State.Clear();
+                _lst_Visual_Fatigue_State_Level_All.Clear();
+                _lst_Mental_Fatigue_State_Level_All.Clear();
+                _Lst_Fatigue_State_2_Level_All.Clear();
+                _lst_Hand_Energy_Percentage.Clear();
+                _lst_Hand_BM.Clear();
+                _lst_Body_Movement_Temp.Clear();
+                _lst_Rate_Of_Change_State_Level.Clear();
+                _lst_Rate_Of_Change_State_Level_Long.Clear();
+                _lst_Mental_Fatigue_State_Level.Clear();
+                _lst_X_Y.Clear();
+                _lst_Sleep_Visual_Fatigue_State.Clear();
+                _lst_Sleep_Mental_Fatigue_State.Clear();
+            }
 
             if (threadState != null)
             {
@@ -678,9 +680,9 @@ namespace BRARENEX.Bracelet.State
         /// </summary>
         private void Bracelet_State_CalculationData()
         {
-            try
+            while (IsDo)
             {
-                while (IsDo)
+                try
                 {
                     if (_lst_InputParameters_Temp.Count > 0)
                     {
@@ -699,10 +701,10 @@ namespace BRARENEX.Bracelet.State
                         System.Threading.Thread.Sleep(50);
                     }
                 }
-            }
-            catch (Exception)
-            {
+                catch (Exception)
+                {
 
+                }
             }
         }
 
@@ -919,6 +921,7 @@ namespace BRARENEX.Bracelet.State
                             int_Hand_Movements = Hand_Movements(lst_Temp_BM);
 
                             _return.BM_State_Level = int_Hand_Movements;
+                            Int_BM = int_Hand_Movements;
                             _return.BM_State = Hand_BM_Level[int_Hand_Movements].Split('|')[_userInfo.Mode - 1].Split('*')[0];
 
                             _lst_Hand_BM_New.RemoveRange(0, 120);
@@ -1626,12 +1629,12 @@ namespace BRARENEX.Bracelet.State
                                 {
                                     Emotional_Changes = 2;
                                 }
+                            }
 
-                                //平静
-                                if (!blnWorking && !intAnxiety_Num && !blnBeDaydreaming && intBrain_Num <= 1)
-                                {
-                                    Emotional_Changes = 1;
-                                }
+                            //平静
+                            if (!blnWorking && !intAnxiety_Num && !blnBeDaydreaming && intBrain_Num <= 1)
+                            {
+                                Emotional_Changes = 1;
                             }
 
 

@@ -111,32 +111,35 @@ namespace BRARENEX.Bracelet.State
         {
             IsDo = false;
             Is_First_ShiYing_State = false;
-            _lst_InputParameters.Clear();
-            lock (_lst_InputParameters_Temp) _lst_InputParameters_Temp.Clear();
+            lock (_lst_InputParameters_Temp)
+            {
+                _lst_InputParameters.Clear();
+                _lst_InputParameters_Temp.Clear();
 
-            _lst_Hand_LFn_All.Clear();
-            _lst_Hand_Energy_All.Clear();
-            _lst_Jiji_State_Level_All.Clear();
-            _lst_ShiYing_State_Level_All.Clear();
-            _lst_X_Y_All.Clear();
-            _lst_X_All.Clear();
-            _lst_Y_All.Clear();
-            _lst_Visual_Fatigue_State_Level_All.Clear();
-            _lst_Mental_Fatigue_State_Level_All.Clear();
-            _Lst_Fatigue_State_2_Level_All.Clear();
+                _lst_Hand_LFn_All.Clear();
+                _lst_Hand_Energy_All.Clear();
+                _lst_Jiji_State_Level_All.Clear();
+                _lst_ShiYing_State_Level_All.Clear();
+                _lst_X_Y_All.Clear();
+                _lst_X_All.Clear();
+                _lst_Y_All.Clear();
+                _lst_Visual_Fatigue_State_Level_All.Clear();
+                _lst_Mental_Fatigue_State_Level_All.Clear();
+                _Lst_Fatigue_State_2_Level_All.Clear();
 
-            _lst_Hand_Energy_Percentage.Clear();
-            _lst_Hand_BM.Clear();
+                _lst_Hand_Energy_Percentage.Clear();
+                _lst_Hand_BM.Clear();
 
-            _lst_Body_Movement_Temp.Clear();
+                _lst_Body_Movement_Temp.Clear();
 
-            _lst_Rate_Of_Change_State_Level.Clear();
-            _lst_Rate_Of_Change_State_Level_Long.Clear();
-            _lst_Mental_Fatigue_State_Level.Clear();
+                _lst_Rate_Of_Change_State_Level.Clear();
+                _lst_Rate_Of_Change_State_Level_Long.Clear();
+                _lst_Mental_Fatigue_State_Level.Clear();
             
-            _lst_X_Y.Clear();
-            _lst_Sleep_Visual_Fatigue_State.Clear();
-            _lst_Sleep_Mental_Fatigue_State.Clear();
+                _lst_X_Y.Clear();
+                _lst_Sleep_Visual_Fatigue_State.Clear();
+                _lst_Sleep_Mental_Fatigue_State.Clear();
+            }
 
             if (threadState != null) { if (threadState.IsAlive) { threadState.Join(1000); } }
         }
@@ -283,6 +286,7 @@ namespace BRARENEX.Bracelet.State
                         int unBM_New = 0;
                         unBM_New = Hand_Movements(_lst_Hand_BM_New_Temp);
                         _return.BM_State_Level = unBM_New;
+                        unBM = unBM_New;
                         _return.BM_State = Hand_BM_Level[unBM_New].Split('|')[_userInfo.Mode - 1];
 
                         _lst_Hand_BM_New.RemoveRange(0, 120);
@@ -714,8 +718,8 @@ namespace BRARENEX.Bracelet.State
                                 else { unEmotional_Changes = 5; }
                             }
                             if ((b_Jiji || b_Co) && un_zukang >= 2 && b_De) { unEmotional_Changes = 2; }
-                            if (!(b_emotional || b_zuzhi || b_De || un_zukang > 1)) { unEmotional_Changes = 1; }
                         }
+                        if (!(b_emotional || b_zuzhi || b_De || un_zukang > 1)) { unEmotional_Changes = 1; }
                         _return.Emotional_Changes_State = Emotional_Changes_Level[unEmotional_Changes].Split('|')[_userInfo.Mode - 1];
                         _return.Emotional_Changes_State_Level = unEmotional_Changes;
                     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using BRARENEX.Bracelet.State;
 using Xunit;
@@ -37,11 +38,15 @@ namespace CALVOVIK.Tests.StateAssessmentJob
         public void TicksBecomeStatesUntilDisposed()
         {
             var (assessment, outputs) = Started();
+            bool failed = false;
+            assessment.State_Event += o => { if (!failed) { failed = true; throw new InvalidOperationException("a subscriber's fault"); } };
 
             assessment.AddData(Tick(70));
             var output = Next(outputs);
             Assert.Equal(2, output.ShiYing_State_Level);
             Assert.Equal("适应性中", output.ShiYing_State);
+            assessment.AddData(Tick(70));   // a handler that failed on the first tick stops none of the next
+            Next(outputs);
 
             assessment.Dispose();
             assessment.AddData(Tick(70));
@@ -75,6 +80,7 @@ namespace CALVOVIK.Tests.StateAssessmentJob
         {
             var (assessment, outputs) = Started(mode: 2);
             Output_State output = null;
+            var movements = new List<int>();
 
             for (int tick = 1; tick <= 24; tick++)
             {
@@ -83,11 +89,14 @@ namespace CALVOVIK.Tests.StateAssessmentJob
                 data.VisualFatigue = 1;
                 assessment.AddData(data);
                 output = Next(outputs);
+                movements.Add(output.Output_BM);
                 if (tick == 19)
                     Assert.Equal("当前高度投入，伴随视觉疲劳", output.Summary_Broadcast);
             }
 
             Assert.Equal(4, output.BM_State_Level);                       // 连续中等动作
+            Assert.Contains(4, movements);                                // and as the output movement when assessed
+            Assert.Equal(1, output.Emotional_Changes_State_Level);        // 平静: no stress, anxiety or low mood
             Assert.Equal(1, output.Fatigue_State_2_Level);                // half the window visually fatigued
             Assert.Equal(0, output.Emotional_Disturbance_State_Level);    // no emotional stress at all
             assessment.Dispose();
