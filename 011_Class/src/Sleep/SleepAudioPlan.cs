@@ -19,7 +19,7 @@ namespace Sleep
             int vMode_4 = 0;
             int vMode_5 = 0;
             int vMode_2_5 = 0;
-            Random r = new Random();
+            Random r = vSharedRandom;
             vMode_2_5 = r.Next(1, 3);
             vMode_1 = r.Next(1, 3);
             vMode_2 = vMode_2_5;
@@ -31,7 +31,7 @@ namespace Sleep
         }
         private void getBasics()
         {
-            Random vM = new Random();
+            Random vM = vSharedRandom;
 
             vIntervalTime = vM.Next(5, 11);
             vStartUpOrder[0] = vM.Next(2, 4);
@@ -44,7 +44,7 @@ namespace Sleep
         {
             List<ClsAudioPlan> vAudioPlan = new List<ClsAudioPlan>();
 
-            Random vRandom = new Random();
+            Random vRandom = vSharedRandom;
             int vID = 0;
             string[] vBrainWaves = null;
             string[] vNatural = null;
@@ -245,7 +245,7 @@ namespace Sleep
             List<ClsAudioPlan> vAudioPlan = new List<ClsAudioPlan>();
             ClsAudioPlan vItem;
 
-            Random r = new Random();
+            Random r = vSharedRandom;
             //间隔时间
             int vIntervalSeconds = 1 * 60;//单位:秒
             int vDeepOut = 10 * 60;//渐弱 开始时间
@@ -343,7 +343,7 @@ namespace Sleep
             List<ClsAudioPlan> vAudioPlan = new List<ClsAudioPlan>();
             ClsAudioPlan vItem;
 
-            Random r = new Random();
+            Random r = vSharedRandom;
             //间隔时间
             int vIntervalSeconds = 1 * 60;//单位:秒
             int vDeepOut = 10 * 60;//渐弱 开始时间
@@ -441,7 +441,7 @@ namespace Sleep
             List<ClsAudioPlan> vAudioPlan = new List<ClsAudioPlan>();
             ClsAudioPlan vItem;
 
-            Random r = new Random();
+            Random r = vSharedRandom;
             //间隔时间
             int vIntervalSeconds = 1 * 60;//单位:秒
             int vDeepOut = 10 * 60;//渐弱 开始时间
@@ -555,7 +555,7 @@ namespace Sleep
         {
             List<ClsAudioPlan> vAudioPlan = new List<ClsAudioPlan>();
             ClsAudioPlan vItem;
-            Random r = new Random();
+            Random r = vSharedRandom;
             //间隔时间
             int vIntervalSeconds = 1 * 60;//单位:秒
             int vDeepOut = 10 * 60;//渐弱 开始时间
@@ -649,7 +649,7 @@ namespace Sleep
         {
             List<ClsAudioPlan> vAudioPlan = new List<ClsAudioPlan>();
             ClsAudioPlan vItem;
-            Random r = new Random();
+            Random r = vSharedRandom;
             //间隔时间
             int vIntervalSeconds = 1 * 60;//单位:秒
             int vDeepOut = 10 * 60;//渐弱 开始时间
@@ -721,6 +721,9 @@ namespace Sleep
         private static int[] vStartUpOrder = new int[] { 2, 1, 0, 3, 4 };
         //引导语启动延时
         private static int vIntervalTime_5 = 5;
+
+        //随机数：共用一个，同一时刻新建的随机数种子相同
+        private static Random vSharedRandom = new Random();
 
         //引导语与自然之声同步
         private static int vMode_Natural_GuideLanguage = 0;
