@@ -269,7 +269,7 @@ namespace WeChat.Android
 
         private string BuildTransaction(string type)
         {
-            return $"{(type == null ? "" : type)}{(int)new TimeSpan(DateTime.Now.Ticks).TotalMilliseconds}";
+            return $"{(type == null ? "" : type)}{(long)new TimeSpan(DateTime.Now.Ticks).TotalMilliseconds}";
         }
     }
 }

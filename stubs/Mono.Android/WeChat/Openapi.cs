@@ -179,7 +179,7 @@ namespace Com.Tencent.MM.Opensdk.Openapi
                     return new WXLaunchMiniProgram.Resp();
                 case SendMessageToWX.Req send:
                     var program = send.Message?.MediaObject as WXMiniProgramObject;
-                    StandIn.Print($"[WeChat] share to chat: \"{send.Message?.Title}\" mini-program {program?.UserName} {program?.Path} ({send.Message?.ThumbData?.Count ?? 0}-byte thumbnail)");
+                    StandIn.Print($"[WeChat] share to chat: \"{send.Message?.Title}\" mini-program {program?.UserName} {program?.Path} ({send.Message?.ThumbData?.Count ?? 0}-byte thumbnail), transaction {send.Transaction}");
                     return new SendMessageToWX.Resp();
                 default:
                     return null;

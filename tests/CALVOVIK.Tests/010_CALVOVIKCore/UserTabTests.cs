@@ -16,6 +16,8 @@ namespace CALVOVIK.Tests.App
             var shared = app.Send("run ShareMiniprogramCommand");
             Assert.Contains($"[WeChat] share to chat: \"想了解小四的睡眠情况吗？点击查看\" mini-program YOUR_MINIPROGRAM_ID /pages/home/home?code={code}&name=小四", shared);
             Assert.Contains("[WeChat] SendMessageToWX from WECHAT_APP_ID: answered errCode 0", shared);
+            string Transaction(string output) => Regex.Match(output, "transaction (miniProgram\\d+)").Groups[1].Value;
+            Assert.NotEqual(Transaction(shared), Transaction(app.Send("run ShareMiniprogramCommand")));   // each share its own
 
             app.Send("tap 注销用户");
             app.Send("退出");
