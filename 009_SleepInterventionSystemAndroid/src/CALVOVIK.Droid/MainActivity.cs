@@ -171,6 +171,7 @@ namespace CALVOVIK.Droid
         {
             // 防止 Activity 的内存泄露
             base.OnDestroy();
+            MessagingCenter.Unsubscribe<object, Exception>(this, "CatchException");
             if (listener != null)
             {
                 listener.Unregister();
