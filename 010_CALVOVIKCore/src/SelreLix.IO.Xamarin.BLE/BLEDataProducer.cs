@@ -118,6 +118,11 @@ namespace SelreLix.IO.Xamarin.BLE
             }
             catch (Exception)
             {
+                if (_notify != null)
+                    _notify.ValueUpdated -= Notify_ValueUpdated;
+                if (_device != null)
+                    await Adapter.DisconnectDeviceAsync(_device);
+                _device = null;
                 ExceptionCaught?.Invoke(this, new IoExceptionEventArgs());
                 State = DataProducerState.Disconnected;
                 return false;

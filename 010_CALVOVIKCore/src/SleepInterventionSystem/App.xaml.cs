@@ -56,7 +56,7 @@ namespace SleepInterventionSystem
             ScreenService.DesignWidth = 1080;
 
             Resources.Add("ss", ScreenService);
-            Resources.Add("FontSizeMicro", (double)(screenHeight / 92));
+            Resources.Add("FontSizeMicro", screenHeight / 92d);
             Resources.Add("FontSizeSmall", screenHeight / 73.6d);
             Resources.Add("FontSizeMiddle", screenHeight / 49.1d);
             Resources.Add("FontSizeLarge", screenHeight / 36.8d);

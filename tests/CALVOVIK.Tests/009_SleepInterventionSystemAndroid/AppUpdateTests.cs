@@ -12,8 +12,8 @@ namespace CALVOVIK.Tests.App
 {
     public class AppUpdateTests
     {
-        static void Publish(Backend backend, string version, int isForce, byte[] apk) =>
-            backend.Publish(new UpdateRecord { version = version, is_force = isForce, memo = "修复已知问题" }, "esleep_v1.0.1.0_release.apk", apk);
+        static void Publish(Backend backend, string version, int isForce, byte[] apk, string fileName = "esleep_v1.0.1.0_release.apk") =>
+            backend.Publish(new UpdateRecord { version = version, is_force = isForce, memo = "修复已知问题" }, fileName, apk);
 
         [Fact]
         public void OnlyANewerAppVersionIsOfferedDownloadedIntoTheSdCardFolderAndInstalled()
@@ -39,6 +39,11 @@ namespace CALVOVIK.Tests.App
             Assert.Contains("下载完成，请点击安装", installed);
             Assert.Contains($"install page: ACTION_VIEW {path}", installed);
             Assert.Equal(apk, File.ReadAllBytes(path));
+            newer.Quit();
+
+            Publish(backend, "3", 0, apk, "esleep_1.0.2.0_release.apk");   // the version name without its v
+            using var unmarked = backend.NewApp(app.DataDir);
+            Assert.Contains("? alert: 发现新版v1.0.2.0可以下载啦！", unmarked.Start());
         }
 
         [Fact]

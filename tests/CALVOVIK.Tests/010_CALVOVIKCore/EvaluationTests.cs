@@ -95,6 +95,31 @@ namespace CALVOVIK.Tests.App
         }
 
         [Fact]
+        public void AnEvaluationAfterABandChangeConnectsToTheNewBand()
+        {
+            using var backend = new Backend();
+            using var app = backend.NewApp();
+            app.Bands = Readings("calm-readings.txt") + ":" + Readings("strained-readings.txt");
+            backend.LogInNewUser(app, "13800000804", "小换", skipBand: false);
+            Assert.Contains("发现多个设备", app.Send("tap 腕带式自主神经传感器"));
+            Assert.Contains("成功添加设备", app.Send("TV-BAND-1"));
+            app.Send("tap 下一步");
+            Assert.Contains("» [TV-BAND-1] keep-alive", app.Send("tap 开始评估") + app.Send("wait 11"));
+            Stop(app);
+
+            app.Send("tap 我  的");
+            app.Send("tap 我的设备");
+            Assert.Contains("发现多个设备", app.Send("tap 腕带式自主神经传感器"));
+            Assert.Contains("成功添加设备", app.Send("TV-BAND-2"));
+            app.Send("back");
+            app.Send("tap 状态评估");
+            var again = app.Send("tap 开始评估") + app.Send("wait 11");
+            Assert.Contains("» [TV-BAND-2] keep-alive", again);
+            Assert.DoesNotContain("[TV-BAND-1]", again);
+            Stop(app);
+        }
+
+        [Fact]
         public void StartingWithoutABandWithTheBandOutOfRangeOrLoggedOutSaysWhatIsMissing()
         {
             using var backend = new Backend();

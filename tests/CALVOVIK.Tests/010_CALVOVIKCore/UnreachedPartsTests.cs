@@ -112,14 +112,21 @@ namespace CALVOVIK.Tests.App
             });
             Assert.True(received > 0);
             Assert.True(vm.CESViewModel.HRVViewModel.InnerModel.MeanRate > 70);
+            Assert.True(vm.Model.IsStarted);
 
-            _app.Ui(() => vm.Update(float.NaN, 2f, TimeSpan.FromMinutes(2), true));
-            _app.Ui(() => vm.Update(120f, 0.5f, TimeSpan.FromMinutes(3), false));
+            _app.Ui(() =>
+            {
+                vm.Update(float.NaN, 2f, TimeSpan.FromMinutes(2), true);
+                vm.Update(120f, 0.5f, TimeSpan.FromMinutes(3), false);   // before the first point is drawn
+            });
+            _app.Ui(() => { });
             Assert.Equal(100f, vm.Model.LFn);
             Assert.Equal(MindReadingBand.Enums.NervousStatus.Parasympathy, vm.Model.Status);
             Assert.Equal(new[] { 0.0, double.NaN }, vm.Model.LFnCollection.Select(p => p.YValue));
             Assert.Equal(new[] { 0.0, 50.0 }, vm.Model.LFnAvgCollection.Select(p => p.YValue));
+            Assert.Equal(new[] { 2.0, 3.0 }, vm.Model.LFnCollection.Select(p => (p.Time - vm.Model.OriginalTime).TotalMinutes));
             _app.Ui(() => vm.Stop());
+            Assert.False(vm.Model.IsStarted);
         }
 
         [Fact]
@@ -198,6 +205,11 @@ namespace CALVOVIK.Tests.App
             Assert.Equal(2, sheet.Cell(2, 33).GetDouble());
             Assert.Equal(5, sheet.Cell(2, 47).GetDouble());
             Assert.Equal("专注状态", sheet.Cell(1, 73).GetString());
+
+            vm.AddEnergy(TimeSpan.FromMinutes(2), new ZennoRia.Models.EnergyModel { Focused_Learning_State_Level = 3 });   // only energy since
+            vm.Save();
+            using var energyOnly = new ClosedXML.Excel.XLWorkbook(Directory.GetFiles(folder, "*.xlsx").Except(before).OrderBy(f => f).Last());
+            Assert.Equal(3, energyOnly.Worksheet(1).Cell(2, 73).GetDouble());
         }
 
         [Fact]

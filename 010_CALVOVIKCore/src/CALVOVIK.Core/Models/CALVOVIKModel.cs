@@ -72,11 +72,13 @@ namespace CALVOVIK.Core.Models
 
         public void Start()
         {
+            IsStarted = true;
             Clear();
         }
 
         public void Stop()
         {
+            IsStarted = false;
         }
     }
 }

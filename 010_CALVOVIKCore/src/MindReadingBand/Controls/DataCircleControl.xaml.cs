@@ -66,20 +66,20 @@ namespace MindReadingBand.Controls
         void DrawProgressCircle(SKImageInfo info, SKCanvas canvas)
         {
             int min = Math.Min(info.Width, info.Height);
-            var shader = SKShader.CreateSweepGradient(
+            using (var shader = SKShader.CreateSweepGradient(
                   new SKPoint(min / 2, min / 2), new SKColor[] { Color.ToSKColor(), Color.ToSKColor() },
-                  new float[] { 0, 1 });
-
-            var paint = new SKPaint
+                  new float[] { 0, 1 }))
+            using (var paint = new SKPaint
             {
                 Shader = shader,
                 StrokeWidth = this.StrokeWidth,
                 IsStroke = true,
                 IsAntialias = true,
                 StrokeCap = SKStrokeCap.Round
-            };
-
-            DrawCircle(info, canvas, paint);
+            })
+            {
+                DrawCircle(info, canvas, paint);
+            }
         }
 
         void DrawCircle(SKImageInfo info, SKCanvas canvas, SKPaint paint)

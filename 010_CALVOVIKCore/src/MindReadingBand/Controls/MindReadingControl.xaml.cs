@@ -216,7 +216,7 @@ namespace MindReadingBand.Controls
         private async Task<string> ConnectMattress()
         {
             MessagingCenter.Send<object>(this, "UseBluetooth");
-            if (SleepBandDP == null)
+            if (SleepBandDP == null || !SleepBandDP.EndPoint.IsEquals(_mattressDeviceSettings.EndPoint))
             {
                 if (_mattressDeviceSettings.EndPoint == null)
                 {
@@ -564,7 +564,7 @@ namespace MindReadingBand.Controls
                 WebAPIHelper.StopUseBracelet(Settings.Instance.UUID, _mattressDeviceSettings.UUID);
 
                 SleepBandDP.DataReceived -= MattressDP_DataReceived;
-                SleepBandDP.Close();
+                await SleepBandDP.Close();
             }
             MindBodyViewModel.Stop();
             _ruleHelper.Stop();

@@ -82,6 +82,10 @@ namespace SleepInterventionSystem.Controls
                     {
                         LabelMobilePhone.Text = "（" + User.MobilePhone.Substring(0, 3) + "****" + User.MobilePhone.Substring(7, 4) + "）";
                     }
+                    else
+                    {
+                        LabelMobilePhone.Text = "";
+                    }
                 }
                 else
                 {

@@ -945,7 +945,7 @@ namespace SleepInterventionSystem.Helpers
 
             RestClient client = new RestClient(IXSATRO__APP_URI + "/mattress/startUseMattress");
             RestRequest request = new RestRequest(Method.POST);
-            request.AddParameter("user_uuid", Settings.Instance.UUID);
+            request.AddParameter("user_uuid", uuid);
             request.AddParameter("mattress_id", mattressId);
 
             return await AccessWebAPIAsync<object>(client, request);
@@ -961,7 +961,7 @@ namespace SleepInterventionSystem.Helpers
 
             RestClient client = new RestClient(IXSATRO__APP_URI + "/mattress/stopUseMattress");
             RestRequest request = new RestRequest(Method.POST);
-            request.AddParameter("user_uuid", Settings.Instance.UUID);
+            request.AddParameter("user_uuid", uuid);
             request.AddParameter("mattress_id", mattressId);
 
             return await AccessWebAPIAsync<object>(client, request);
@@ -1035,7 +1035,7 @@ namespace SleepInterventionSystem.Helpers
         {
             RestClient client = new RestClient(IXSATRO__APP_URI + "/bracelet/startUseBracelet");
             RestRequest request = new RestRequest(Method.POST);
-            request.AddParameter("user_uuid", Settings.Instance.UUID);
+            request.AddParameter("user_uuid", uuid);
             request.AddParameter("bracelet_id", braceletId);
 
             return await AccessWebAPIAsync<object>(client, request);
@@ -1046,7 +1046,7 @@ namespace SleepInterventionSystem.Helpers
         {
             RestClient client = new RestClient(IXSATRO__APP_URI + "/bracelet/stopUseBracelet");
             RestRequest request = new RestRequest(Method.POST);
-            request.AddParameter("user_uuid", Settings.Instance.UUID);
+            request.AddParameter("user_uuid", uuid);
             request.AddParameter("bracelet_id", braceletId);
 
             return await AccessWebAPIAsync<object>(client, request);

@@ -248,7 +248,7 @@ namespace SleepInterventionSystem.ViewModels
                 }
                 else
                 {
-                    ver = part;
+                    verName = part;
                 }
 
                 var verParts = verName.Split('.');

@@ -198,10 +198,13 @@ namespace SleepInterventionSystem.ViewModels
                         else
                         {
                             var assembly = typeof(App).GetTypeInfo().Assembly;
-                            Stream stream = assembly.GetManifestResourceStream(
-                                "SleepInterventionSystem.Assets.ic_subscibe.png");
-                            byte[] image = new byte[stream.Length];
-                            stream.Read(image, 0, image.Length);
+                            byte[] image;
+                            using (Stream stream = assembly.GetManifestResourceStream(
+                                "SleepInterventionSystem.Assets.ic_subscibe.png"))
+                            {
+                                image = new byte[stream.Length];
+                                stream.Read(image, 0, image.Length);
+                            }
 
                             _weChatHelper.ShareMiniProgram("http://www.vendor.example",
                                 MiniprogramType.Release,

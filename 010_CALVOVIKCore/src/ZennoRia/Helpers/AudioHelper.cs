@@ -105,24 +105,30 @@ namespace ZennoRia.Helpers
             AudioCreator = AudioCreatorFactory.CreateAudioPlayer(energyMode);
             AudioCreator.ModeIndex = ModeIndex;
 
-            AudioCollection.AddRange(AudioCreator
-                .Start()
-                .Select(a => new AudioInfo
-                {
-                    Type = AudioType.Audio,
-                    Content = a
-                }));
+            lock (this)
+            {
+                AudioCollection.AddRange(AudioCreator
+                    .Start()
+                    .Select(a => new AudioInfo
+                    {
+                        Type = AudioType.Audio,
+                        Content = a
+                    }));
+            }
 
             PlayAudio();
         }
 
         public void AddAudio(string audio)
         {
-            AudioCollection.Add(new AudioInfo
+            lock (this)
             {
-                Type = AudioType.Audio,
-                Content = audio
-            });
+                AudioCollection.Add(new AudioInfo
+                {
+                    Type = AudioType.Audio,
+                    Content = audio
+                });
+            }
 
             PlayAudio();
         }
@@ -135,22 +141,25 @@ namespace ZennoRia.Helpers
         /// <param name="speechString">Speech string.</param>
         public void AddAudioCollection(List<string> audioCollection, string speechString)
         {
-            if (audioCollection.Count > 0)
+            lock (this)
             {
-                AudioCollection.AddRange(audioCollection.Select(a => new AudioInfo
+                if (audioCollection.Count > 0)
                 {
-                    Type = AudioType.Audio,
-                    Content = a
-                }));
-            }
+                    AudioCollection.AddRange(audioCollection.Select(a => new AudioInfo
+                    {
+                        Type = AudioType.Audio,
+                        Content = a
+                    }));
+                }
 
-            if (!string.IsNullOrEmpty(speechString))
-            {
-                AudioCollection.Add(new AudioInfo
+                if (!string.IsNullOrEmpty(speechString))
                 {
-                    Type = AudioType.Speech,
-                    Content = speechString
-                });
+                    AudioCollection.Add(new AudioInfo
+                    {
+                        Type = AudioType.Speech,
+                        Content = speechString
+                    });
+                }
             }
 
             PlayAudio();
@@ -203,12 +212,15 @@ namespace ZennoRia.Helpers
 
         void EndPlayAudio(AudioInfo audioInfo)
         {
-            if (audioInfo != null && AudioCollection.Contains(audioInfo))
+            lock (this)
             {
-                AudioCollection.Remove(audioInfo);
-            }
+                if (audioInfo != null && AudioCollection.Contains(audioInfo))
+                {
+                    AudioCollection.Remove(audioInfo);
+                }
 
-            _isPlaying = false;
+                _isPlaying = false;
+            }
 
             PlayAudio();
         }
@@ -221,19 +233,24 @@ namespace ZennoRia.Helpers
 
         public void Stop()
         {
-            AudioCollection.Clear();
-            // 播放结束语
-            if (AudioCreator != null)
+            lock (this)
             {
-                AudioCollection.AddRange(AudioCreator
-                    .Stop()
-                    .Select(a => new AudioInfo
-                    {
-                        Type = AudioType.Audio,
-                        Content = a
-                    }));
+                AudioCollection.Clear();
+                player.Stop();
+                _isPlaying = false;
+                // 播放结束语
+                if (AudioCreator != null)
+                {
+                    AudioCollection.AddRange(AudioCreator
+                        .Stop()
+                        .Select(a => new AudioInfo
+                        {
+                            Type = AudioType.Audio,
+                            Content = a
+                        }));
 
-                PlayAudio();
+                    PlayAudio();
+                }
             }
         }
 

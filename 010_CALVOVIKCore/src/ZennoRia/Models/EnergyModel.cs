@@ -91,10 +91,12 @@ namespace ZennoRia.Models
 
         public void Start()
         {
+            IsStarted = true;
         }
 
         public void Stop()
         {
+            IsStarted = false;
         }
     }
 }

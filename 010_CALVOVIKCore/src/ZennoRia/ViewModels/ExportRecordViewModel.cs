@@ -358,7 +358,7 @@ namespace ZennoRia.ViewModels
         protected void SaveToExcel(HRRecord[] listHR, HRVRecord[] listHRV, SleepRecord[] listSleep, BodyMovementRecord[] listBM, BodyMovementAvgRecord[] listBMAvg,
             MattressRecord[] listMattress, MattressAvgRecord[] listMattressAvg, BodyMovementLevelRecord[] listBMLevel, EnergyRecord[] listEnergy)
         {
-            if (listHR == null && listHRV == null && listSleep == null && listBM == null && listBMAvg == null && listMattress == null && listMattressAvg == null)
+            if (listHR == null && listHRV == null && listSleep == null && listBM == null && listBMAvg == null && listMattress == null && listMattressAvg == null && listBMLevel == null && listEnergy == null)
             {
                 return;
             }

@@ -91,6 +91,7 @@ namespace ZennoRia.ViewModels
             this.InnerModel.CurrentTime = this.InnerModel.OriginalTime.AddSeconds(_currentTime.TotalSeconds);
 
             var lfnAvg = _currentLFnCollection.Average();
+            var time = this.InnerModel.CurrentTime;
 
             Xamarin.Forms.Device.BeginInvokeOnMainThread(new Action(() =>
             {
@@ -98,7 +99,7 @@ namespace ZennoRia.ViewModels
                 {
                     this.InnerModel.LFnCollection.Add(new DataPoint
                     {
-                        Time = this.InnerModel.CurrentTime,
+                        Time = time,
                         Index = (int)currentTime.TotalMinutes,
                         YValue = float.NaN
                     });
@@ -107,7 +108,7 @@ namespace ZennoRia.ViewModels
                 {
                     this.InnerModel.LFnCollection.Add(new DataPoint
                     {
-                        Time = this.InnerModel.CurrentTime,
+                        Time = time,
                         Index = (int)currentTime.TotalMinutes,
                         YValue = lfNorm
                     });
@@ -115,7 +116,7 @@ namespace ZennoRia.ViewModels
 
                 this.InnerModel.LFnAvgCollection.Add(new DataPoint
                 {
-                    Time = this.InnerModel.CurrentTime,
+                    Time = time,
                     Index = (int)currentTime.TotalMinutes,
                     YValue = lfnAvg
                 });

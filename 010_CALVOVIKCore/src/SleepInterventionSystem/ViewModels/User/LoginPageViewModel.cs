@@ -248,7 +248,7 @@ namespace SleepInterventionSystem.ViewModels
                         break;
                 }
                 VCode = string.Empty;
-                password = string.Empty;
+                Password = string.Empty;
             });
 
             ShowUserAgreementCommand = new Command(() =>
